@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DeadBehavior : ActionBehavior
+{
+	#region Methods
+	void Start()
+	{
+		gameObject.GetComponent<CharacterBaseController>().StopMovement();
+	}
+	#endregion
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class Command : ScriptableObject
+{
+    public abstract void execute();
+}

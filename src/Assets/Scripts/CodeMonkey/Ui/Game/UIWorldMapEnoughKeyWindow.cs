@@ -1,0 +1,41 @@
+using System;
+using UnityEngine;
+
+namespace Ui
+{
+	public class UIWorldMapEnoughKeyWindow : UIBaseWindow
+	{
+
+		public Action onCancelButtonClick;
+
+		public override void Initialize()
+		{
+			DisableInteraction();
+			Panel.alpha = 0;
+			Deactivate();
+		}
+
+		public override void Show()
+		{
+			Activate();
+			Panel.alpha = 1;
+			EnableInteraction();
+		}
+
+		public override void Close()
+		{
+			DisableInteraction();
+			Panel.alpha = 0;
+			Deactivate();
+		}
+
+		//Public Methods
+		public void OnCancelButtonClick()
+		{
+			if (onCancelButtonClick != null)
+            {
+				onCancelButtonClick();
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class BaseSpawnerAction : MonoBehaviour
+{
+    public abstract void Action();
+}

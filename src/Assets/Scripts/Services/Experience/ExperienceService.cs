@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ExperienceService : MonoBehaviour
+{
+    public ExperienceService()
+    {
+
+    }
+
+    public void AccumulateXP(float aumont)
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace VeldaLin.Decals
+{
+	public enum Placement
+	{
+		Fixed,
+		Random
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class Settings {
+
+  public string[] strings;
+
+  public string inputLayout = "Touch";
+}

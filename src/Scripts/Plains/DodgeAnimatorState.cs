@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class DodgeAnimatorState : StateMachineBehaviour {
+
+	private AbstractCharacterController characterController;
+
+	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		if (characterController == null)
+		{
+			characterController = animator.GetComponent<AbstractCharacterController>();
+		}
+
+		if (characterController != null)
+		{
+			characterController.OnEvasionTime = false;
+		}
+	}
+}

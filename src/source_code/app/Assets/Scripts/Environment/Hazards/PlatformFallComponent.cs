@@ -1,0 +1,150 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PlatformFallComponent : AbstractHazard
+{
+	public float resistance;
+
+	public float fullHealth;
+
+	private float currentHealth;
+
+	private Rigidbody[] childrenRigidbody;
+
+	private bool falling;
+
+	private bool inVibration;
+
+	private bool hasDestroyed;
+
+	private void Awake()
+	{
+		this.childrenRigidbody = base.GetComponentsInChildren<Rigidbody>();
+		foreach (Rigidbody rigidbody in childrenRigidbody)
+		{
+			rigidbody.isKinematic = true;
+		}
+		this.currentHealth = this.fullHealth;
+	}
+
+	private void Damage(GameObject go)
+	{
+		WeaponBase component = go.GetComponent<WeaponBase>();
+		if (!component.GetWielderController())
+		{
+			return;
+		}
+		CharacterComponent characterComponent = component.GetWielderController().GetCharacterComponent();
+		if (component.GetWielderController() && (!component.GetWielderController().IsAttacking() || this.hasDestroyed))
+		{
+			return;
+		}
+		float num = characterComponent.AttackPower * component.Item.WeaponData.Damage;
+		HudManager.Instance.CreateFloatingText(base.gameObject, "Damage " + num, HudManager.FloatingTextType.DamegeText, 0f, false);
+		this.currentHealth -= num;
+		if (this.currentHealth < 0f)
+		{
+			if (this.inVibration)
+			{
+				base.StopCoroutine("damageVibrate");
+				this.inVibration = false;
+			}
+			Rigidbody[] array2 = this.childrenRigidbody;
+			foreach (Rigidbody rigidbody in array2)
+			{
+				PlatformVibrationComponent[] components = rigidbody.GetComponents<PlatformVibrationComponent>();
+				foreach (PlatformVibrationComponent obj in components)
+				{
+					UnityEngine.Object.Destroy(obj);
+				}
+			}
+			if (!this.falling)
+			{
+				this.resistance = 0f;
+			}
+			this.hasDestroyed = true;
+			this.FallPlatform();
+		}
+		else
+		{
+			if (this.inVibration)
+			{
+				base.StopCoroutine("damageVibrate");
+				Rigidbody[] array4 = this.childrenRigidbody;
+				foreach (Rigidbody rigidbody2 in array4)
+				{
+					UnityEngine.Object.Destroy(rigidbody2.GetComponent<PlatformVibrationComponent>());
+				}
+				this.inVibration = false;
+			}
+			base.StartCoroutine("damageVibrate");
+		}
+	}
+
+	private void FallPlatform()
+	{
+		if (this.falling)
+		{
+			return;
+		}
+		Debug.Log("Falling");
+		base.StartCoroutine(this.yieldForFall());
+		this.falling = true;
+	}
+
+	private IEnumerator yieldForFall()
+	{
+		Rigidbody[] array = this.childrenRigidbody;
+		foreach (Rigidbody rigidbody in array)
+		{
+			if (!rigidbody.GetComponent<PlatformVibrationComponent>())
+			{
+				rigidbody.gameObject.AddComponent<PlatformVibrationComponent>();
+			}
+		}
+		yield return new WaitForSeconds(this.resistance);
+		Rigidbody[] array2 = this.childrenRigidbody;
+		foreach (Rigidbody rigidbody2 in array2)
+		{
+			if (!rigidbody2.GetComponent<BoxCollider>())
+			{
+				UnityEngine.Object.Destroy(rigidbody2.gameObject);
+				continue;
+			}
+			rigidbody2.isKinematic = false;
+			PlatformVibrationComponent[] components = rigidbody2.GetComponents<PlatformVibrationComponent>();
+			foreach (PlatformVibrationComponent obj in components)
+			{
+				UnityEngine.Object.Destroy(obj);
+			}
+			rigidbody2.gameObject.AddComponent<PlatformFallDisableComponent>();
+		}
+		for (int i = 0; i < this.childrenRigidbody.Length; i++)
+		{
+			if (this.childrenRigidbody[i] != null)
+			{
+				this.childrenRigidbody[i].AddExplosionForce(100f, this.childrenRigidbody[i].transform.position, 5f);
+				break;
+			}
+		}
+	}
+
+	private IEnumerator damageVibrate()
+	{
+		this.inVibration = true;
+		Rigidbody[] array = this.childrenRigidbody;
+		foreach (Rigidbody rigidbody in array)
+		{
+			rigidbody.gameObject.AddComponent<PlatformVibrationComponent>();
+		}
+		yield return new WaitForSeconds(0.5f);
+		Rigidbody[] array2 = this.childrenRigidbody;
+		foreach (Rigidbody rigidbody2 in array2)
+		{
+			UnityEngine.Object.Destroy(rigidbody2.GetComponent<PlatformVibrationComponent>());
+		}
+		this.inVibration = false;
+	}
+}
