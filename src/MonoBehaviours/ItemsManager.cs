@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
-using SmartObjects.Shopkeeper;
+using static SmartObjects.Shopkeeper;
 
 public class ItemsManager : MonoBehaviour
 {

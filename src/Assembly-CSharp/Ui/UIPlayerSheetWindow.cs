@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using KiPowers;
-using SkillStuffs;
 using UnityEngine;
 
 
@@ -29,7 +28,7 @@ namespace Ui
 
         public enum PlayerSheetSlotTypeEnum : int
         {
-            R, K, B, E, Deprecated, D
+            R, K, B, E, Deprecated, D, Emblem
         }
 
         [SerializeField, Header("Foward Sprites and Buttons: ")]

@@ -4,7 +4,6 @@ using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 
-using BehaviorDesigner;
 
 [TaskCategory("Bushido Saga")]
 [TaskDescription("Aim weapon if target on sight and shoot.")]

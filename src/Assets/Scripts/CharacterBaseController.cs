@@ -29,7 +29,7 @@ public class CharacterBaseController : AbstractCharacterController
             SpecialAttackType testedAttackType =
                 specialAttackController.RunSpecialAttacksTestCriterias(this, characterComponent, characterComponent.LockTarget.transform);
 
-            if (testedAttackType != SpecialAttackType.None)
+            if (testedAttackType != SpecialAttackType.NONE)
             {
                 nextSpecialAttackSet = specialAttackController.GetSpecialAttackDataOf(testedAttackType);
             }

@@ -109,7 +109,7 @@ public abstract class TutorialGesture : MonoBehaviour
         }
     }
 
-    public void ScaleWidget(UIWidget widget, Vector2 startSize, Vector2 endSize, float duration, Action onFinishDelegate)
+    public void ScaleWidget(UIWidget widget, Vector2 startSize, Vector2 endSize, float duration, Action onFinishDelegate = null)
     {
         int index = IndexOnScaleList(widget);
         if (index < 0)
@@ -180,7 +180,7 @@ public abstract class TutorialGesture : MonoBehaviour
         }
     }
 
-    public void FadeWidget(UIWidget widget, float startAlpha, float endAlpha, float duration, Action onFinishDelegate)
+    public void FadeWidget(UIWidget widget, float startAlpha, float endAlpha, float duration, Action onFinishDelegate = null)
     {
         int index = IndexOnFadeList(widget);
         if (index < 0)
@@ -251,7 +251,7 @@ public abstract class TutorialGesture : MonoBehaviour
         }
     }
 
-    public void MoveTransform(Transform moveTransform, Vector3 startPosition, Vector3 endPosition, float duration, Action onFinishDelegate)
+    public void MoveTransform(Transform moveTransform, Vector3 startPosition, Vector3 endPosition, float duration, Action onFinishDelegate = null)
     {
         int index = IndexOnMoveList(moveTransform);
         if (index < 0)

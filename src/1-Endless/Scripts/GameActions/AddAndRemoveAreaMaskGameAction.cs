@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.AI;
 
 [AddComponentMenu("GameActions/CustomAction/AddAndRemoveAreaMask")]
 [RequireComponent(typeof(GameAction))]

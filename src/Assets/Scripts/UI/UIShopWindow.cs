@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SmartObjects;
-using SmartObjects.Shopkeeper;
+using static SmartObjects.Shopkeeper;
 using UnityEngine;
 using System.Linq;
 

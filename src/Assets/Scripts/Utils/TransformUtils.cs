@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Reflection;
-using UnityEngine.SocialPlatforms;
 using Object = UnityEngine.Object;
 
 public class TransformUtils : ScriptableObject
@@ -23,7 +22,7 @@ public class TransformUtils : ScriptableObject
 		return Quaternion.Lerp(curretnRotation, targetRotation, smoothFactor * Time.deltaTime);
 	}
 
-	static public Quaternion immediateRotation(Quaternion curretnRotation, Vector3 targetDirection, float smoothFactor)
+	static public Quaternion immediateRotation(Quaternion curretnRotation, Vector3 targetDirection, float smoothFactor = 1f)
 	{
 		Quaternion targetRotation = Quaternion.LookRotation(targetDirection, Vector3.up);
 		return Quaternion.Lerp(curretnRotation, targetRotation, 1);

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Ui;
-using Gameplay.Hud;
 
 public class NotifyManager : MonoBehaviour 
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 
 using Ui;
-using Gameplay.Hud;
-using Gameplay.Characters.Player;
 
 public class PauseManager : MonoBehaviour 
 {

@@ -29,6 +29,7 @@ public class WeaponData : AbstractItemData {
     Rifle,
     Pistol,
     Grenade,
+    NONE,
   }
   
   [SerializeField]

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using EventsSystem;
-using Gameplay.StatisticsManager;
 using UnityEngine;
 
 namespace EventsSystem

@@ -1,6 +1,4 @@
 using EventsSystem;
-using Gameplay.StatisticsManager;
-using Utils;
 using UnityEngine;
 
 namespace EventsSystem

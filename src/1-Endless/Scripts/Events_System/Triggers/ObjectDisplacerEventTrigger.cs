@@ -1,5 +1,4 @@
 using EventsSystem;
-using Gameplay.StatisticsManager;
 using UnityEngine;
 
 namespace EventsSystem

@@ -51,13 +51,13 @@ public class CalculateTransformGameAction : MonoBehaviour
 
     private void ObjectOnActivated(GameAction obj)
     {
-        UnityEngine.NavMeshHit navMeshHit;
+        UnityEngine.AI.NavMeshHit navMeshHit;
 
         switch (calculationMode)
         {
             case CalculationModeEnum.LocalAddVectorToTransform:
                 if(useNavMesh){
-                    UnityEngine.NavMesh.SamplePosition(transformA.position + transformA.TransformVector(vectorA),out navMeshHit, NAVMESH_MAXDISTANCE, ~0 );
+                    UnityEngine.AI.NavMesh.SamplePosition(transformA.position + transformA.TransformVector(vectorA),out navMeshHit, NAVMESH_MAXDISTANCE, ~0 );
                     print(transformA.position + transformA.TransformVector(vectorA) + " to " + navMeshHit.position);
                     targetTransform.position = navMeshHit.position;
                 }
@@ -82,7 +82,7 @@ public class CalculateTransformGameAction : MonoBehaviour
                 {
                     if (useNavMesh)
                     {
-                        if (UnityEngine.NavMesh.SamplePosition(transformB.position + (transformA.position - transformB.position).normalized * maxDistance, out navMeshHit, NAVMESH_MAXDISTANCE, ~0))
+                        if (UnityEngine.AI.NavMesh.SamplePosition(transformB.position + (transformA.position - transformB.position).normalized * maxDistance, out navMeshHit, NAVMESH_MAXDISTANCE, ~0))
                         {
                             calculatedPosition = navMeshHit.position;
                         }

@@ -288,12 +288,12 @@ namespace SmartObjects
         {
             if (uiSmartObjectIcon.IsShowing)
             {
-                if (GameManager.GetGameplayState() != GameplayStateEnum.GAMEPLAY || !reachedSqrDistanceToShowIcon || IsInteracting() || !IsInteractionEnabled() || !gameObject.activeInHierarchy || !enabled || tapReceiver.SmartObject == null)
+                if (GameManager.GetGameplayState() != GameManager.GameplayState.GAMEPLAY || !reachedSqrDistanceToShowIcon || IsInteracting() || !IsInteractionEnabled() || !gameObject.activeInHierarchy || !enabled || tapReceiver.SmartObject == null)
                 {
                     uiSmartObjectIcon.Hide();
                 }
             }
-            else if(GameManager.GetGameplayState() == GameplayStateEnum.GAMEPLAY && reachedSqrDistanceToShowIcon && gameObject.activeInHierarchy && enabled && !IsInteracting() && IsInteractionEnabled() && tapReceiver.SmartObject != null)
+            else if(GameManager.GetGameplayState() == GameManager.GameplayState.GAMEPLAY && reachedSqrDistanceToShowIcon && gameObject.activeInHierarchy && enabled && !IsInteracting() && IsInteractionEnabled() && tapReceiver.SmartObject != null)
             {
                 uiSmartObjectIcon.Show();
             }

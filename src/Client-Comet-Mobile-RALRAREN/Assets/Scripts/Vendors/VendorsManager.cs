@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SmartObjects.Shopkeeper;
+using static SmartObjects.Shopkeeper;
 
 public class VendorsManager : MonoBehaviour
 {

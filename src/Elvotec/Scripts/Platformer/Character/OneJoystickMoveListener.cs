@@ -67,7 +67,7 @@ public class OneJoystickMoveListener : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (GameManager.GetGameplayState() == GameplayState.None && !playerController.GetCharacterComponent().IsDead())
+        if (GameManager.GetGameplayState() == GameManager.GameplayState.GAMEPLAY && !playerController.GetCharacterComponent().IsDead())
         {
             controllerInput.x = Input.GetAxis("L_XAxis_1");
             controllerInput.y = Input.GetAxis("L_YAxis_1");

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.AI;
 using System.Collections;
 
 /// <summary>This classe represents a character controller.
@@ -12,6 +13,7 @@ public abstract class AbstractCharacterController : CoreBehaviour
     {
         OpenChest,
         PullAndPushObjects,
+        Undefined,
     }
 
     /// <summary>States of equipping/unequipping the melee weapon</summary>

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Stores;
-using GameDataEditor;
 
 namespace Ui
 {

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Stores;
-using Human;
 
 namespace Ui
 {

@@ -1,6 +1,5 @@
 using Ui;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Ui
 {

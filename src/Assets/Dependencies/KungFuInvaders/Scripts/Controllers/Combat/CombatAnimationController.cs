@@ -1,7 +1,5 @@
-using CameraEZ;
 using EZCameraShake;
 using KiPowers;
-using SimpleDataDrivenSystem;
 using SpecialAttack;
 using UnityEngine;
 
@@ -338,7 +336,7 @@ public class CombatAnimationController : MonoBehaviour
 
     #region Damage formulars
 
-    public float DefineCombatDamage(CharacterComponent actor, CharacterComponent target, CombatService.AttackResult attackResult, float projectileDamage)
+    public float DefineCombatDamage(CharacterComponent actor, CharacterComponent target, CombatService.AttackResult attackResult, float projectileDamage = 0f)
     {
         bool isProjectileAttack = projectileDamage > 0;
 

@@ -1,0 +1,121 @@
+// What a Unity scene file would hold: objects built inactive, their inspector values and wiring, then activated.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using Ui;
+using UnityEngine;
+
+namespace Player
+{
+    public class SceneBuilder
+    {
+        private const BindingFlags FIELDS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        private readonly List<GameObject> roots = new List<GameObject>();
+
+        /// <summary>A new inactive object, under parent or as a root, with the given components added in order.</summary>
+        public GameObject Object(string name, Transform parent, params Type[] components)
+        {
+            GameObject gameObject = new GameObject(name);
+            if (parent == null)
+            {
+                gameObject.SetActive(false);
+                roots.Add(gameObject);
+            }
+            else
+            {
+                gameObject.transform.SetParent(parent, false);
+            }
+            foreach (Type component in components)
+            {
+                gameObject.AddComponent(component);
+            }
+            return gameObject;
+        }
+
+        /// <summary>Sets an inspector field (public or [SerializeField], declared on the type or a base).</summary>
+        public static T Set<T>(T target, string field, object value)
+        {
+            FieldFor(target.GetType(), field).SetValue(target, value);
+            return target;
+        }
+
+        public static object Get(object target, string field)
+        {
+            return FieldFor(target.GetType(), field).GetValue(target);
+        }
+
+        /// <summary>Wires a button object's NGUI onClick to a method of target, as the inspector does.</summary>
+        public static UIButton Button(GameObject gameObject, MonoBehaviour target, string method)
+        {
+            UIButton button = gameObject.GetComponent<UIButton>() ?? gameObject.AddComponent<UIButton>();
+            if (gameObject.GetComponent<Collider>() == null)
+            {
+                gameObject.AddComponent<BoxCollider>();
+            }
+            EventDelegate.Add(button.onClick, new EventDelegate(target, method));
+            return button;
+        }
+
+        /// <summary>Wires the placeholder object of a serialized field of window (a GameObject or a component) as a button.</summary>
+        public static UIButton Button(MonoBehaviour window, string field, string method)
+        {
+            object value = Get(window, field);
+            GameObject gameObject = value is GameObject ? (GameObject)value : ((Component)value).gameObject;
+            return Button(gameObject, window, method);
+        }
+
+        /// <summary>A window object under the UI root, registered on UIManager's hierarchy list.</summary>
+        public T Window<T>(UIManager manager, UIEnumIdentifier id) where T : UIBaseWindow
+        {
+            T window = Object(typeof(T).Name, manager.transform, typeof(T)).GetComponent<T>();
+            Type dataType = typeof(UIManager).GetNestedType("InspectorWindowData", BindingFlags.NonPublic);
+            object data = Activator.CreateInstance(dataType);
+            FieldFor(dataType, "id").SetValue(data, id);
+            FieldFor(dataType, "theWindowObject").SetValue(data, window.gameObject);
+            IList list = (IList)Get(manager, "listOfWindowsOnHierarchy");
+            list.Add(data);
+            return window;
+        }
+
+        /// <summary>The UI root: UIRoot and UIManager, its NGUI camera, and the fade sprites.</summary>
+        public UIManager UiRoot()
+        {
+            GameObject root = Object("UI Root", null, typeof(UIRoot), typeof(UIPanel), typeof(UIManager));
+            GameObject camera = Object("Camera", root.transform, typeof(Camera), typeof(UICamera));
+            UIManager manager = root.GetComponent<UIManager>();
+            Set(manager, "uiCamera", camera.GetComponent<Camera>());
+            foreach (string fade in new[] { "fadeInImageTweenAlpha", "fadeOutImageTweenAlpha" })
+            {
+                TweenAlpha tween = (TweenAlpha)Get(manager, fade);
+                tween.gameObject.AddComponent<UISprite>();
+                tween.enabled = false;
+            }
+            ((UITexture)Get(manager, "nightmareTexture")).material = new Material(Shader.Find("Nightmare"));
+            return manager;
+        }
+
+        /// <summary>Activates the scene's roots, as the scene's load does once every object holds its values.</summary>
+        public void Activate()
+        {
+            foreach (GameObject root in roots)
+            {
+                root.SetActive(true);
+            }
+        }
+
+        private static FieldInfo FieldFor(Type type, string field)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                FieldInfo info = t.GetField(field, FIELDS | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    return info;
+                }
+            }
+            throw new ArgumentException("no field " + field + " on " + type.Name);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+// The scene table: one setup per scene the game loads, creating that scene's objects from the game's own components.
+using Iap;
+using Ui;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        public const string FIRST_SCENE = "SplashScreen";
+
+        public static void RegisterAll()
+        {
+            SceneManager.Register(FIRST_SCENE, SplashScreen);
+            SceneManager.Register(GameState.STATE.Menu.ToString(), Menu);
+            SceneManager.Register("LoadingScreen", LoadingScreen);
+        }
+
+        /// <summary>The splash logo, the expansion-file downloader and the managers the start needs.</summary>
+        private static void SplashScreen()
+        {
+            SceneBuilder scene = new SceneBuilder();
+            Managers(scene, false);
+            UIManager ui = scene.UiRoot();
+            scene.Window<UISplashWindow>(ui, UIEnumIdentifier.UISplashWindow);
+            UIPreObbDownloaderWindow obbWindow = scene.Window<UIPreObbDownloaderWindow>(ui, UIEnumIdentifier.UIPreObbDownloaderWindow);
+            SceneBuilder.Button(scene.Object("ButtonYes", obbWindow.transform), obbWindow, "DownloadYesClicked");
+            SceneBuilder.Button(scene.Object("ButtonNo", obbWindow.transform), obbWindow, "DownloadNoClicked");
+            SceneBuilder.Button(scene.Object("ButtonRetry", obbWindow.transform), obbWindow, "InternetConnectionRetryClicked");
+            scene.Object("SplashScreenManager", null, typeof(BushidoObbDownloader), typeof(SplashScreenManager));
+            scene.Activate();
+        }
+
+        /// <summary>The main menu with its options, over the saved game.</summary>
+        private static void Menu()
+        {
+            SceneBuilder scene = new SceneBuilder();
+            Managers(scene, true);
+            UIManager ui = scene.UiRoot();
+            UIMainMenuWindow menu = scene.Window<UIMainMenuWindow>(ui, UIEnumIdentifier.UIMainMenuWindow);
+            SceneBuilder.Button(menu, "goButtonContinue", "ButtonContinueOnClick");
+            SceneBuilder.Button(menu, "newGameButton", "ButtonNewGameOnClick");
+            SceneBuilder.Button(menu, "optionsButton", "ButtonOptionsOnClick");
+            SceneBuilder.Button(menu, "facebookLoginButton", "ButtonFacebookLoginOnClick");
+            SceneBuilder.Button(menu, "facebookLogoutButton", "ButtonFacebookLoginOnClick");
+            SceneBuilder.Button(scene.Object("ButtonGodNewGame", menu.transform), menu, "ButtonGodNewGameOnClick");
+            SceneBuilder.Button(scene.Object("ButtonArena", menu.transform), menu, "ButtonArenaOnClick");
+            ((GameObject)SceneBuilder.Get(menu, "cutscenesContainer")).SetActive(false);
+            GameObject signIn = (GameObject)SceneBuilder.Get(menu, "facebookSignInWindow");
+            SceneBuilder.Button(scene.Object("ButtonYes", signIn.transform), menu, "OnFacebookSignInYesButton");
+            SceneBuilder.Button(scene.Object("ButtonNo", signIn.transform), menu, "OnFacebookSignInNoButton");
+
+            UIOptionsWindow options = scene.Window<UIOptionsWindow>(ui, UIEnumIdentifier.UIOptionsWindow);
+            SceneBuilder.Button(options, "closeOptionsWindowsButton", "ButtonCloseOptionsWindowOnClick");
+            SceneBuilder.Button(options, "watchCutscenesButton", "ButtonWatchCutscenesOnClick");
+            SceneBuilder.Button(options, "closeCutscenesWindowButton", "ButtonCloseCutscenesWindowOnClick");
+            SceneBuilder.Button(options, "openCreditsButton", "ButtonOpenCreditsOnClick");
+            SceneBuilder.Button(options, "closeCreditsWindowButton", "ButtonCloseCreditsOnClick");
+            SceneBuilder.Button(options, "facebookConnectionButton", "ButtonFacebookConnectionOnClick");
+            SceneBuilder.Button(options, "newGameButton", "ButtonNewGameOnClick");
+            SceneBuilder.Button(options, "confirmNewGameButton", "ButtonNewGameConfirmation");
+            SceneBuilder.Button(options, "cancelNewGameButton", "ButtonNewGameCancelOnClick");
+            SceneBuilder.Button(options, "facebookIconButton", "ButtonFacebookPageOnClick");
+            SceneBuilder.Button(options, "twitterIconButton", "ButtonTwitterPageOnClick");
+            SceneBuilder.Button(options, "youtubeIconButton", "ButtonYoutubeChannelOnClick");
+            SceneBuilder.Button(options, "privacyPolicyButton", "ButtonGoToPrivacyPolicyPageOnClick");
+
+            scene.Object("MenuSceneManager", null, typeof(MenuSceneManager));
+            scene.Activate();
+        }
+
+        /// <summary>The loading screen: its window shows the progress while the target level loads.</summary>
+        private static void LoadingScreen()
+        {
+            SceneBuilder scene = new SceneBuilder();
+            Managers(scene, false);
+            UIManager ui = scene.UiRoot();
+            scene.Window<UILoadingWindow>(ui, UIEnumIdentifier.UILoadingWindow);
+            scene.Object("LoadingManagers", null, typeof(LoadingSceneManager), typeof(LoadingWindowManager));
+            scene.Activate();
+        }
+
+        /// <summary>The managers every scene holds: the save with its default and god data, version, world map,
+        /// analytics and its DeltaDNA bridge, sign-in; GameManager, where the scene loads the save at its start.</summary>
+        private static void Managers(SceneBuilder scene, bool loadsSave)
+        {
+            PersistenceManager persistence = scene.Object("PersistenceManager", null, typeof(PersistenceManager)).GetComponent<PersistenceManager>();
+            SceneBuilder.Set(persistence, "defaultStateDataXml", Resources.Load<TextAsset>("xml/DefaultStateData"));
+            SceneBuilder.Set(persistence, "godStateDataXml", Resources.Load<TextAsset>("xml/GodStateData"));
+            if (loadsSave)
+            {
+                scene.Object("GameManager", null, typeof(GameManager));
+            }
+            scene.Object("VersionController", null, typeof(VersionController));
+            scene.Object("WorldMapManager", null, typeof(WorldMapManager));
+            scene.Object("DeltaDnaBridge", null, typeof(DeltaDnaBridge));
+            scene.Object("AnalyticsManager", null, typeof(AnalyticsManager));
+            scene.Object("FacebookIntegrationManager", null, typeof(FacebookIntegrationManager));
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// A save-game slot of SaveManager: its index and its name.
+public class SaveGameController
+{
+    public int slotIndex;
+    public string slotName;
+
+    public SaveGameController()
+    {
+    }
+
+    public SaveGameController(int slotIndex, string slotName)
+    {
+        this.slotIndex = slotIndex;
+        this.slotName = slotName;
+    }
+}

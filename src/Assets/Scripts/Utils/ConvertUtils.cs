@@ -1,0 +1,23 @@
+// Converts the game's persisted strings (XML texts, dictionary values) to typed values, culture-independent.
+using System;
+using System.Globalization;
+
+public static class ConvertUtils
+{
+    public static T StringTo<T>(string value)
+    {
+        Type type = typeof(T);
+
+        if (type == typeof(string))
+        {
+            return (T)(object)value;
+        }
+
+        if (type.IsEnum)
+        {
+            return (T)Enum.Parse(type, value.Trim(), true);
+        }
+
+        return (T)Convert.ChangeType(value.Trim(), type, CultureInfo.InvariantCulture);
+    }
+}

@@ -1,0 +1,11 @@
+// One public method of a component that an event element can call, with its parameters.
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class MethodData
+{
+    public string methodName;
+    public MonoBehaviour targetObject;
+    public List<ParametersData> parameters;
+}

@@ -1,0 +1,5 @@
+// The ids of the characters' item presets (vendors' backpacks by level).
+public enum CharacterPresetIdEnum
+{
+    None
+}

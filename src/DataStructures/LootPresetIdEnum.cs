@@ -1,0 +1,5 @@
+// The ids of the loot holders' item presets.
+public enum LootPresetIdEnum
+{
+    Undefined
+}

@@ -1,0 +1,5 @@
+// Kind of a saved Slot.
+public enum SlotType
+{
+    None
+}

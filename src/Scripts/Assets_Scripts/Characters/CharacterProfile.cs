@@ -1,0 +1,5 @@
+// The story character a Character plays.
+public enum CharacterProfile
+{
+    Kuranosuke
+}

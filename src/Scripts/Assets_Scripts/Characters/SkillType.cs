@@ -1,0 +1,5 @@
+// Kind of skill a character uses (Character.currentSkillType, SaveGame.power).
+public enum SkillType
+{
+    None
+}

@@ -1,0 +1,30 @@
+// UIDebugWindow's tap on the level after a debug choice: spawns the chosen enemy or moves the player to the tapped ground.
+using UnityEngine;
+
+namespace Ui
+{
+    public partial class UIDebugWindow
+    {
+        private void OnSimpleTap(Gesture gesture)
+        {
+            if (!canCreateObject && !canSwitchPosition)
+                return;
+
+            Vector3 point = TouchMoveListener.GetWorldPositionHitOnGround(gesture);
+
+            if (canCreateObject)
+            {
+                canCreateObject = false;
+                GameObject enemy = Instantiate(enemyPrefabs[currentEnemyPrefab], point, Quaternion.identity);
+                Debug.Log("[UIDebugWindow] Spawned " + enemy.name + " at " + point);
+            }
+            else
+            {
+                canSwitchPosition = false;
+                PlayerController.Instance.transform.position = point;
+                PlayerController.Instance.StopMovement();
+                Debug.Log("[UIDebugWindow] Player moved to " + point);
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Keeps a HUD widget over a world target: the target's main-camera viewport point placed through the UI camera.
+using UnityEngine;
+
+public class UIFollowTargetCustom : MonoBehaviour
+{
+    public Transform target;
+
+    private void LateUpdate()
+    {
+        if (target == null || Camera.main == null || Ui.UIManager.Instance == null)
+            return;
+
+        Vector3 viewportPoint = Camera.main.WorldToViewportPoint(target.position);
+        viewportPoint.z = 0f;
+        transform.position = Ui.UIManager.Instance.UiCamera.ViewportToWorldPoint(viewportPoint);
+    }
+}

@@ -1,0 +1,23 @@
+// Destroys its object when the player enters its trigger, telling OnActivated listeners first.
+using System;
+using UnityEngine;
+
+public class DestroyOnTriggerEnter : MonoBehaviour
+{
+    public event Action<DestroyOnTriggerEnter> OnActivated;
+
+    private bool activated;
+
+    public void OnTriggerEnter(Collider other)
+    {
+        if (!activated && other.tag == Tags.Player.ToString())
+        {
+            activated = true;
+            if (OnActivated != null)
+            {
+                OnActivated(this);
+            }
+            Destroy(gameObject);
+        }
+    }
+}
