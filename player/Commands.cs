@@ -59,8 +59,7 @@ namespace Player
             GameObject target = Find(name);
             if (target != null)
             {
-                UICamera.Click(target);
-                EngineLoop.RunFrames(1);
+                EngineLoop.RunFrame(() => UICamera.Click(target));
             }
         }
 

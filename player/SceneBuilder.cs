@@ -66,6 +66,16 @@ namespace Player
             return Button(gameObject, window, method);
         }
 
+        /// <summary>Deactivates the placeholder objects of serialized fields of target (GameObjects or components), as saved in the scene.</summary>
+        public static void Hide(MonoBehaviour target, params string[] fields)
+        {
+            foreach (string field in fields)
+            {
+                object value = Get(target, field);
+                (value is GameObject ? (GameObject)value : ((Component)value).gameObject).SetActive(false);
+            }
+        }
+
         /// <summary>A window object under the UI root, registered on UIManager's hierarchy list.</summary>
         public T Window<T>(UIManager manager, UIEnumIdentifier id) where T : UIBaseWindow
         {

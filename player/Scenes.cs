@@ -17,7 +17,7 @@ namespace Player
             SceneManager.Register("LoadingScreen", LoadingScreen);
         }
 
-        /// <summary>The splash logo, the expansion-file downloader and the managers the start needs.</summary>
+        /// <summary>The splash logo, the expansion-file downloader with its connection check, and the managers the start needs.</summary>
         private static void SplashScreen()
         {
             SceneBuilder scene = new SceneBuilder();
@@ -29,10 +29,13 @@ namespace Player
             SceneBuilder.Button(scene.Object("ButtonNo", obbWindow.transform), obbWindow, "DownloadNoClicked");
             SceneBuilder.Button(scene.Object("ButtonRetry", obbWindow.transform), obbWindow, "InternetConnectionRetryClicked");
             scene.Object("SplashScreenManager", null, typeof(BushidoObbDownloader), typeof(SplashScreenManager));
+            // Runs here never reach the internet: the connection check looks up this machine.
+            InternetConnectionManager connection = scene.Object("InternetConnectionManager", null, typeof(InternetConnectionManager)).GetComponent<InternetConnectionManager>();
+            SceneBuilder.Set(connection, "hostToCheck", "localhost");
             scene.Activate();
         }
 
-        /// <summary>The main menu with its options, over the saved game.</summary>
+        /// <summary>The main menu with its options and their credits scroll, over the saved game.</summary>
         private static void Menu()
         {
             SceneBuilder scene = new SceneBuilder();
@@ -46,17 +49,20 @@ namespace Player
             SceneBuilder.Button(menu, "facebookLogoutButton", "ButtonFacebookLoginOnClick");
             SceneBuilder.Button(scene.Object("ButtonGodNewGame", menu.transform), menu, "ButtonGodNewGameOnClick");
             SceneBuilder.Button(scene.Object("ButtonArena", menu.transform), menu, "ButtonArenaOnClick");
-            ((GameObject)SceneBuilder.Get(menu, "cutscenesContainer")).SetActive(false);
+            SceneBuilder.Hide(menu, "cutscenesContainer");
             GameObject signIn = (GameObject)SceneBuilder.Get(menu, "facebookSignInWindow");
             SceneBuilder.Button(scene.Object("ButtonYes", signIn.transform), menu, "OnFacebookSignInYesButton");
             SceneBuilder.Button(scene.Object("ButtonNo", signIn.transform), menu, "OnFacebookSignInNoButton");
 
             UIOptionsWindow options = scene.Window<UIOptionsWindow>(ui, UIEnumIdentifier.UIOptionsWindow);
+            UICreditsWindow credits = scene.Window<UICreditsWindow>(ui, UIEnumIdentifier.UICreditsWindow);
+            SceneBuilder.Set(credits, "scrollEndPosition", new Vector3(0f, 2f, 0f));
+            SceneBuilder.Set(credits, "scrollSpeed", 1f);
             SceneBuilder.Button(options, "closeOptionsWindowsButton", "ButtonCloseOptionsWindowOnClick");
             SceneBuilder.Button(options, "watchCutscenesButton", "ButtonWatchCutscenesOnClick");
             SceneBuilder.Button(options, "closeCutscenesWindowButton", "ButtonCloseCutscenesWindowOnClick");
-            SceneBuilder.Button(options, "openCreditsButton", "ButtonOpenCreditsOnClick");
-            SceneBuilder.Button(options, "closeCreditsWindowButton", "ButtonCloseCreditsOnClick");
+            SceneBuilder.Button(SceneBuilder.Button(options, "openCreditsButton", "ButtonOpenCreditsOnClick").gameObject, credits, "Show");
+            SceneBuilder.Button(SceneBuilder.Button(options, "closeCreditsWindowButton", "ButtonCloseCreditsOnClick").gameObject, credits, "Close");
             SceneBuilder.Button(options, "facebookConnectionButton", "ButtonFacebookConnectionOnClick");
             SceneBuilder.Button(options, "newGameButton", "ButtonNewGameOnClick");
             SceneBuilder.Button(options, "confirmNewGameButton", "ButtonNewGameConfirmation");
@@ -65,6 +71,13 @@ namespace Player
             SceneBuilder.Button(options, "twitterIconButton", "ButtonTwitterPageOnClick");
             SceneBuilder.Button(options, "youtubeIconButton", "ButtonYoutubeChannelOnClick");
             SceneBuilder.Button(options, "privacyPolicyButton", "ButtonGoToPrivacyPolicyPageOnClick");
+            SceneBuilder.Hide(options, "cutsceneContainer", "creditsContainer", "containerDataLossNotification", "privacyContainer",
+                "closeCutscenesWindowButton", "closeCreditsWindowButton", "closeprivacyPolicyButton");
+            Transform dataLossNotification = ((GameObject)SceneBuilder.Get(options, "containerDataLossNotification")).transform;
+            foreach (string button in new[] { "confirmNewGameButton", "cancelNewGameButton" })
+            {
+                ((UIButton)SceneBuilder.Get(options, button)).transform.SetParent(dataLossNotification, false);
+            }
 
             scene.Object("MenuSceneManager", null, typeof(MenuSceneManager));
             scene.Activate();

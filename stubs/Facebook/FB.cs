@@ -85,7 +85,7 @@ namespace Facebook.Unity
                 : new Result { Cancelled = true, RawResult = "{\"cancelled\":true}", ResultDictionary = new Dictionary<string, object> { { "cancelled", true } } };
             if (callback != null)
             {
-                callback(result);
+                EngineLoop.nextUpdate.Add(() => callback(result));
             }
         }
 

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Text;
+using Facebook.Unity;
 using Player;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -12,15 +15,25 @@ namespace Game.Tests
     public class GameRun : IDisposable
     {
         public readonly StringWriter Output = new StringWriter();
+        public readonly StringWriter Log = new StringWriter();
         public readonly Commands Commands;
         public readonly string DataPath;
+        private readonly TextWriter console = Console.Out;
 
-        public GameRun()
+        /// <summary>beforeFirstFrame runs once the first scene's objects are built, before their Start: an inspector value of the build.</summary>
+        public GameRun(Action beforeFirstFrame = null)
         {
             DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+            Console.SetOut(Log);
             Commands = new Commands(Output);
-            Program.Start();
+            Start(beforeFirstFrame);
+        }
+
+        /// <summary>Quits and launches the player again over the same data folder.</summary>
+        public void Restart()
+        {
+            Start(null);
         }
 
         public void Run(params string[] lines)
@@ -37,9 +50,47 @@ namespace Game.Tests
             return gameObject == null ? null : gameObject.GetComponent<T>();
         }
 
+        public static bool Active(string name)
+        {
+            return GameObject.Find(name) != null;
+        }
+
+        public string SavePath
+        {
+            get { return Path.Combine(DataPath, "StateData.xml"); }
+        }
+
+        /// <summary>The save file decoded: 8 filler characters, then base64 of the XML.</summary>
+        public string SaveXml()
+        {
+            return Encoding.UTF8.GetString(Convert.FromBase64String(File.ReadAllText(SavePath).Substring(8)));
+        }
+
+        /// <summary>Writes a save as the game does, for the next state load.</summary>
+        public void WriteSave(string xml)
+        {
+            File.WriteAllText(SavePath, EncryptionService.Base64Encrypt(xml));
+        }
+
+        private static void Start(Action beforeFirstFrame)
+        {
+            if (beforeFirstFrame == null)
+            {
+                Program.Start();
+                return;
+            }
+            EngineLoop.Reset();
+            Scenes.RegisterAll();
+            SceneManager.LoadScene(Scenes.FIRST_SCENE);
+            beforeFirstFrame();
+            EngineLoop.RunFrames(1);
+        }
+
         public void Dispose()
         {
+            FB.LogOut();
             EngineLoop.Reset();
+            Console.SetOut(console);
             Directory.Delete(DataPath, true);
         }
     }

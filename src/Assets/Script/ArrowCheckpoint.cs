@@ -1,4 +1,4 @@
-// A point the guiding arrow (ArrowController) leads the player to, with how and how long the arrow is shown; reaching it leads on to the next one.
+// A trigger zone of the guiding arrow (ArrowController): entering it (unless used) makes it the current checkpoint, and near it the arrow points to ArrowPointReference, shown as set here.
 using UnityEngine;
 
 [RequireComponent(typeof(Collider))]
@@ -19,7 +19,6 @@ public class ArrowCheckpoint : MonoBehaviour
     [SerializeField] private float timeBlinking = 0f;
     [SerializeField] private float timeBetweenBlinks = 0.25f;
     [SerializeField] private bool keepShowingAfterBlink = true;
-    [SerializeField] private ArrowCheckpoint nextCheckpoint;
 
     private ArrowCheckpointState state = ArrowCheckpointState.OPEN;
 
@@ -70,9 +69,9 @@ public class ArrowCheckpoint : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (state == ArrowCheckpointState.CURRENT_TARGET && other.tag == Tags.Player.ToString())
+        if (state != ArrowCheckpointState.USED && other.tag == Tags.Player.ToString())
         {
-            ArrowController.Instance.SetCurrentCheckpoint(nextCheckpoint);
+            ArrowController.Instance.SetCurrentCheckpoint(this);
         }
     }
 }

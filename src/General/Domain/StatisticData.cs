@@ -12,7 +12,6 @@ public class StatisticData
     public string Name
     {
         get { return name; }
-        set { name = value; }
     }
 
     public int Count
@@ -27,18 +26,18 @@ public class StatisticData
         set { xpUnit = value; }
     }
 
-    // Counts one more on this try; XP is given only when the try beats the player's best (authenticated) count, up to the level's basis count.
+    // Counts one more on this try and keeps the player's best (authenticated) count; each one up to the level's basis count is worth XP on every try, as TotalGainedXpOnNewTry shows.
     public static float CrossStatisticsData(StatisticData basis, StatisticData authenticated, StatisticData newTry)
     {
         newTry.Count++;
 
-        if (newTry.Count > authenticated.Count && newTry.Count <= basis.Count)
+        if (newTry.Count > basis.Count)
         {
-            authenticated.Count = newTry.Count;
-            return basis.XpUnit;
+            return 0f;
         }
 
-        return 0f;
+        authenticated.Count = Mathf.Max(authenticated.Count, newTry.Count);
+        return basis.XpUnit;
     }
 
     public static float TotalGainedXpOnNewTry(StatisticData basis, StatisticData newTry)

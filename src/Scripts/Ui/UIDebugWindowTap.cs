@@ -21,7 +21,7 @@ namespace Ui
             else
             {
                 canSwitchPosition = false;
-                PlayerController.Instance.transform.position = point;
+                PlayerController.Instance.NavMeshAgent.Warp(point);
                 PlayerController.Instance.StopMovement();
                 Debug.Log("[UIDebugWindow] Player moved to " + point);
             }

@@ -17,6 +17,7 @@ namespace UnityEngine
         internal static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
         private static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
         private static readonly List<Action> endOfFrame = new List<Action>();
+        internal static readonly List<Action> nextUpdate = new List<Action>();
 
         public static void RunFrames(int n)
         {
@@ -24,6 +25,13 @@ namespace UnityEngine
             {
                 Frame();
             }
+        }
+
+        /// <summary>Runs one frame, calling action in its Update phase, as input that arrives during that frame.</summary>
+        public static void RunFrame(Action action)
+        {
+            nextUpdate.Add(action);
+            RunFrames(1);
         }
 
         private static MonoBehaviour[] Scripts()
@@ -67,6 +75,18 @@ namespace UnityEngine
                     }
                 }
                 SendAll("Update");
+                foreach (Action a in nextUpdate.ToArray())
+                {
+                    nextUpdate.Remove(a);
+                    try
+                    {
+                        a();
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
                 Resume(null);
                 RunInvokes();
                 SendAll("LateUpdate");
@@ -427,6 +447,7 @@ namespace UnityEngine
             operations.Clear();
             destroys.Clear();
             endOfFrame.Clear();
+            nextUpdate.Clear();
             FrameCount = 0;
             QuitRequested = false;
             inFrame = false;

@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class InternetConnectionManager : MonoBehaviour {
 	private static InternetConnectionManager instance;
+	[SerializeField] private string hostToCheck = "www.google.com";
 
 	public static InternetConnectionManager Instance {
 		get {
@@ -26,7 +27,7 @@ public class InternetConnectionManager : MonoBehaviour {
 
 	public bool CheckInternetConnection() {
 		try {
-			IPHostEntry Host = Dns.GetHostEntry("www.google.com");
+			IPHostEntry Host = Dns.GetHostEntry(hostToCheck);
 			return true;
 		} catch {
 			return false;

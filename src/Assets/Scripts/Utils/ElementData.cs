@@ -1,4 +1,4 @@
-// TriggerEventComponent's element: the public methods of a target's components, the selected one, its tags, and the call.
+// TriggerEventComponent's element: the methods (public or not) of a target's components, the selected one, its tags, and the call.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -19,15 +19,15 @@ public class ElementData
 
         methodElement = new List<MethodData>();
         var excluded = new HashSet<string>();
-        foreach (MethodInfo m in typeof(MonoBehaviour).GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.Instance))
+        foreach (MethodInfo m in typeof(MonoBehaviour).GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             excluded.Add(m.Name);
-        foreach (MethodInfo m in typeof(TriggerEventComponent).GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.Instance))
+        foreach (MethodInfo m in typeof(TriggerEventComponent).GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             excluded.Add(m.Name);
 
         foreach (Component c in targetObject.GetComponents(typeof(MonoBehaviour)))
         {
             var added = new HashSet<string>();
-            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.Instance))
+            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             {
                 if (excluded.Contains(m.Name) || !added.Add(m.Name))
                     continue;
@@ -98,7 +98,7 @@ public class ElementData
         MethodData methodData = getMethodByName(methodName);
         if (methodData == null || methodData.targetObject == null)
         {
-            Debug.LogError("Method Not Found");
+            Debug.LogError("[ElementData] Method " + methodName + " not found.");
             return;
         }
 
@@ -121,13 +121,13 @@ public class ElementData
                 args.Add(p.enumParameter);
             else
             {
-                Debug.LogError("The Parameter cannot be null!");
+                Debug.LogError("[ElementData] The parameter " + p.parameterName + " of " + methodName + " cannot be null!");
                 return;
             }
             types.Add(p.parameterType);
         }
 
-        MethodInfo method = methodData.targetObject.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static, null, types.ToArray(), null);
+        MethodInfo method = methodData.targetObject.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static, null, types.ToArray(), null);
         if (method != null)
             method.Invoke(methodData.targetObject, args.ToArray());
     }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Ui;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class GameManager : MonoBehaviour
 {
@@ -68,12 +67,6 @@ public class GameManager : MonoBehaviour
         {
             instance = this;
             gameplayState = GameplayState.GAMEPLAY;
-
-            GameState.STATE sceneState;
-            if (Enum.TryParse(SceneManager.GetActiveScene().name, out sceneState))
-            {
-                GameState.changeState(sceneState);
-            }
 
             if (PersistenceManager.Instance != null)
             {

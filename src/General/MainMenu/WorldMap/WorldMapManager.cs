@@ -30,8 +30,6 @@ public class WorldMapManager : MonoBehaviour
     private GameState.STATE selectedMapPoint;
     private int keys;
     private int starsGoal;
-    private int savedMon;
-    private int savedLevel;
     private UIWorldMapWindow uiWorldMapWindow;
 
     public static WorldMapManager Instance
@@ -103,8 +101,6 @@ public class WorldMapManager : MonoBehaviour
         nextMapPoint = data.NextMapPoint;
         keys = data.Keys;
         starsGoal = data.CurrentStarsGoal;
-        savedMon = data.Mon;
-        savedLevel = data.Level;
 
         foreach (Dictionary<string, string> mapPointData in data.WorldMapPoints)
         {
@@ -219,6 +215,7 @@ public class WorldMapManager : MonoBehaviour
     {
         uiWorldMapWindow = UIManager.Instance.ShowWindow(UIEnumIdentifier.UIWorldMapWindow) as UIWorldMapWindow;
         uiWorldMapWindow.OnOutsideMapPointClick = OnMapPointClick;
+        uiWorldMapWindow.OnStoreButtonClick = () => Iap.BushidoIapManager.Instance.OpenStoreWindow();
         RefreshWorldMap();
         uiWorldMapWindow.SetCurrentMapPointGameState(currentMapPoint);
         uiWorldMapWindow.SetNextMapPointGameState(nextMapPoint);
@@ -233,11 +230,10 @@ public class WorldMapManager : MonoBehaviour
 
     private void RefreshWorldMap()
     {
-        int mon = PlayerComponent.Instance != null ? PlayerComponent.Instance.GetMon() : savedMon;
         int goal = starsGoal > 0 ? starsGoal : mapPoints.Count * STARS_PER_MAP_POINT;
 
         uiWorldMapWindow.SetupMapPoints(mapPoints);
-        uiWorldMapWindow.UpdateHud(mon, CalculateMapPointsStars(), 0, goal, keys);
+        uiWorldMapWindow.UpdateHud(PlayerComponent.Instance.GetMon(), CalculateMapPointsStars(), 0, goal, keys);
     }
 
     private void OnMapPointClick(GameState.STATE state)
@@ -269,7 +265,7 @@ public class WorldMapManager : MonoBehaviour
 
         if (StatisticsManager.Instance != null && StatisticsManager.Instance.HasGameStateStatistics(mapPoint.GameState))
         {
-            int playerLevel = PlayerComponent.Instance != null ? PlayerComponent.Instance.GetLevel() : savedLevel;
+            int playerLevel = PlayerComponent.Instance.GetLevel();
             detailWindow.SetXpAjustment(StatisticsManager.Instance.BasisStatistics[mapPoint.GameState].ChallengeRating, playerLevel,
                 StatisticsManager.Instance.CalculateXpAjustmentPercent(mapPoint.GameState, playerLevel));
         }

@@ -47,7 +47,6 @@ namespace KiPowers
         public string[] LevelDescription { get { return levelDescription; } }
         public MyKiPowerStruct[] KiPowersDependence { get { return kiPowersDependence; } }
         public bool IsSingleDependency { get { return isSingleDependency; } }
-        public CharacterComponent OwnerCharacter { get { return ownerCharacter; } }
         public AbstractCharacterController OwnerController { get { return ownerController; } }
 
         protected virtual void Awake()

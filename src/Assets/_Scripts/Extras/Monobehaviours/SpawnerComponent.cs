@@ -1,4 +1,4 @@
-// Wave spawner: spawns its objects when activated (by call or by the player's distance), counts them done, sleeps by a rule.
+// Wave spawner: spawns its objects when activated (by call or by the player's distance), counts them done, sleeps by a rule and wakes when the player is back in range.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,7 +36,7 @@ public class SpawnerComponent : MonoBehaviour
 
         if (!activated)
         {
-            if (activateByDistance && PlayerController.Instance != null
+            if ((activateByDistance || spawned) && PlayerController.Instance != null
                 && Vector3.Distance(transform.position, PlayerController.Instance.transform.position) <= activationDistance)
             {
                 Activate();

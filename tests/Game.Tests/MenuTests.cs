@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DeltaDNA;
+using Ui;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 3, 4 and 6: the main menu, its options window, and the loading screen it opens.</summary>
+    public class MenuTests
+    {
+        private const string MENU = "UIMainMenuWindow/";
+        private const string OPTIONS = "UIOptionsWindow/";
+
+        [Fact]
+        public void NewGameShowsTheLoadingScreenWhichRequestsTheOpeningCutscene()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Run("wait 5");
+                Assert.False(GameRun.Active(MENU + "goButtonContinue"));
+                game.Run("click " + MENU + "newGameButton", "frames 1");
+
+                Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
+                Assert.Equal(GameState.STATE.Cutscene_1_Opening, GameState.state);
+                Assert.True(File.Exists(game.SavePath));
+                UILoadingWindow loading = GameRun.Find<UILoadingWindow>("UILoadingWindow");
+                Assert.Equal(1f, loading.Panel.alpha);
+                game.Run("wait 1");
+                Assert.Equal(0.5f, loading.Percent);
+                Assert.InRange(GameRun.Find<UISprite>("UILoadingWindow/spriteBarFill").fillAmount, 0.45f, 0.5f);
+                Assert.DoesNotContain("couldn't be loaded", game.Log.ToString());
+                game.Run("wait 1");
+                Assert.Contains("Scene 'Cutscene_1_Opening' couldn't be loaded", game.Log.ToString());
+            }
+        }
+
+        [Fact]
+        public void ASavedGameHidesNewGameAndContinueLoadsAkoCastle()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text);
+                game.Run("wait 5");
+                Assert.False(GameRun.Active(MENU + "newGameButton"));
+                game.Run("click " + MENU + "goButtonContinue");
+
+                Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
+                Assert.Equal(GameState.STATE.Level_A_AkoCastle, GameState.state);
+                Assert.True(File.Exists(game.SavePath));
+                Dictionary<string, object> continued = (Dictionary<string, object>)DDNA.Instance.Events.Last(e => (string)e["eventName"] == "continue")["eventParams"];
+                Assert.Equal("Level_A_AkoCastle", continued["currentLevel"]);
+                Assert.Equal("Level_001", continued["nextLevel"]);
+            }
+        }
+
+        [Fact]
+        public void ArenaDeletesTheSaveAndRequestsTheDojo()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Run("wait 5");
+                Assert.True(File.Exists(game.SavePath));
+                game.Run("click " + MENU + "ButtonArena");
+
+                Assert.False(File.Exists(game.SavePath));
+                Assert.Contains("Scene 'Ako_Dojo' couldn't be loaded", game.Log.ToString());
+            }
+        }
+
+        [Fact]
+        public void OptionsSwitchPanelsOpenLinksAndClose()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Run("wait 5", "click " + MENU + "optionsButton");
+                UIOptionsWindow options = GameRun.Find<UIOptionsWindow>("UIOptionsWindow");
+                UILabel title = GameRun.Find<UILabel>(OPTIONS + "optionsDynamicLabel");
+                Assert.Equal(1f, options.Panel.alpha);
+                Assert.Equal("Connect with Facebook", GameRun.Find<UILabel>(OPTIONS + "facebookConnectionDynamicLabel").text);
+
+                game.Run("click " + OPTIONS + "watchCutscenesButton");
+                Assert.Equal("Cutscenes", title.text);
+                Assert.True(GameRun.Active(OPTIONS + "cutsceneContainer"));
+                Assert.False(GameRun.Active(OPTIONS + "generalOptionsContainer"));
+                game.Run("click " + OPTIONS + "closeCutscenesWindowButton");
+                Assert.Equal("Options", title.text);
+                Assert.True(GameRun.Active(OPTIONS + "generalOptionsContainer"));
+
+                game.Run("click " + OPTIONS + "openCreditsButton", "wait 1");
+                Assert.Equal("Credits", title.text);
+                Assert.True(GameRun.Active(OPTIONS + "creditsContainer"));
+                Assert.InRange(GameRun.Find<Transform>("UICreditsWindow/containerContent").position.y, 0.5f, 1.5f);
+                game.Run("click " + OPTIONS + "closeCreditsWindowButton");
+                Assert.False(GameRun.Active("UICreditsWindow"));
+
+                game.Run("click " + OPTIONS + "facebookIconButton", "click " + OPTIONS + "twitterIconButton",
+                    "click " + OPTIONS + "youtubeIconButton", "click " + OPTIONS + "privacyPolicyButton");
+                string log = game.Log.ToString();
+                foreach (string url in new[] { "https://www.facebook.com/", "https://twitter.com/", "https://www.youtube.com/", "game_privacy.html" })
+                {
+                    Assert.Contains(url, log);
+                }
+
+                game.Run("click " + OPTIONS + "closeOptionsWindowsButton");
+                Assert.Equal(0f, options.Panel.alpha);
+                Assert.False(options.gameObject.activeSelf);
+                Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
+        public void OptionsNewGameAsksFirstThenDeletesTheSavedGame()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text);
+                game.Run("wait 5", "click " + MENU + "optionsButton", "click " + OPTIONS + "newGameButton");
+                Assert.True(GameRun.Active(OPTIONS + "containerDataLossNotification"));
+                game.Run("click cancelNewGameButton");
+                Assert.False(GameRun.Active(OPTIONS + "containerDataLossNotification"));
+                Assert.True(File.Exists(game.SavePath));
+
+                game.Run("click " + OPTIONS + "newGameButton", "click confirmNewGameButton");
+                Assert.False(File.Exists(game.SavePath));
+                Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
+                Assert.Equal(GameState.STATE.Cutscene_1_Opening, GameState.state);
+            }
+        }
+    }
+}

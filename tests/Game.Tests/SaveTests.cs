@@ -1,0 +1,63 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Job 8: StateData.xml in the data folder, written in base64 and read back at each scene's start.</summary>
+    public class SaveTests
+    {
+        private const string MENU = "UIMainMenuWindow/";
+
+        private static string Xml(string name)
+        {
+            return Resources.Load<TextAsset>("xml/" + name).text;
+        }
+
+        [Fact]
+        public void TheFirstMenuWritesTheDefaultSaveInBase64()
+        {
+            using (GameRun game = new GameRun())
+            {
+                Assert.False(File.Exists(game.SavePath));
+                game.Run("wait 5");
+                Assert.Equal(Xml("DefaultStateData"), game.SaveXml());
+                Assert.False(GameRun.Active(MENU + "goButtonContinue"));
+            }
+        }
+
+        [Fact]
+        public void GodNewGameWritesTheGodSaveWhichTheNextStartContinues()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Run("wait 5", "click " + MENU + "ButtonGodNewGame");
+                Assert.Equal(Xml("GodStateData"), game.SaveXml());
+                Assert.False(PersistenceManager.Instance.UseGodStateData);
+                Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
+                Assert.Equal(GameState.STATE.Level_A_AkoCastle, GameState.state);
+
+                game.Restart();
+                game.Run("wait 5");
+                Assert.True(GameRun.Active(MENU + "goButtonContinue"));
+                Assert.False(GameRun.Active(MENU + "newGameButton"));
+            }
+        }
+
+        [Theory]
+        [InlineData("plain XML of an older version")]
+        [InlineData("unreadable")]
+        public void AnOlderOrUnreadableSaveIsReplacedByTheDefault(string save)
+        {
+            using (GameRun game = new GameRun())
+            {
+                string older = Xml("GodStateData").Replace("<persistenceStateDataVersion>1<", "<persistenceStateDataVersion>0<");
+                File.WriteAllText(game.SavePath, save == "unreadable" ? "not a save" : older);
+                game.Run("wait 5");
+                Assert.Equal(Xml("DefaultStateData"), game.SaveXml());
+                Assert.False(GameRun.Active(MENU + "goButtonContinue"));
+            }
+        }
+    }
+}
