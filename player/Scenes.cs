@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 namespace Player
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string FIRST_SCENE = "SplashScreen";
 
@@ -15,7 +15,16 @@ namespace Player
             SceneManager.Register(FIRST_SCENE, SplashScreen);
             SceneManager.Register(GameState.STATE.Menu.ToString(), Menu);
             SceneManager.Register("LoadingScreen", LoadingScreen);
+            RegisterCutscenes();
+            RegisterLevels();
         }
+
+        // The parts of the scenes written beside this file, one file a part.
+        static partial void RegisterCutscenes();
+        static partial void RegisterLevels();
+        static partial void MapPoints(SceneBuilder scene, Transform worldMapManager);
+        static partial void WorldMapWindows(SceneBuilder scene, UIManager ui);
+        static partial void ItemPrefabs(SceneBuilder scene, ItemsManager items);
 
         /// <summary>The splash logo, the expansion-file downloader with its connection check, and the managers the start needs.</summary>
         private static void SplashScreen()
@@ -79,6 +88,7 @@ namespace Player
                 ((UIButton)SceneBuilder.Get(options, button)).transform.SetParent(dataLossNotification, false);
             }
 
+            MenuCutscenes(scene, ui, menu, options);
             scene.Object("MenuSceneManager", null, typeof(MenuSceneManager));
             scene.Activate();
         }
@@ -96,7 +106,7 @@ namespace Player
 
         /// <summary>The managers every scene holds: the save with its default and god data, version, world map,
         /// analytics and its DeltaDNA bridge, sign-in; GameManager, where the scene loads the save at its start.</summary>
-        private static void Managers(SceneBuilder scene, bool loadsSave)
+        internal static void Managers(SceneBuilder scene, bool loadsSave)
         {
             PersistenceManager persistence = scene.Object("PersistenceManager", null, typeof(PersistenceManager)).GetComponent<PersistenceManager>();
             SceneBuilder.Set(persistence, "defaultStateDataXml", Resources.Load<TextAsset>("xml/DefaultStateData"));
@@ -106,7 +116,7 @@ namespace Player
                 scene.Object("GameManager", null, typeof(GameManager));
             }
             scene.Object("VersionController", null, typeof(VersionController));
-            scene.Object("WorldMapManager", null, typeof(WorldMapManager));
+            MapPoints(scene, scene.Object("WorldMapManager", null, typeof(WorldMapManager)).transform);
             scene.Object("DeltaDnaBridge", null, typeof(DeltaDnaBridge));
             scene.Object("AnalyticsManager", null, typeof(AnalyticsManager));
             scene.Object("FacebookIntegrationManager", null, typeof(FacebookIntegrationManager));

@@ -308,9 +308,18 @@ public class EasyTouch : MonoBehaviour
 
     private static void Raise(GestureHandler handler, Gesture gesture)
     {
-        if (handler != null)
+        if (handler == null)
         {
-            handler(gesture);
+            return;
+        }
+        foreach (GestureHandler h in handler.GetInvocationList())
+        {
+            // A subscriber destroyed by EngineLoop.Reset (a new launch) never ran its OnDestroy to unsubscribe.
+            UnityEngine.Object target = h.Target as UnityEngine.Object;
+            if (ReferenceEquals(target, null) || target != null)
+            {
+                h(gesture);
+            }
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Game.Tests
         private const string OPTIONS = "UIOptionsWindow/";
 
         [Fact]
-        public void NewGameShowsTheLoadingScreenWhichRequestsTheOpeningCutscene()
+        public void NewGameShowsTheLoadingScreenWhichLoadsTheOpeningCutscene()
         {
             using (GameRun game = new GameRun())
             {
@@ -32,9 +32,9 @@ namespace Game.Tests
                 game.Run("wait 1");
                 Assert.Equal(0.5f, loading.Percent);
                 Assert.InRange(GameRun.Find<UISprite>("UILoadingWindow/spriteBarFill").fillAmount, 0.45f, 0.5f);
-                Assert.DoesNotContain("couldn't be loaded", game.Log.ToString());
+                Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
                 game.Run("wait 1");
-                Assert.Contains("Scene 'Cutscene_1_Opening' couldn't be loaded", game.Log.ToString());
+                Assert.Equal("Cutscene_1_Opening", SceneManager.GetActiveScene().name);
             }
         }
 
@@ -58,7 +58,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ArenaDeletesTheSaveAndRequestsTheDojo()
+        public void ArenaDeletesTheSaveAndLoadsTheDojo()
         {
             using (GameRun game = new GameRun())
             {
@@ -67,7 +67,7 @@ namespace Game.Tests
                 game.Run("click " + MENU + "ButtonArena");
 
                 Assert.False(File.Exists(game.SavePath));
-                Assert.Contains("Scene 'Ako_Dojo' couldn't be loaded", game.Log.ToString());
+                Assert.Equal("Ako_Dojo", SceneManager.GetActiveScene().name);
             }
         }
 

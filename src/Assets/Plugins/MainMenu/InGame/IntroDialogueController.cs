@@ -19,7 +19,7 @@ public class IntroDialogueController : MonoBehaviour {
 	[SerializeField] private TweenAlpha fade;
 	
 	private IEnumerator Start () {
-		EasyTouch.On_SimpleTap -= OnSimpleTap;
+		EasyTouch.On_SimpleTap += OnSimpleTap;
 		startInteract ();
 		yield return new WaitForSeconds (TalkFrameComponent.getInstance().tweenFrame.delay + TalkFrameComponent.getInstance().tweenFrame.duration);
 		canInteract = true;

@@ -1,0 +1,115 @@
+using Ui;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Job 10: the world map over Level_A_AkoCastle: its points by the save, level detail, fast travel, keys.</summary>
+    public class WorldMapTests
+    {
+        private const string MAP = "UIWorldMapWindow/Map/";
+
+        private static string Label(string name)
+        {
+            return GameRun.Find<UILabel>(name).text;
+        }
+
+        /// <summary>The default save with one key and the first and third stars of Level_001.</summary>
+        private static string SaveWithAKeyAndStars()
+        {
+            string save = Resources.Load<TextAsset>("xml/DefaultStateData").text.Replace("<Keys>0</Keys>", "<Keys>1</Keys>");
+            int level = save.IndexOf("<gameState>Level_001</gameState>");
+            int end = save.IndexOf("</MapPoint>", level);
+            string point = save.Substring(level, end - level).Replace("<fristStarReached>False", "<fristStarReached>True")
+                .Replace("<thirdStarReached>False", "<thirdStarReached>True");
+            return save.Substring(0, level) + point + save.Substring(end);
+        }
+
+        [Fact]
+        public void GodNewGameOpensTheMapWithEveryPointOpenAndFastTravelLoadsTheLevel()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4");
+                Assert.Equal("Level_A_AkoCastle", SceneManager.GetActiveScene().name);
+                Assert.Equal(1f, GameRun.Find<UIWorldMapWindow>("UIWorldMapWindow").Panel.alpha);
+                UIWorldMapPoint[] points = Object.FindObjectsOfType<UIWorldMapPoint>();
+                Assert.Equal(10, points.Length);
+                Assert.All(points, point => Assert.True(GameRun.Active(MAP + point.name + "/goSpriteOpen")));
+                Assert.True(GameRun.Active(MAP + "Level_A_AkoCastle/goSpriteCurrentArrows"));
+                Assert.True(GameRun.Active(MAP + "Level_001/goSpriteGlowNext"));
+                Assert.Equal("99", Label("UIWorldMapWindow/keysLabel"));
+
+                game.Run("click " + MAP + "Level_002");
+                Assert.Equal("Level_002", Label("UIWorldMapLevelDetailWindow/labelTitle"));
+                game.Run("click UIWorldMapLevelDetailWindow/buttonFastTravel");
+                Assert.Equal(GameState.STATE.Level_002, GameState.state);
+                Assert.Contains("<currentMapPoint>Level_002</currentMapPoint>", game.SaveXml());
+                game.Run("wait 4");
+                Assert.Equal("Level_002", SceneManager.GetActiveScene().name);
+                Assert.Equal(GameState.STATE.Level_002, WorldMapManager.Instance.GetCurrent());
+            }
+        }
+
+        [Fact]
+        public void ASavedMapShowsClosedLockedPointsAndStarsAndAKeyUnlocksANightmareOnce()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame");
+                // The god save is written; the map's level reads this one at its start.
+                game.WriteSave(SaveWithAKeyAndStars());
+                game.Run("wait 4");
+                Assert.True(GameRun.Active(MAP + "Level_001/spriteFristStarReached"));
+                Assert.False(GameRun.Active(MAP + "Level_001/spriteSecondStarReached"));
+                Assert.True(GameRun.Active(MAP + "Level_001/spriteThirdStarReached"));
+                Assert.Equal("2/30", Label("UIWorldMapWindow/starsLabel"));
+                Assert.True(GameRun.Active(MAP + "Level_002/goSpriteClosed"));
+                Assert.True(GameRun.Active(MAP + "Level_X1_Nightmare/goSpriteLockedSymbol"));
+
+                game.Run("click " + MAP + "Level_002");
+                Assert.True(GameRun.Active("UIWorldMapLevelBlockedWindow"));
+                Assert.False(GameRun.Active("UIWorldMapLevelDetailWindow"));
+                game.Run("click UIWorldMapLevelBlockedWindow/ButtonClose", "click " + MAP + "Level_X1_Nightmare",
+                    "click UIWorldMapUnlockLevel/ButtonUnlock");
+                Assert.True(GameRun.Active(MAP + "Level_X1_Nightmare/goSpriteOpen"));
+                Assert.Equal("0", Label("UIWorldMapWindow/keysLabel"));
+                Assert.Contains("<Keys>0</Keys>", game.SaveXml());
+
+                game.Run("click " + MAP + "Level_X2_Nightmare", "click UIWorldMapUnlockLevel/ButtonUnlock");
+                Assert.True(GameRun.Active("UIWorldMapEnoughKeyWindow"));
+                Assert.True(GameRun.Active(MAP + "Level_X2_Nightmare/goSpriteLockedSymbol"));
+                game.Run("click UIWorldMapEnoughKeyWindow/ButtonCancel", "click " + MAP + "Level_X1_Nightmare");
+                Assert.False(GameRun.Active("UIWorldMapEnoughKeyWindow"));
+                Assert.Equal("Level_X1_Nightmare", Label("UIWorldMapLevelDetailWindow/labelTitle"));
+            }
+        }
+
+        [Fact]
+        public void TheHudButtonOpensTheMapWhoseCurrentPointTellsItsDialogueOnce()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.WriteSave(Resources.Load<TextAsset>("xml/DefaultStateData").text.Replace("<isDefaultStateData>True", "<isDefaultStateData>False"));
+                game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 4");
+                Assert.False(GameRun.Active("UIWorldMapWindow"));
+                // The map point's dialogue lines, an inspector value the data doesn't give.
+                WorldMapManager.Instance.MapPoints[GameState.STATE.Level_A_AkoCastle].Dialogue = new[]
+                {
+                    new WorldMapManager.DialogLineStruct { ownerName = "Sensei", ownerSpriteName = "Sensei", text = "Choose your path." },
+                    new WorldMapManager.DialogLineStruct { ownerName = "Hero", ownerSpriteName = "Hero", text = "Hai.", side = 1 }
+                };
+                game.Run("click UIHudWindow/worldMapButton", "frames 1");
+                Assert.True(GameRun.Active("UIWorldMapWindow"));
+                Assert.True(GameRun.Active(MAP + "Level_002/goSpriteClosed"));
+                Assert.Equal("Choose your path.", Label("UIWorldMapWindow/Dialogue/textLabel"));
+                game.Run("click UIWorldMapWindow/Dialogue");
+                Assert.Equal("Hero", Label("UIWorldMapWindow/Dialogue/nameLabel"));
+                game.Run("click UIWorldMapWindow/Dialogue");
+                Assert.False(GameRun.Active("UIWorldMapWindow/Dialogue"));
+                Assert.Empty(WorldMapManager.Instance.MapPoints[GameState.STATE.Level_A_AkoCastle].Dialogue);
+            }
+        }
+    }
+}
