@@ -23,6 +23,16 @@ namespace Player
 
         static partial void PlayerSheetWindows(SceneBuilder scene, UIManager ui);
 
+        // The parts a level holds for the other jobs, written beside this file, one file a part (Scenes.<Part>.cs).
+        static partial void LevelCombat(SceneBuilder scene, UIManager ui, GameObject player);
+        static partial void LevelPowers(SceneBuilder scene, UIManager ui, GameObject player);
+        static partial void LevelProgress(SceneBuilder scene, UIManager ui, GameObject player);
+        static partial void LevelEvents(SceneBuilder scene, UIManager ui, GameObject player);
+        static partial void LevelInteractions(SceneBuilder scene, UIManager ui, GameObject player);
+        static partial void LevelShop(SceneBuilder scene, UIManager ui, GameObject player);
+        static partial void LevelWorld(SceneBuilder scene, UIManager ui, GameObject player);
+        static partial void LevelGuidance(SceneBuilder scene, UIManager ui, GameObject player);
+
         static partial void RegisterLevels()
         {
             foreach (GameState.STATE state in Enum.GetValues(typeof(GameState.STATE)))
@@ -65,7 +75,7 @@ namespace Player
             groundBox.center = new Vector3(0f, -0.5f, 0f);
             groundBox.size = new Vector3(200f, 1f, 200f);
 
-            PlayerCharacter(scene);
+            GameObject player = PlayerCharacter(scene);
             GameObject spawner = scene.Object("PlayerSpawner", null, typeof(PlayerSpawnerComponent));
             Transform spawn = scene.Object("SpawnPosition", spawner.transform).transform;
             spawn.position = SPAWN_POSITION;
@@ -73,6 +83,14 @@ namespace Player
 
             scene.Object("EasyTouch", null, typeof(EasyTouch));
             LevelManagers(scene);
+            LevelCombat(scene, ui, player);
+            LevelPowers(scene, ui, player);
+            LevelProgress(scene, ui, player);
+            LevelEvents(scene, ui, player);
+            LevelInteractions(scene, ui, player);
+            LevelShop(scene, ui, player);
+            LevelWorld(scene, ui, player);
+            LevelGuidance(scene, ui, player);
             scene.Activate();
         }
 
