@@ -106,6 +106,20 @@ namespace Player
             return manager;
         }
 
+        /// <summary>The first component of type T on the scene's objects built so far, active or not.</summary>
+        public T Find<T>() where T : Component
+        {
+            foreach (GameObject root in roots)
+            {
+                T found = root.GetComponentInChildren<T>(true);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
         /// <summary>Activates the scene's roots, as the scene's load does once every object holds its values.</summary>
         public void Activate()
         {
