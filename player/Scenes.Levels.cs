@@ -204,23 +204,23 @@ namespace Player
                 Array.ConvertAll(types, type => new object[] { "particleType", type, "particlePrebab", Prefab(type.ToString(), null, typeof(ParticleSystem)) })));
         }
 
-        /// <summary>The player character as its prefab: tag and layer Player, collider, kinematic body, agent, animator and components.</summary>
-        private static GameObject PlayerCharacter(SceneBuilder scene)
+        /// <summary>A character's body as its prefab: tag and layer, collider, kinematic body, sounds, agent, animator, backpack and equipment slots.</summary>
+        private static GameObject CharacterBody(SceneBuilder scene, string name, string tag, RuntimeAnimatorController animator)
         {
-            GameObject player = scene.Object("Player", null);
-            player.tag = "Player";
-            player.layer = LayerMask.NameToLayer("Player");
-            CapsuleCollider capsule = player.AddComponent<CapsuleCollider>();
+            GameObject character = scene.Object(name, null);
+            character.tag = tag;
+            character.layer = LayerMask.NameToLayer(tag);
+            CapsuleCollider capsule = character.AddComponent<CapsuleCollider>();
             capsule.radius = 0.4f;
             capsule.height = 1.8f;
             capsule.center = new Vector3(0f, 0.9f, 0f);
-            player.AddComponent<Rigidbody>().isKinematic = true;
-            player.AddComponent<AudioSource>();
-            player.AddComponent<CharacterAudioController>();
-            player.AddComponent<NavMeshAgent>();
-            player.AddComponent<Animator>().runtimeAnimatorController = PlayerAnimator();
-            player.AddComponent<Backpack>();
-            EquipmentManager equipment = player.AddComponent<EquipmentManager>();
+            character.AddComponent<Rigidbody>().isKinematic = true;
+            character.AddComponent<AudioSource>();
+            character.AddComponent<CharacterAudioController>();
+            character.AddComponent<NavMeshAgent>();
+            character.AddComponent<Animator>().runtimeAnimatorController = animator;
+            character.AddComponent<Backpack>();
+            EquipmentManager equipment = character.AddComponent<EquipmentManager>();
             EquipmentManager.SlotConfigStruct[] slots = new EquipmentManager.SlotConfigStruct[EQUIPMENT_SLOTS.Length];
             for (int i = 0; i < slots.Length; i++)
             {
@@ -229,6 +229,13 @@ namespace Player
                 slots[i] = (EquipmentManager.SlotConfigStruct)slot;
             }
             SceneBuilder.Set(equipment, "slotsConfig", slots);
+            return character;
+        }
+
+        /// <summary>The player character as its prefab: tag and layer Player, collider, kinematic body, agent, animator and components.</summary>
+        private static GameObject PlayerCharacter(SceneBuilder scene)
+        {
+            GameObject player = CharacterBody(scene, "Player", "Player", PlayerAnimator());
             PlayerComponent component = player.AddComponent<PlayerComponent>();
             player.AddComponent<InventoryInitializer>();
             player.AddComponent<Trader>();

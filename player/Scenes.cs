@@ -89,6 +89,7 @@ namespace Player
             }
 
             MenuCutscenes(scene, ui, menu, options);
+            Engagement(scene, ui);
             scene.Object("MenuSceneManager", null, typeof(MenuSceneManager));
             scene.Activate();
         }

@@ -1,5 +1,7 @@
 // The ids of the characters' item presets (vendors' backpacks by level).
 public enum CharacterPresetIdEnum
 {
-    None
+    None,
+    Smith_Level_0,
+    Smith_Level_1
 }

@@ -493,6 +493,7 @@ public class HudManager : MonoBehaviour {
 	}
 
 	public void UpdateKiPowers () {
+		uiHudWindow.UpdateKiPowerSprite (PlayerSheetManager.Instance.EquipedKiPowerIds);
 		RefreshCombatHud ();
 	}
 		

@@ -54,6 +54,12 @@ public partial class TouchMoveListener
 
     void OnTouch(Gesture gesture)
     {
+        if (touchMovementState == TouchMovementState.AimingBow)
+        {
+            AimBow(gesture);
+            return;
+        }
+
         if (gesture.touchCount != 1 || swipeAttackOnCurrentTouch || restrictDrivePlayer
             || !InputManager.Instance.TouchForMovementOn || !CanPlayerReponseToInput())
         {
@@ -97,6 +103,25 @@ public partial class TouchMoveListener
         if (onDrivingPlayer != null)
         {
             onDrivingPlayer(drivingPosition);
+        }
+    }
+
+    // While the bow is drawn the finger pulls the string: the player aims away from it, harder the farther it goes.
+    void AimBow(Gesture gesture)
+    {
+        if (gesture.touchCount != 1 || !CanPlayerReponseToInput())
+        {
+            return;
+        }
+
+        playerPlane.SetNormalAndPosition(Vector3.up, playerController.transform.position);
+        Ray ray = CameraController.Instance.GameCamera.ScreenPointToRay(gesture.position);
+        float enter;
+        if (playerPlane.Raycast(ray, out enter))
+        {
+            Vector3 pull = playerController.transform.position - ray.GetPoint(enter);
+            pull.y = 0f;
+            playerController.AimLongRangeWeapon(pull, true);
         }
     }
 }

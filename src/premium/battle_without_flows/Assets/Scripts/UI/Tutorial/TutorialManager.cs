@@ -7,7 +7,9 @@ public class TutorialManager : MonoBehaviour
 {
     public enum TutorialID
     {
-        None
+        None,
+        Movement,
+        Combat
     }
 
     public enum GesturesEnum

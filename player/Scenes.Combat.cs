@@ -1,0 +1,146 @@
+// The combat part of the levels: enemies as their prefab holds them, the player's flank spots, and the level's foes.
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using BehaviorDesigner.Runtime.Tasks.Basic.UnityGameObject;
+using Ui;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        /// <summary>An enemy as its prefab: tag and layer Enemy, collider, agent, animator, katana, components and AI graph.</summary>
+        internal static GameObject Enemy(SceneBuilder scene, string name, Vector3 position)
+        {
+            GameObject enemy = CharacterBody(scene, name, "Enemy", EnemyAnimator());
+            enemy.transform.position = position;
+            EnemyComponent component = enemy.AddComponent<EnemyComponent>();
+            SceneBuilder.Set(component, "level", 1);
+            SceneBuilder.Set(component, "xpGivenWhenKilled", 50);
+            SceneBuilder.Set(component, "minMonDropAmount", 5);
+            SceneBuilder.Set(component, "maxMonDropAmount", 10);
+            SceneBuilder.Set(component, "addPlayerAsHostile", true);
+            SceneBuilder.Set(component, "useUiParryIcon", true);
+            ((Transform)SceneBuilder.Get(component, "headPivot")).localPosition = new Vector3(0f, 1.7f, 0f);
+            ((Transform)SceneBuilder.Get(component, "chestFrontPivot")).localPosition = new Vector3(0f, 1.3f, 0.3f);
+            ((GameObject)SceneBuilder.Get(component, "onTargetIndicator")).SetActive(false);
+            InventoryInitializer inventory = enemy.AddComponent<InventoryInitializer>();
+            ((System.Collections.Generic.List<string>)SceneBuilder.Get(inventory, "equipmentItems")).Add("W_Katana");
+            enemy.AddComponent<SmartObjects.SmartObjectsInteractor>();
+            SceneBuilder.Set(enemy.AddComponent<TapReceiver>(), "characterComponent", component);
+
+            CharacterBaseController controller = enemy.AddComponent<CharacterBaseController>();
+            SceneBuilder.Set(controller, "normalMoveSpeed", 3f);
+            SceneBuilder.Set(controller, "combatMoveSpeed", 2f);
+            BehaviorTree tree = enemy.AddComponent<BehaviorTree>();
+            PlayerComponent player = scene.Find<PlayerComponent>();
+            SendMessage identify = new SendMessage { message = "OnPlayerIdentification", value = player == null ? null : player.gameObject };
+            tree.Branches.Add(new Task[] { new IsDead(), new StopAI() });
+            tree.Branches.Add(new Task[] { new IsGameplayOnCinematic(), new IdleTask() });
+            tree.Branches.Add(new Task[] { new IsDuelModeActive(), new IdleTask() });
+            tree.Branches.Add(new Task[] { new IsTargetBeingSeen(), identify, new HasMeleeWeapon(), new FlankTarget(), new CanAttack(), new Attack() });
+            tree.Branches.Add(new Task[] { new IsTargetBeingSeen(), new StopMove() });
+            tree.Branches.Add(new Task[] { new IsAwareOfEnemy(), new LostTarget() });
+            tree.Branches.Add(new Task[] { new Patrol() });
+            return enemy;
+        }
+
+        /// <summary>An enemy's animator controller: the player's states, its attack also timing the parry windows and the hit.</summary>
+        private static AnimatorControllerData EnemyAnimator()
+        {
+            AnimatorControllerData data = PlayerAnimator();
+            AttackTimings(data);
+            return data;
+        }
+
+        // The attack states' events: perfect parry window opens, then the parry chance ends with the blow's hit check.
+        private static void AttackTimings(AnimatorControllerData data)
+        {
+            foreach (AnimatorStateData state in data.layers[0].states)
+            {
+                if ((state.name == "Attack" || state.name == "AttackQuickDraw") && !state.events.Exists(e => Equals(e.parameter, "ParryEnd")))
+                {
+                    state.AddEvent(0.35f, "onAnimationEvent", "PerfectParryStart").AddEvent(0.55f, "onAnimationEvent", "ParryEnd");
+                }
+            }
+        }
+
+        /// <summary>Combat in a level: the player's flank spots and attack timings, and the foes the level holds.</summary>
+        static partial void LevelCombat(SceneBuilder scene, UIManager ui, GameObject player)
+        {
+            AttackTimings((AnimatorControllerData)player.GetComponent<Animator>().runtimeAnimatorController);
+            FlankSpots(scene, player);
+            TouchReceiver(scene, player);
+            CombatHud(scene);
+            string level = SceneManager.GetActiveScene().name;
+            if (level == GameState.STATE.Level_001.ToString())
+            {
+                Foe(Enemy(scene, "Enemy_1", SPAWN_POSITION + new Vector3(0f, 0f, 12f)));
+                Foe(Enemy(scene, "Enemy_2", SPAWN_POSITION + new Vector3(5f, 0f, 14f)));
+            }
+        }
+
+        // A foe of the level stands facing the player's spawn.
+        private static void Foe(GameObject enemy)
+        {
+            Vector3 look = SPAWN_POSITION - enemy.transform.position;
+            enemy.transform.rotation = Quaternion.LookRotation(new Vector3(look.x, 0f, look.z));
+        }
+
+        /// <summary>Combat's signs: the attack warning above a foe, and the HUD's strike counter digits and texts, the defeat's countdown.</summary>
+        private static void CombatHud(SceneBuilder scene)
+        {
+            ParticlesController particles = scene.Find<ParticlesController>();
+            foreach (object data in (System.Collections.IEnumerable)SceneBuilder.Get(particles, "particleDataList"))
+            {
+                if ((ParticlesController.ParticleType)SceneBuilder.Get(data, "particleType") == ParticlesController.ParticleType.ATTACK_WARNING)
+                {
+                    GameObject warning = (GameObject)SceneBuilder.Get(data, "particlePrebab");
+                    if (warning.GetComponent<SwitchParrySignalVisual>() == null)
+                    {
+                        warning.AddComponent<SwitchParrySignalVisual>();
+                    }
+                }
+            }
+            UIHudWindow hud = scene.Find<UIHudWindow>();
+            SceneBuilder.Set(hud, "numberSpriteName", new[] { "number_0", "number_1", "number_2", "number_3", "number_4", "number_5", "number_6", "number_7", "number_8", "number_9" });
+            SceneBuilder.Set(hud, "strikeCounterTextNumbers", new[] { 3, 5, 10 });
+            SceneBuilder.Set(hud, "strikeCounterTexts", new[] { "Good!", "Great!", "Masterful!" });
+            SceneBuilder.Set(scene.Find<UIDefeatedWindow>(), "counterTarget", 10);
+        }
+
+        /// <summary>The player's touch receiver (a hold on the player blocks): a trigger on the clickable layer, tagged Player.</summary>
+        private static void TouchReceiver(SceneBuilder scene, GameObject player)
+        {
+            int clickable = LayerMask.NameToLayer("ClickableInvisible");
+            if (System.Array.Find(player.GetComponentsInChildren<Collider>(true), c => c.gameObject.layer == clickable) == null)
+            {
+                GameObject touch = scene.Object("TouchReceiver", player.transform, typeof(CapsuleCollider));
+                touch.tag = "Player";
+                touch.layer = clickable;
+                CapsuleCollider capsule = touch.GetComponent<CapsuleCollider>();
+                capsule.isTrigger = true;
+                capsule.radius = 0.6f;
+                capsule.height = 2f;
+                capsule.center = new Vector3(0f, 1f, 0f);
+            }
+        }
+
+        /// <summary>The player's flank spots manager: spots in a ring around the player that the enemies take to surround him.</summary>
+        private static void FlankSpots(SceneBuilder scene, GameObject player)
+        {
+            GameObject manager = scene.Object("FlankSpotsManager", player.transform, typeof(FlankSpotsManager));
+            System.Collections.Generic.List<FlankSpot> spots = new System.Collections.Generic.List<FlankSpot>();
+            for (int i = 0; i < 8; i++)
+            {
+                GameObject spot = scene.Object("FlankSpot" + i, manager.transform, typeof(FlankSpot));
+                spot.transform.localPosition = Quaternion.Euler(0f, i * 45f, 0f) * Vector3.forward * 2f;
+                spots.Add(spot.GetComponent<FlankSpot>());
+            }
+            SceneBuilder.Set(manager.GetComponent<FlankSpotsManager>(), "flankSpotsList", spots);
+            SceneBuilder.Set(player.GetComponent<PlayerComponent>(), "flankSpotsManager", manager.GetComponent<FlankSpotsManager>());
+        }
+    }
+}

@@ -1,0 +1,195 @@
+// The interactions part of the levels: smart objects (NPC, chests, storage, a bundle to pick up) in the hub, and the pickups.
+using System;
+using SmartObjects;
+using Ui;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        public const string LOCK_KEY = "Lockpick";
+
+        /// <summary>Every level: Ki orb prefabs and what pickups need of the shared prefabs; the hub adds its smart objects and pickups.</summary>
+        static partial void LevelInteractions(SceneBuilder scene, UIManager ui, GameObject player)
+        {
+            KiOrbsController orbs = scene.Object("KiOrbsController", null, typeof(KiOrbsController)).GetComponent<KiOrbsController>();
+            orbs.kiOrbs20 = Pickup(Prefab(null, orbs.kiOrbs20), typeof(KiOrbComponent), 20);
+            orbs.kiOrbs10 = Pickup(Prefab(null, orbs.kiOrbs10), typeof(KiOrbComponent), 10);
+            orbs.kiOrbs5 = Pickup(Prefab(null, orbs.kiOrbs5), typeof(KiOrbComponent), 5);
+            InteractionPrefabs(scene);
+            if (SceneManager.GetActiveScene().name != GameState.STATE.Level_A_AkoCastle.ToString())
+            {
+                return;
+            }
+
+            GameObject npc = Npc(scene, "Npc_Monk", new Vector3(0f, 0f, -7f));
+            SceneBuilder.Set(npc.AddComponent<ChattyNpc>(), "lines", Records(npc.GetComponent<ChattyNpc>(), "lines", new[]
+            {
+                new object[] { "ownerEnum", ChattyNpc.ChattyNpcLineStruct.OwnerEnum.SMART_OBJECT, "text", "Welcome home to Ako, samurai.", "time", 2f },
+                new object[] { "ownerEnum", ChattyNpc.ChattyNpcLineStruct.OwnerEnum.INTERACTOR, "text", "It is good to be back.", "time", 2f }
+            }));
+            SceneBuilder.Set(npc.GetComponent<ChattyNpc>(), "secondLines", Records(npc.GetComponent<ChattyNpc>(), "secondLines", new[]
+            {
+                new object[] { "ownerEnum", ChattyNpc.ChattyNpcLineStruct.OwnerEnum.SMART_OBJECT, "text", "The lord awaits you in the keep.", "time", 2f }
+            }));
+
+            Chest(scene, "Chest", new Vector3(4f, 0f, -10f), false, "C_Rice_Bushel", "A_Tatami");
+            GameObject locked = Chest(scene, "LockedChest", new Vector3(-3f, 0f, -10f), true, "C_Mon_Pouch");
+            SceneBuilder.Set(locked.AddComponent<KeyToActivateLogic>(), "keyExpected", LOCK_KEY);
+
+            GameObject storage = SmartObjectAt(scene, "StorageChest", new Vector3(7f, 0f, -5f), "Icon_Storage", typeof(Animation), typeof(PlayerStorage));
+            SceneBuilder.Set(storage.GetComponent<PlayerStorage>(), "interactionType", AbstractCharacterController.InteractionType.OpenChest);
+            StorageWindow(scene, ui);
+
+            GameObject bundle = SmartObjectAt(scene, "RiceBundle", new Vector3(-1f, 0f, -2f), "Icon_PickUp", typeof(BlankInteraction), typeof(GiveItem), typeof(DestroyOnInteractionEnd));
+            SceneBuilder.Set(bundle.GetComponent<BlankInteraction>(), "timer", 0.5f);
+            SceneBuilder.Set(bundle.GetComponent<BlankInteraction>(), "interactionType", AbstractCharacterController.InteractionType.PullAndPushObjects);
+            SceneBuilder.Set(bundle.GetComponent<GiveItem>(), "items", new[] { "C_Rice_Bushel" });
+            SceneBuilder.Set(bundle.GetComponent<GiveItem>(), "giveTrigger", Enum.Parse(SceneBuilder.Get(bundle.GetComponent<GiveItem>(), "giveTrigger").GetType(), "SmartObjectEndInteraction"));
+
+            for (int i = 0; i < 3; i++)
+            {
+                Pickup(scene.Object("Mon" + i, null), typeof(MonComponent), 25).transform.position = new Vector3(7f + 0.4f * (i % 2), 0.5f, 2f + 0.4f * (i / 2));
+            }
+            Pickup(scene.Object("KiOrb", null), typeof(KiOrbComponent), 20).transform.position = new Vector3(-3.7f, 0.5f, 2.7f);
+        }
+
+        /// <summary>What the hub's pickups and chests need of the shared prefabs: the dropped item's body, dialogue bubble, icon atlas.</summary>
+        private static void InteractionPrefabs(SceneBuilder scene)
+        {
+            GameObject dumb = (GameObject)SceneBuilder.Get(scene.Find<ItemsManager>(), "dumbCollectableItemPrefab");
+            if (dumb.GetComponent<ThrowGameObjectComponent>() == null)
+            {
+                dumb.tag = "DumbCollectableItem";
+                dumb.AddComponent<SphereCollider>().radius = 0.4f;
+                dumb.AddComponent<Rigidbody>().isKinematic = true;
+                SceneBuilder.Set(dumb.AddComponent<ThrowGameObjectComponent>(), "layerMask", (LayerMask)LayerMask.GetMask("Ground"));
+            }
+            UIHudWindow hud = scene.Find<UIHudWindow>();
+            UIHudSimpleDialogueComponent bubble = ((GameObject)SceneBuilder.Get(hud, "simpleDialoguePrefab")).GetComponent<UIHudSimpleDialogueComponent>();
+            GameObject text = (GameObject)SceneBuilder.Get(bubble, "simpleDialogueText");
+            if (text.GetComponent<UILabel>() == null)
+            {
+                text.AddComponent<UILabel>();
+                ((UIWidget)SceneBuilder.Get(bubble, "simpleDialogueBackground")).gameObject.AddComponent<BoxCollider>();
+            }
+            UISmartObjectIcon icon = ((GameObject)SceneBuilder.Get(hud, "smartObjectIconPrefab")).GetComponent<UISmartObjectIcon>();
+            UIAtlas atlas = scene.Object("SmartObjectIconsAtlas", icon.transform, typeof(UIAtlas)).GetComponent<UIAtlas>();
+            foreach (string sprite in new[] { "Icon_Talk", "Icon_Chest", "Icon_Chest_Locked", "Icon_Storage", "Icon_PickUp" })
+            {
+                UISpriteData data = new UISpriteData();
+                data.name = sprite;
+                atlas.spriteList.Add(data);
+            }
+            SceneBuilder.Set(icon, "iconPossibleAtlas", new[] { atlas });
+            SceneBuilder.Set(icon, "normalColor", Color.white);
+            SceneBuilder.Set(icon, "activeColor", Color.yellow);
+        }
+
+        /// <summary>A coin or Ki orb: a trigger sphere with its component worth count.</summary>
+        private static GameObject Pickup(GameObject pickup, Type component, int count)
+        {
+            pickup.AddComponent<SphereCollider>().isTrigger = true;
+            pickup.GetComponent<SphereCollider>().radius = 0.3f;
+            SceneBuilder.Set(pickup.AddComponent(component), "count", count);
+            return pickup;
+        }
+
+        /// <summary>A smart object: its approach point in front, the icon above it, and the tap collider on the SmartObject layer.</summary>
+        private static GameObject SmartObjectAt(SceneBuilder scene, string name, Vector3 position, string icon, params Type[] components)
+        {
+            GameObject gameObject = scene.Object(name, null, typeof(SmartObject));
+            gameObject.transform.position = position;
+            SmartObject smartObject = gameObject.GetComponent<SmartObject>();
+            Transform approach = (Transform)SceneBuilder.Get(smartObject, "approachingTransform");
+            approach.localPosition = new Vector3(0f, 0f, 1.5f);
+            approach.rotation = Quaternion.LookRotation(Vector3.back);
+            ((Transform)SceneBuilder.Get(smartObject, "iconPivot")).localPosition = new Vector3(0f, 2f, 0f);
+            SceneBuilder.Set(smartObject, "sqrDistanceThreshold", 1f);
+            SceneBuilder.Set(smartObject, "directionAngleThreshold", 360f);
+            SceneBuilder.Set(smartObject, "useInteractionIcon", true);
+            SceneBuilder.Set(smartObject, "spriteName", icon);
+            GameObject tap = scene.Object("TapReceiver", gameObject.transform, typeof(BoxCollider), typeof(TapReceiver));
+            tap.tag = "SmartObject";
+            tap.layer = LayerMask.NameToLayer("SmartObject");
+            tap.GetComponent<BoxCollider>().center = new Vector3(0f, 0.8f, 0f);
+            tap.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1.6f, 1.2f);
+            SceneBuilder.Set(tap.GetComponent<TapReceiver>(), "smartObject", smartObject);
+            SceneBuilder.Set(smartObject, "tapReceiver", tap.GetComponent<TapReceiver>());
+            foreach (Type component in components)
+            {
+                gameObject.AddComponent(component);
+            }
+            return gameObject;
+        }
+
+        /// <summary>A chest holding items, thrown out when it opens; a locked one takes no taps until a key unlocks it.</summary>
+        private static GameObject Chest(SceneBuilder scene, string name, Vector3 position, bool locked, params string[] items)
+        {
+            GameObject chest = SmartObjectAt(scene, name, position, "Icon_Chest", typeof(Animation), typeof(LootHolder));
+            LootHolder loot = chest.GetComponent<LootHolder>();
+            SceneBuilder.Set(loot, "locked", locked);
+            SceneBuilder.Set(loot, "normalIconSpriteName", "Icon_Chest");
+            SceneBuilder.Set(loot, "lockedIconSpriteName", "Icon_Chest_Locked");
+            SceneBuilder.Set(loot, "interactionType", AbstractCharacterController.InteractionType.OpenChest);
+            SceneBuilder.Set(loot, "items", new System.Collections.Generic.List<string>(items));
+            SceneBuilder.Set(loot, "possibleForces", new System.Collections.Generic.List<Vector3> { new Vector3(2.5f, 2f, -1.5f), new Vector3(-2.5f, 2f, -1.5f), new Vector3(0f, 2f, -3f) });
+            UnityEngine.Object.DestroyImmediate(((Collider)SceneBuilder.Get(loot, "inputReceiverCollider")).gameObject);
+            SceneBuilder.Set(loot, "inputReceiverCollider", chest.transform.Find("TapReceiver").GetComponent<Collider>());
+            return chest;
+        }
+
+        /// <summary>A neutral townsperson as its prefab: body on the Character layer, agent, animator, and the smart object to talk to.</summary>
+        private static GameObject Npc(SceneBuilder scene, string name, Vector3 position)
+        {
+            GameObject npc = SmartObjectAt(scene, name, position, "Icon_Talk");
+            npc.layer = LayerMask.NameToLayer("Character");
+            CapsuleCollider capsule = npc.AddComponent<CapsuleCollider>();
+            capsule.radius = 0.4f;
+            capsule.height = 1.8f;
+            capsule.center = new Vector3(0f, 0.9f, 0f);
+            npc.AddComponent<NavMeshAgent>();
+            AnimatorControllerData animator = new AnimatorControllerData();
+            animator.AddLayer().AddState("Idle", 2f, true);
+            npc.AddComponent<Animator>().runtimeAnimatorController = animator;
+            npc.AddComponent<AudioSource>();
+            npc.AddComponent<CharacterAudioController>();
+            CharacterComponent character = npc.AddComponent<CharacterComponent>();
+            ((Transform)SceneBuilder.Get(character, "headPivot")).localPosition = new Vector3(0f, 1.7f, 0f);
+            ((Transform)SceneBuilder.Get(character, "chestFrontPivot")).localPosition = new Vector3(0f, 1.3f, 0.3f);
+            npc.AddComponent<NeutralCharacterController>();
+            return npc;
+        }
+
+        /// <summary>The storage chest's window: backpack and storage grids of draggable item slots, the carry and store drop areas.</summary>
+        private static void StorageWindow(SceneBuilder scene, UIManager ui)
+        {
+            UIPlayerStorageWindow window = scene.Window<UIPlayerStorageWindow>(ui, UIEnumIdentifier.UIPlayerStorageWindow);
+            SceneBuilder.Button(scene.Object("ButtonClose", window.transform), window, "OnCloseButtonClick");
+            foreach (string side in new[] { "interactor", "storage" })
+            {
+                UIScrollView scroll = (UIScrollView)SceneBuilder.Get(window, side + "ScrollView");
+                ((UIGrid)SceneBuilder.Get(window, side + "ItemsGrid")).transform.SetParent(scroll.transform, false);
+            }
+            GameObject slot = Prefab("StorageSlot", null, typeof(UISprite), typeof(BoxCollider), typeof(UIDragScrollView), typeof(UIPlayerStorageDragAndDropItem));
+            UIPlayerStorageDragAndDropItem item = slot.GetComponent<UIPlayerStorageDragAndDropItem>();
+            SceneBuilder.Set(item, "window", window);
+            SceneBuilder.Set(item, "parentGameObject", slot);
+            item.pressAndHoldDelay = 0.2f;
+            SceneBuilder.Set(window, "itemSlotPrefab", slot);
+            foreach (object[] area in new[] { new object[] { "carryArea", UIPlayerStorageWindow.PlayerStorageSlotTypeEnum.Carry },
+                new object[] { "storeArea", UIPlayerStorageWindow.PlayerStorageSlotTypeEnum.Store } })
+            {
+                GameObject surface = (GameObject)SceneBuilder.Get(window, (string)area[0]);
+                surface.AddComponent<BoxCollider>();
+                UIPlayerStorageDragAndDropItem drop = surface.AddComponent<UIPlayerStorageDragAndDropItem>();
+                drop.Type = (UIPlayerStorageWindow.PlayerStorageSlotTypeEnum)area[1];
+                SceneBuilder.Set(drop, "window", window);
+                surface.SetActive(false);
+            }
+        }
+    }
+}

@@ -1,0 +1,232 @@
+using System;
+using Player;
+using Ui;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 20, 21, 26 and 12 in Level_001, two foes north of the spawn, reached by fast travel from a god new game.</summary>
+    public class CombatTests
+    {
+        private static GameRun Level001()
+        {
+            GameRun game = new GameRun();
+            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/Level_001",
+                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
+            Assert.Equal("Level_001", SceneManager.GetActiveScene().name);
+            return game;
+        }
+
+        private static EnemyComponent Foe(string name)
+        {
+            return GameRun.Find<EnemyComponent>(name);
+        }
+
+        private static PlayerComponent Hero
+        {
+            get { return PlayerComponent.Instance; }
+        }
+
+        // Runs frames until the condition holds, for at most the given simulated seconds.
+        private static bool Until(GameRun game, Func<bool> condition, float seconds)
+        {
+            for (int frame = 0; frame < seconds * 60f && !condition(); frame++)
+            {
+                game.Run("frames 1");
+            }
+            return condition();
+        }
+
+        // Locks Enemy_1 with a tap and walks towards it, into the foes' sight, until it stands at striking distance.
+        private static void Engage(GameRun game)
+        {
+            Vector3 near = Camera.main.WorldToScreenPoint(Scenes.SPAWN_POSITION + new Vector3(0f, 0f, 4f));
+            game.Run("tapon Enemy_1", "wait 0.5", "tap " + (int)near.x + " " + (int)near.y);
+            Assert.True(Hero.HasLockTargetOf(Foe("Enemy_1")));
+            Assert.True(Until(game, () => (Foe("Enemy_1").transform.position - Hero.transform.position).magnitude < 2f, 6f));
+        }
+
+        [Fact]
+        public void ATapLocksTheFoeAndSwipesCutItDownWithDamageTextsAStrikeCountXpAndMon()
+        {
+            using (GameRun game = Level001())
+            {
+                Engage(game);
+                Assert.True(Hero.InCombatMode);
+                Assert.True(Hero.HasCurrentMeleeWeapon());
+                EnemyComponent foe = Foe("Enemy_1");
+                float xp = Hero.GetXp();
+                int mon = Hero.GetMon();
+                Assert.True(Until(game, () => !foe.IsSetToAnAttackState(), 3f));
+                game.Run("swipe 500 300 800 300");
+                Assert.True(Until(game, () => foe.GetHealth() < foe.TotalHealth, 1.5f));
+                Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<UIHudFloatingText>());
+                Assert.Equal("number_1", GameRun.Find<UISprite>("UIHudWindow/firstCaracter").spriteName);
+                for (int swipe = 0; swipe < 6 && !foe.IsDead(); swipe++)
+                {
+                    Until(game, () => !PlayerController.Instance.IsAttacking() && !foe.IsSetToAnAttackState(), 2f);
+                    game.Run("swipe 500 300 800 300", "wait 0.8");
+                }
+                Assert.True(foe.IsDead());
+                Assert.True(Hero.GetXp() > xp);
+                Assert.True(Hero.GetMon() > mon);
+                Assert.True(Hero.HasLockTargetOf(Foe("Enemy_2")), "the lock passes to the other foe");
+                Assert.DoesNotContain("Exception", game.Log.ToString());
+            }
+        }
+
+        // The foe whose attack is in the given state, if any.
+        private static EnemyComponent Attacker(Func<EnemyComponent, bool> state)
+        {
+            return Array.Find(new[] { Foe("Enemy_1"), Foe("Enemy_2") }, foe => !foe.IsDead() && state(foe));
+        }
+
+        [Fact]
+        public void TappingTheAttackerInItsLastMomentParriesPerfectlyAndStunsItAnEarlierTapOnlyParries()
+        {
+            using (GameRun game = Level001())
+            {
+                Engage(game);
+                float health = Hero.GetHealth();
+                Assert.True(Until(game, () => Attacker(foe => foe.CanReceivePerfectParry()) != null, 8f));
+                EnemyComponent attacker = Attacker(foe => foe.CanReceivePerfectParry());
+                game.Run("tapon " + attacker.name + "/headPivot");
+                Assert.True(Until(game, () => !attacker.IsSetToAnAttackState(), 2f));
+                Assert.True(attacker.CharacterController.IsStunned());
+                Assert.Equal(health, Hero.GetHealth(), 1);
+                Assert.True(Hero.GetKi() < Hero.TotalKi, "a parry costs Ki");
+
+                Assert.True(Until(game, () => Attacker(foe => foe.CanReceiveAnyParryFromAttack() && !foe.CanReceivePerfectParry()) != null, 8f));
+                attacker = Attacker(foe => foe.CanReceiveAnyParryFromAttack());
+                health = Hero.GetHealth();
+                game.Run("tapon " + attacker.name + "/headPivot");
+                Assert.True(Until(game, () => !attacker.IsSetToAnAttackState(), 2f));
+                Assert.False(attacker.CharacterController.IsStunned());
+                Assert.True(attacker.IsOverParryNegativeEffect());
+                Assert.Equal(health, Hero.GetHealth(), 1);
+            }
+        }
+
+        [Fact]
+        public void HoldingThePlayerBlocksWithKiADoubleTapDodgesForKiAndIsRefusedWithoutIt()
+        {
+            using (GameRun game = Level001())
+            {
+                Engage(game);
+                Vector3 hero = Camera.main.WorldToScreenPoint(Hero.transform.position + Vector3.up);
+                Assert.True(Until(game, () => Attacker(foe => foe.IsSetToAnAttackState()) != null, 8f));
+                EnemyComponent attacker = Attacker(foe => foe.IsSetToAnAttackState());
+                float health = Hero.GetHealth();
+                game.Run("hold " + (int)hero.x + " " + (int)hero.y + " 1.5");
+                Assert.Equal(health, Hero.GetHealth(), 1);
+                Assert.True(Hero.GetKi() < Hero.TotalKi, "a block costs Ki");
+
+                Until(game, () => !PlayerController.Instance.IsDefending(), 1f);
+                float ki = Hero.GetKi();
+                Vector3 side = Camera.main.WorldToScreenPoint(Hero.transform.position + new Vector3(3f, 0f, 0f));
+                game.Run("doubletap " + (int)side.x + " " + (int)side.y, "frames 2");
+                Assert.True(PlayerController.Instance.IsDodging());
+                Assert.Equal(ki - Hero.DodgeKiCost, Hero.GetKi(), 1);
+
+                game.Run("wait 1");
+                Hero.SetKi(0f);
+                game.Run("doubletap " + (int)side.x + " " + (int)side.y, "frames 2");
+                Assert.False(PlayerController.Instance.IsDodging());
+                Assert.Equal(0f, Hero.GetKi());
+            }
+        }
+
+        [Fact]
+        public void FoesOutOfSightStandTillThePlayerComesInViewThenFlankHimAndAttackOneByOne()
+        {
+            using (GameRun game = Level001())
+            {
+                game.Run("wait 1");
+                Assert.False(Foe("Enemy_1").IsAwareOfAnEnemy());
+                Assert.False(Foe("Enemy_2").IsAwareOfAnEnemy());
+                Vector3 near = Camera.main.WorldToScreenPoint(Scenes.SPAWN_POSITION + new Vector3(0f, 0f, 4f));
+                game.Run("tap " + (int)near.x + " " + (int)near.y);
+                Assert.True(Until(game, () => Foe("Enemy_1").IsAwareOfAnEnemy() && Foe("Enemy_2").IsAwareOfAnEnemy(), 3f));
+                Assert.True(Until(game, () => Foe("Enemy_1").IsOnFlank() && Foe("Enemy_2").IsOnFlank(), 2f));
+                Assert.NotEqual(Foe("Enemy_1").CurrentFlankSpot, Foe("Enemy_2").CurrentFlankSpot);
+                float health = Hero.GetHealth();
+                bool together = false;
+                Until(game, () =>
+                {
+                    together |= Foe("Enemy_1").CharacterController.IsAttacking() && Foe("Enemy_2").CharacterController.IsAttacking();
+                    return Hero.GetHealth() < health;
+                }, 8f);
+                Assert.True(Hero.GetHealth() < health, "an attack lands on the unguarded player");
+                Assert.False(together, "one by one");
+            }
+        }
+
+        [Fact]
+        public void DefeatCountsDownAndRestartWithoutACheckpointRestartsTheLevel()
+        {
+            using (GameRun game = Level001())
+            {
+                Engage(game);
+                Hero.SetHealth(1f);
+                Assert.True(Until(game, () => Hero.IsDead(), 8f));
+                Assert.True(Until(game, () => GameRun.Active("UIDefeatedWindow") && GameRun.Find<UIDefeatedWindow>("UIDefeatedWindow").Panel.alpha == 1f, 5f));
+                game.Run("wait 0.5");
+                Assert.Equal("10", GameRun.Find<UILabel>("UIDefeatedWindow/labelCounter").text);
+                game.Run("wait 2");
+                Assert.Equal("8", GameRun.Find<UILabel>("UIDefeatedWindow/labelCounter").text);
+                Assert.False(GameRun.Find<UIButton>("UIDefeatedWindow/buttonContinue").isEnabled, "no checkpoint reached");
+                game.Run("click UIDefeatedWindow/buttonRestart", "wait 4");
+                Assert.Equal("Level_001", SceneManager.GetActiveScene().name);
+                Assert.False(Hero.IsDead());
+                Assert.Equal(Scenes.SPAWN_POSITION, Hero.transform.position);
+                Assert.False(Foe("Enemy_1").IsDead());
+            }
+        }
+
+        [Fact]
+        public void ContinueAfterACheckpointSpendsACharmAndStandsThePlayerThere()
+        {
+            using (GameRun game = Level001())
+            {
+                Vector3 checkPoint = Camera.main.WorldToScreenPoint(new Vector3(8f, 0f, -2f));
+                game.Run("tap " + (int)checkPoint.x + " " + (int)checkPoint.y, "wait 3");
+                Assert.NotNull(CheckPointsManager.Instance.GetCurrentCheckPoint());
+                Engage(game);
+                Hero.SetHealth(1f);
+                Assert.True(Until(game, () => Hero.IsDead(), 8f));
+                Assert.True(Until(game, () => GameRun.Active("UIDefeatedWindow") && GameRun.Find<UIDefeatedWindow>("UIDefeatedWindow").Panel.alpha == 1f, 5f));
+                int charms = int.Parse(GameRun.Find<UILabel>("UIDefeatedWindow/labelCharm").text);
+                Assert.True(charms > 0);
+                game.Run("click UIDefeatedWindow/buttonContinue", "wait 4");
+                Assert.False(Hero.IsDead());
+                Assert.InRange((Hero.transform.position - new Vector3(8f, 0f, -2f)).magnitude, 0f, 1.5f);
+                Assert.Contains("<Quantity>" + (charms - 1) + "</Quantity>", game.SaveXml());
+            }
+        }
+
+        [Fact]
+        public void AnUnawareFoeDiesToAStealthKillAnUnarmedPlayerIsDefencelessAndEachResultScalesTheDamage()
+        {
+            using (GameRun game = Level001())
+            {
+                EnemyComponent foe = Foe("Enemy_1");
+                CombatService combat = CombatService.Instance;
+                Assert.Equal(CombatService.AttackResult.STEALTH_KILL, combat.DefineAttackResult(Hero, foe, false));
+                Assert.Equal(foe.GetHealth() + 1f, combat.CalculateFinalDamageAppliedAttackResult(Hero, foe, CombatService.AttackResult.STEALTH_KILL, 10f));
+                Assert.Equal(CombatService.AttackResult.DEFENCELESS, combat.DefineAttackResult(foe, Hero, false));
+                Assert.Equal(10f * foe.AttackerOpportunityFactorMultiplier, combat.CalculateFinalDamageAppliedAttackResult(foe, Hero, CombatService.AttackResult.DEFENCELESS, 10f));
+                Assert.Equal(50f, combat.CalculateFinalDamageAppliedAttackResult(foe, Hero, CombatService.AttackResult.REAR, 10f));
+                Assert.Equal(10f, combat.CalculateFinalDamageAppliedAttackResult(foe, Hero, CombatService.AttackResult.NORMAL, 10f));
+
+                Engage(game);
+                Assert.NotEqual(CombatService.AttackResult.DEFENCELESS, combat.DefineAttackResult(foe, Hero, false));
+                float parried = 10f / (Hero.GetDefencePower() * Hero.GetCurrentMeleeWeapon().Item.WeaponData.Defense);
+                Assert.Equal(parried, combat.CalculateFinalDamageAppliedAttackResult(foe, Hero, CombatService.AttackResult.PARRY, 10f), 3);
+                Hero.SetKi(0f);
+                Assert.Equal(10f, combat.CalculateFinalDamageAppliedAttackResult(foe, Hero, CombatService.AttackResult.BLOCK, 10f));
+            }
+        }
+    }
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using Player;
+using Ui;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 9, 34 and 39 in Level_002: the shrine's collider events, saved and replayed; its cinematic; slow motion.</summary>
+    public class EventTests
+    {
+        private const string HUD = "UIHudWindow/";
+        private const string TOP_NOTIFICATION = "UINotifyWindow/topNotificationContainer";
+
+        // God New Game, then fast travel from the world map to Level_002.
+        private static GameRun Level002()
+        {
+            GameRun game = new GameRun();
+            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/Level_002",
+                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
+            Assert.Equal("Level_002", SceneManager.GetActiveScene().name);
+            return game;
+        }
+
+        private static string Bubble()
+        {
+            UIHudSimpleDialogueComponent bubble = Object.FindObjectOfType<UIHudSimpleDialogueComponent>();
+            return bubble == null ? null : ((GameObject)SceneBuilder.Get(bubble, "simpleDialogueText")).GetComponent<UILabel>().text;
+        }
+
+        private static int Secrets
+        {
+            get { return StatisticsManager.Instance.NewStatisticTry.SecretStatistic.Count; }
+        }
+
+        [Fact]
+        public void WalkingIntoTheShrineFiresItsHandlersAndTheOpenedGateIsReplayedAfterARestart()
+        {
+            using (GameRun game = Level002())
+            {
+                Assert.False(GameRun.Active(TOP_NOTIFICATION));
+                Assert.True(GameRun.Active("ShrineGate"));
+                Assert.False(GameRun.Active("ShrineCinematicZone"));
+                game.Run("tapon ShrineZone", "wait 3");
+                Assert.InRange((PlayerController.Instance.transform.position - Scenes.SHRINE_ZONE_POSITION).magnitude, 0f, 1.5f);
+                Assert.Equal("The forgotten shrine of Ako", ((UILabel)SceneBuilder.Get(GameRun.Find<UINotifyWindow>("UINotifyWindow"), "topNotificationLabel")).text);
+                Assert.Equal("Incense still burns here...", Bubble());
+                Assert.Equal(1, Secrets);
+                Assert.False(GameRun.Active("ShrineGate"));
+                Assert.False(GameRun.Active("ShrineZone"));
+                Assert.True(GameRun.Active("ShrineCinematicZone"));
+                game.Run("wait 3");
+                Assert.Null(Bubble());
+                Assert.False(GameRun.Active(TOP_NOTIFICATION));
+
+                game.Run("click " + HUD + "buttonHackCollider", "click UIDebugWindow/OnSaveClick", "click " + HUD + "buttonHackCollider");
+                Assert.Contains("<Event>Level_002_ShrineGateOpened</Event>", game.SaveXml());
+                game.Run("click " + HUD + "buttonPauseCollider", "click UIPauseWindow/ButtonRestart", "wait 3");
+                Assert.Equal("Level_002", SceneManager.GetActiveScene().name);
+                Assert.Equal(Scenes.SPAWN_POSITION, PlayerController.Instance.transform.position);
+                Assert.False(GameRun.Active("ShrineGate"));
+                Assert.False(GameRun.Active("ShrineZone"));
+                Assert.True(GameRun.Active("ShrineCinematicZone"));
+                Assert.False(GameRun.Active(TOP_NOTIFICATION));
+                Assert.Null(Bubble());
+                Assert.Equal(0, Secrets);
+            }
+        }
+
+        // Walks through the opened shrine gate into the cinematic's zone.
+        private static void StartCinematic(GameRun game)
+        {
+            game.Run("tapon ShrineZone", "wait 3", "tapon ShrineCinematicZone");
+        }
+
+        [Fact]
+        public void TheShrineCinematicRunsItsStepsInOrderAsACinematicThenGivesTheGameBack()
+        {
+            using (GameRun game = Level002())
+            {
+                StartCinematic(game);
+                UIPanel hud = GameRun.Find<UIHudWindow>("UIHudWindow").Panel;
+                TweenPosition bar = GameRun.Find<TweenPosition>(HUD + "uiCinematicsBarComponent/topCinematicBar");
+                Transform camera = Camera.main.transform;
+                Vector3 view = GameObject.Find("ShrineCinematic/ShrineView").transform.position;
+                string[] steps = { "cinematic without HUD", "camera at the shrine", "line", "player on the steps", "HUD back", "camera back", "slow motion", "normal time", "gameplay" };
+                Func<bool>[] shows =
+                {
+                    () => GameManager.GetGameplayState() == GameManager.GameplayState.CINEMATIC && hud.alpha == 0f && bar.tweenFactor > 0f,
+                    () => (camera.position - view).magnitude < 0.35f,
+                    () => Bubble() == "Lord Asano prayed here before his fall.",
+                    () => (PlayerController.Instance.transform.position - Scenes.SHRINE_STEPS_POSITION).magnitude < 0.1f,
+                    () => hud.alpha == 1f && GameRun.Active(HUD + "buttonPauseCollider"),
+                    () => (camera.position - CameraController.Instance.LastPositionBeforePlayingAnim).magnitude < 0.35f,
+                    () => Time.timeScale == 0.25f,
+                    () => Time.timeScale == 1f,
+                    () => GameManager.GetGameplayState() == GameManager.GameplayState.GAMEPLAY
+                };
+                // Each step's first frame after the step before it; the steps that show something new must not show any earlier.
+                bool[] fresh = { true, true, true, true, false, false, true, false, false };
+                List<int> frames = new List<int>();
+                int[] earliest = { -1, -1, -1, -1, -1, -1, -1, -1, -1 };
+                for (int frame = 0; frame < 900 && frames.Count < steps.Length; frame++)
+                {
+                    game.Run("frames 1");
+                    for (int i = 0; i < steps.Length; i++)
+                    {
+                        earliest[i] = earliest[i] < 0 && fresh[i] && shows[i]() ? frame : earliest[i];
+                    }
+                    while (frames.Count < steps.Length && shows[frames.Count]())
+                    {
+                        frames.Add(frame);
+                    }
+                }
+                Assert.True(frames.Count == steps.Length, "never shown: " + (frames.Count < steps.Length ? steps[frames.Count] : ""));
+                for (int i = 0; i < steps.Length; i++)
+                {
+                    Assert.True(!fresh[i] || earliest[i] == frames[i], steps[i] + " showed before its turn");
+                }
+                Assert.InRange(frames[2] - frames[1], 0, 3);
+                Assert.InRange(frames[3] - frames[2], 118, 122);
+                Assert.Contains("<Event>Level_002_ShrineCinematicSeen</Event>", game.SaveXml());
+                Assert.False(GameRun.Active("ShrineCinematicZone"));
+                Assert.False(GameRun.Active("ShrineCinematic"));
+                game.Run("wait 1");
+                Assert.Equal(0f, bar.tweenFactor);
+            }
+        }
+
+        [Fact]
+        public void SlowMotionHoldsForItsTimeThroughAPauseThenRestoresTheTimeScale()
+        {
+            using (GameRun game = Level002())
+            {
+                StartCinematic(game);
+                for (int frame = 0; frame < 900 && Time.timeScale == 1f; frame++)
+                {
+                    game.Run("frames 1");
+                }
+                Assert.Equal(0.25f, Time.timeScale);
+                game.Run("wait 0.5", "click " + HUD + "buttonPauseCollider");
+                Assert.Equal(0f, Time.timeScale);
+                game.Run("wait 2", "click UIPauseWindow/resumeGameButton", "frames 1");
+                Assert.Equal(0.25f, Time.timeScale);
+                int slow = 0;
+                for (; slow < 120 && Time.timeScale == 0.25f; slow++)
+                {
+                    game.Run("frames 1");
+                }
+                Assert.InRange(slow, 26, 32);
+                Assert.Equal(1f, Time.timeScale);
+                Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
+                game.Run("wait 1");
+                Assert.Equal(GameManager.GameplayState.GAMEPLAY, GameManager.GetGameplayState());
+                Assert.Equal(1f, Time.timeScale);
+            }
+        }
+    }
+}

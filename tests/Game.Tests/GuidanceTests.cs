@@ -1,0 +1,222 @@
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 35, 36, 38 and 40: tutorials and gesture hints in Level_001, notifications, music and sounds, the debug window's FPS counters.</summary>
+    public class GuidanceTests
+    {
+        private const string SIDE = "UITutorialWindow/sideTutorialContainer/";
+        private const string GESTURES = "UITutorialWindow/gesturePanel/";
+        private const string NOTIFY = "UINotifyWindow/";
+        private const string DEBUG = "UIDebugWindow/";
+
+        // The god save's map, then fast travel to Level_001.
+        private static GameRun Level001()
+        {
+            GameRun game = new GameRun();
+            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/Level_001",
+                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
+            Assert.Equal("Level_001", SceneManager.GetActiveScene().name);
+            return game;
+        }
+
+        private static GameRun AkoCastle()
+        {
+            GameRun game = new GameRun();
+            game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text);
+            game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3");
+            Assert.Equal("Level_A_AkoCastle", SceneManager.GetActiveScene().name);
+            return game;
+        }
+
+        private static string Label(string name)
+        {
+            return GameRun.Find<UILabel>(name).text;
+        }
+
+        [Fact]
+        public void WalkingIntoTheTriggerShowsTheCombatTutorialOnceWhoseButtonsPageThroughAndClose()
+        {
+            using (GameRun game = Level001())
+            {
+                Assert.False(GameRun.Active("UITutorialWindow"));
+                game.Run("tapon TutorialTrigger_Combat", "wait 2");
+                Assert.Equal("Combat", Label(SIDE + "sideTutorialContentContainer/tutorialTitleLabel"));
+                Assert.Equal("Tap an enemy to lock on to him and draw your sword.", Label(SIDE + "sideTutorialContentContainer/tutorialTextLabel"));
+                Assert.Equal("1/3", Label(SIDE + "sideTutorialCurrentPage"));
+                Assert.False(GameRun.Active(SIDE + "sideTutorialPreviousButton"));
+                Assert.True(HudManager.Instance.OnSideTutorialRight);
+
+                game.Run("click " + SIDE + "sideTutorialNextButton", "frames 2");
+                Assert.Equal("2/3", Label(SIDE + "sideTutorialCurrentPage"));
+                Assert.Equal("Swipe across the screen to strike in that direction.", Label(SIDE + "sideTutorialContentContainer/tutorialTextLabel"));
+                game.Run("click " + SIDE + "sideTutorialPreviousButton", "frames 2");
+                Assert.Equal("1/3", Label(SIDE + "sideTutorialCurrentPage"));
+                game.Run("click " + SIDE + "sideTutorialNextButton", "frames 2", "click " + SIDE + "sideTutorialNextButton", "frames 2");
+                // The bottom step has neither title nor page count, and frees both sides of the HUD.
+                Assert.Equal("", Label(SIDE + "sideTutorialContentContainer/tutorialTitleLabel"));
+                Assert.Equal("", Label(SIDE + "sideTutorialCurrentPage"));
+                Assert.False(HudManager.Instance.OnSideTutorialRight);
+
+                game.Run("click " + SIDE + "sideTutorialNextButton", "frames 2");
+                Assert.False(GameRun.Active("UITutorialWindow"));
+                game.Run("key W 1");
+                Assert.InRange((PlayerController.Instance.transform.position - Scenes.TUTORIAL_TRIGGER_POSITION).magnitude, 2f, 10f);
+                game.Run("tapon TutorialTrigger_Combat", "wait 2");
+                Assert.InRange((PlayerController.Instance.transform.position - Scenes.TUTORIAL_TRIGGER_POSITION).magnitude, 0f, 1f);
+                Assert.False(GameRun.Active("UITutorialWindow"));
+            }
+        }
+
+        [Fact]
+        public void TheLockHintStaysUntilTheSentryIsTappedThenTheSwipeHintUntilASwipe()
+        {
+            using (GameRun game = Level001())
+            {
+                game.Run("tapon GestureTutorial", "wait 2");
+                Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
+                Assert.True(GameRun.Active(GESTURES + "LockGestureComponent(Clone)"));
+                game.Run("wait 4");
+                Assert.True(GameRun.Active(GESTURES + "LockGestureComponent(Clone)"));
+                Assert.False(PlayerComponent.Instance.InCombatMode);
+
+                game.Run("tapon Enemy_Sentry", "wait 1.5");
+                Assert.True(PlayerComponent.Instance.InCombatMode);
+                Assert.False(GameRun.Active(GESTURES + "LockGestureComponent(Clone)"));
+                Assert.True(GameRun.Active(GESTURES + "SwipeGestureComponent(Clone)"));
+                Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
+
+                game.Run("swipe 500 300 800 300", "wait 1.5");
+                Assert.False(GameRun.Active("UITutorialWindow"));
+                Assert.Equal(GameManager.GameplayState.GAMEPLAY, GameManager.GetGameplayState());
+            }
+        }
+
+        [Fact]
+        public void PauseHelpPagesThroughTheTutorialsWithAContentPerStep()
+        {
+            using (GameRun game = AkoCastle())
+            {
+                string page = "UITutorialWindow/helpTutorialContainer/helpTutorialPageContainer/";
+                game.Run("click UIHudWindow/buttonPauseCollider", "click UIPauseWindow/ButtonHelp");
+                Assert.False(GameRun.Active("UIPauseWindow"));
+                Assert.Equal("1/2", Label(page + "helpTutorialPageCurrentPageLabel"));
+                Assert.Equal("Walk and run", Label(page + "helpTutorialPageSubtitleLabel"));
+                Assert.Equal(2, GameRun.Find<Transform>(page + "helpTutorialPageGrig").childCount);
+                Assert.False(GameRun.Active(page + "helpTutorialPagePreviousButton"));
+
+                game.Run("click " + page + "helpTutorialPageNextButton", "frames 2");
+                Assert.Equal("2/2", Label(page + "helpTutorialPageCurrentPageLabel"));
+                Transform grid = GameRun.Find<Transform>(page + "helpTutorialPageGrig");
+                Assert.Equal(3, grid.childCount);
+                Assert.Equal("Tap the attacker: parry.", grid.GetChild(2).Find("tutorialTextLabel").GetComponent<UILabel>().text);
+                Assert.False(GameRun.Active(page + "helpTutorialPageNextButton"));
+
+                game.Run("click " + page + "helpTutorialPagePreviousButton", "frames 2");
+                Assert.Equal(2, GameRun.Find<Transform>(page + "helpTutorialPageGrig").childCount);
+                game.Run("click UITutorialWindow/helpTutorialContainer/ButtonClose");
+                Assert.False(GameRun.Active("UITutorialWindow"));
+            }
+        }
+
+        [Fact]
+        public void TheLevelThemePlaysStepsSoundAndLockingAFoeCrossfadesToTheCombatMusic()
+        {
+            using (GameRun game = Level001())
+            {
+                AudioSource first = GameRun.Find<AudioSource>("MusicController/themeAudioSource1");
+                AudioSource second = GameRun.Find<AudioSource>("MusicController/themeAudioSource2");
+                game.Run("wait 2");
+                Assert.True(first.isPlaying);
+                Assert.EndsWith("audio_ambient_journey", first.clip.name);
+                Assert.Equal(1f, first.volume);
+
+                game.Run("tapon GestureTutorial", "wait 1");
+                AudioSource steps = GameRun.Find<AudioSource>("Player/FootstepAudioSource");
+                Assert.True(steps.isPlaying);
+                Assert.Contains("Footstep_Dirt", steps.clip.name);
+
+                game.Run("wait 1", "tapon Enemy_Sentry", "wait 1");
+                Assert.True(second.isPlaying);
+                Assert.EndsWith("audio_event_battle", second.clip.name);
+                Assert.InRange(second.volume, 0.05f, 0.95f);
+                Assert.InRange(first.volume, 0.05f, 0.95f);
+                game.Run("wait 5");
+                Assert.False(first.isPlaying);
+                Assert.Equal(1f, second.volume);
+            }
+        }
+
+        [Fact]
+        public void CentreAndTopNotificationsHidePushesQueueAndTheRatePromptOpensTheStore()
+        {
+            using (GameRun game = AkoCastle())
+            {
+                NotifyManager.Instance.ShowCenterNotification("Consumed!", true, "Item");
+                Assert.Equal("Consumed!", Label(NOTIFY + "centerNotificationLabel"));
+                Assert.Equal("Item", Label(NOTIFY + "centerNotificationTitleLabel"));
+                game.Run("click " + NOTIFY + "centerNotificationContainer/ButtonOK");
+                Assert.False(GameRun.Active(NOTIFY + "centerNotificationContainer"));
+
+                NotifyManager.Instance.ShowTopNotification("You can't carry it", 1f);
+                Assert.Equal("You can't carry it", Label(NOTIFY + "topNotificationLabel"));
+                game.Run("wait 0.9");
+                Assert.True(GameRun.Active(NOTIFY + "topNotificationContainer"));
+                game.Run("wait 0.2");
+                Assert.False(GameRun.Active(NOTIFY + "topNotificationContainer"));
+
+                string push = NOTIFY + "uiSimplePushNotification/";
+                NotifyManager.Instance.ShowSimplePushNotification("Weapon Weakened!", UISimplePushNotification.SimpleNotificationStartPosition.Left);
+                NotifyManager.Instance.ShowSimplePushNotification("Checkpoint reached", UISimplePushNotification.SimpleNotificationStartPosition.Right);
+                game.Run("wait 1");
+                Assert.Equal("Weapon Weakened!", Label(push + "notificationLabel"));
+                Assert.InRange(GameRun.Find<Transform>(push + "notificationBackground").localPosition.x, -460f, -430f);
+                game.Run("wait 2");
+                Assert.Equal("Checkpoint reached", Label(push + "notificationLabel"));
+                Assert.InRange(GameRun.Find<Transform>(push + "notificationBackground").localPosition.x, 420f, 800f);
+                game.Run("wait 2.5");
+                Assert.False(GameRun.Active(NOTIFY + "simplePushNotificationContainer"));
+
+                NotifyManager.Instance.ShowRateNotification();
+                game.Run("click " + NOTIFY + "rateContainer/ButtonNo");
+                Assert.False(GameRun.Active(NOTIFY + "rateContainer"));
+                Assert.False(PlayerPrefs.HasKey("Rated"));
+                NotifyManager.Instance.ShowRateNotification();
+                game.Run("click " + NOTIFY + "rateContainer/ButtonYes");
+                Assert.False(GameRun.Active(NOTIFY + "rateContainer"));
+                Assert.Equal("True", PlayerPrefs.GetString("Rated"));
+                Assert.Contains("play.google.com", game.Log.ToString());
+            }
+        }
+
+        [Fact]
+        public void TheDebugFpsButtonTogglesTheHudCounterAndSwitchPositionPutsThePlayerWhereTapped()
+        {
+            using (GameRun game = AkoCastle())
+            {
+                Assert.False(GameRun.Active("UIHudWindow/fps"));
+                game.Run("click UIHudWindow/buttonHackCollider", "click " + DEBUG + "ShowFps");
+                Assert.Equal("Hide", Label(DEBUG + "fpsButtonLabel"));
+                // The counters' first interval after the pause is 0/0: a frame of stopped time has no rate.
+                game.Run("click UIHudWindow/buttonHackCollider", "wait 2");
+                Assert.Equal("60.00 FPS", Label("UIHudWindow/fps"));
+                Assert.Equal(Color.green, GameRun.Find<UILabel>("UIHudWindow/fps").color);
+                Assert.Equal("60.00 FPS", GameRun.Find<GUIText>("HUDFPS").text);
+
+                game.Run("click UIHudWindow/buttonHackCollider", "click " + DEBUG + "ShowFps");
+                Assert.Equal("Show", Label(DEBUG + "fpsButtonLabel"));
+                Assert.False(GameRun.Active("UIHudWindow/fps"));
+
+                // Switch position: the next tap on the ground puts the player there at once.
+                Ray ray = Camera.main.ScreenPointToRay(new Vector3(900f, 650f, 0f));
+                Vector3 ground = ray.GetPoint(-ray.origin.y / ray.direction.y);
+                game.Run("click " + DEBUG + "switchPlayerPosition", "click UIHudWindow/buttonHackCollider", "tap 900 650", "frames 2");
+                Assert.InRange((PlayerController.Instance.transform.position - ground).magnitude, 0f, 0.1f);
+                Assert.False(PlayerController.Instance.IsInAutoMove());
+            }
+        }
+    }
+}

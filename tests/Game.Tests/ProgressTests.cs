@@ -1,0 +1,132 @@
+using Ui;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 11, 14 and 15 in Level_001, reached by fast travel from a god new game: the level end, checkpoints, statistics and XP.</summary>
+    public class ProgressTests
+    {
+        private const string VICTORY = "UIVictoryWindow/";
+
+        private static GameRun Travel(string level)
+        {
+            GameRun game = new GameRun();
+            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/" + level,
+                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
+            Assert.Equal(level, SceneManager.GetActiveScene().name);
+            return game;
+        }
+
+        private static string Label(string name)
+        {
+            return GameRun.Find<UILabel>(name).text;
+        }
+
+        // The horizontal direction from the player to a world object.
+        private static Vector3 Toward(string name)
+        {
+            Vector3 to = GameObject.Find(name).transform.position - PlayerController.Instance.transform.position;
+            return new Vector3(to.x, 0f, to.z).normalized;
+        }
+
+        private static Vector3 ArrowDirection()
+        {
+            Vector3 arrow = GameObject.Find("ArrowController/arrowModel").transform.position - PlayerController.Instance.transform.position;
+            return new Vector3(arrow.x, 0f, arrow.z).normalized;
+        }
+
+        [Fact]
+        public void WalkingIntoTheLevelEndShowsStarsLinesAndXpThenContinueOpensTheWorldMap()
+        {
+            using (GameRun game = Travel("Level_001"))
+            {
+                game.Run("tapon CheckPoint_1", "wait 3", "tapon LevelEnd", "wait 4");
+                Assert.True(GameRun.Active("UIVictoryWindow"));
+                Assert.Equal(0f, Time.timeScale);
+                Assert.Equal("Complete the level", Label(VICTORY + "StarLabel0"));
+                Assert.True(GameRun.Active(VICTORY + "BigStar0"));
+                Assert.False(GameRun.Active(VICTORY + "BigStar1"));
+                Assert.False(GameRun.Active(VICTORY + "BigStar2"));
+                Assert.Equal("Enemies beaten: ", Label(VICTORY + "Line0/nameLabel"));
+                Assert.Equal("0/3", Label(VICTORY + "Line0/fraction"));
+                Assert.Equal("Complete Bonus: ", Label(VICTORY + "Line2/nameLabel"));
+                Assert.Equal("100", Label(VICTORY + "Line2/partialXp"));
+                Assert.Equal("One Time XP Bonus: ", Label(VICTORY + "Line5/nameLabel"));
+                // Completing (100), flawless (50) and the first time's bonus (50): past the 100 XP of level 2.
+                Assert.Equal("200", Label(VICTORY + "totalXpLabel"));
+                Assert.Equal(200f, PlayerComponent.Instance.GetXp());
+                Assert.Equal(2, PlayerComponent.Instance.GetLevel());
+                Assert.Equal(1, WorldMapManager.Instance.MapPoints[GameState.STATE.Level_001].Replay);
+                // The window's Show turns Replay off; Continue leads on.
+                Assert.False(GameRun.Find<UIButton>(VICTORY + "buttonReplay").isEnabled);
+
+                game.Run("click " + VICTORY + "buttonContinue", "wait 5");
+                Assert.Equal("Level_A_AkoCastle", SceneManager.GetActiveScene().name);
+                Assert.Equal(1f, GameRun.Find<UIWorldMapWindow>("UIWorldMapWindow").Panel.alpha);
+                Assert.True(GameRun.Active("UIWorldMapWindow/Map/Level_001/spriteFristStarReached"));
+                Assert.False(GameRun.Active("UIWorldMapWindow/Map/Level_001/spriteSecondStarReached"));
+                Assert.Equal(2, PlayerComponent.Instance.GetLevel());
+                Assert.DoesNotContain("Exception", game.Log.ToString());
+            }
+        }
+
+        [Fact]
+        public void WalkingThroughTheCheckpointMakesItCurrentAndTheArrowPointsAtTheLevelEnd()
+        {
+            using (GameRun game = Travel("Level_001"))
+            {
+                game.Run("wait 1");
+                Assert.True(GameRun.Active("ArrowController/arrowModel"));
+                Vector3 first = ArrowDirection();
+                Assert.InRange(Vector3.Dot(first, Toward("CheckPoint_1")), 0.99f, 1.01f);
+                Assert.Null(CheckPointsManager.Instance.GetCurrentCheckPoint());
+
+                game.Run("tapon CheckPoint_1", "wait 3");
+                Assert.Equal("CheckPoint_1", CheckPointsManager.Instance.GetCurrentCheckPoint().name);
+                Assert.Equal("Checkpoint reached", GameRun.Find<UILabel>("notificationLabel").text);
+                Assert.InRange(Vector3.Dot(ArrowDirection(), Toward("LevelEnd")), 0.99f, 1.01f);
+                Assert.InRange(Vector3.Dot(ArrowDirection(), first), -1f, 0.9f);
+            }
+        }
+
+        [Fact]
+        public void TheSecretGivesItsXpAndItsStarAndTwoStarsAskForARatingBeforeTheMap()
+        {
+            using (GameRun game = Travel("Level_001"))
+            {
+                game.Run("tapon CheckPoint_1", "wait 3", "tapon SecretSpot", "wait 2");
+                Assert.Equal(30f, PlayerComponent.Instance.GetXp());
+                Assert.Equal(1, PlayerComponent.Instance.GetLevel());
+                Assert.False(GameRun.Active("Secret"));
+
+                game.Run("tapon LevelEnd", "wait 5");
+                Assert.Equal("1/1", Label(VICTORY + "Line1/fraction"));
+                Assert.True(GameRun.Active(VICTORY + "BigStar2"));
+                Assert.Equal("230", Label(VICTORY + "totalXpLabel"));
+                Assert.Equal(230f, PlayerComponent.Instance.GetXp());
+
+                game.Run("click " + VICTORY + "buttonContinue", "wait 1");
+                Assert.True(GameRun.Active("UINotifyWindow/rateContainer"));
+                Assert.Equal("Level_001", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
+        public void NightmareDarkensTowardTheNextFxCheckpoint()
+        {
+            using (GameRun game = Travel("Level_X1_Nightmare"))
+            {
+                // The first FX checkpoint's darkness at once, then deeper the nearer the player comes to the next.
+                UITexture nightmare = UIManager.Instance.NightmareTexture;
+                Assert.Equal("FXCheckpoint_1", FXCheckpointManager.Instance.CurrentFXCheckpoint.name);
+                Assert.True(nightmare.gameObject.activeSelf);
+                Assert.InRange(nightmare.material.GetFloat("_Intensity"), 0.45f, 0.55f);
+                game.Run("tapon FXCheckpoint_2", "wait 5");
+                Assert.Null(FXCheckpointManager.Instance.CurrentFXCheckpoint);
+                Assert.InRange(nightmare.material.GetFloat("_Intensity"), 0.9f, 1.05f);
+            }
+        }
+    }
+}
