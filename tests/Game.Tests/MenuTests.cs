@@ -58,6 +58,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEngagementWithAnotherVersionPromptsForTheUpdateInTheMenu()
+        {
+            using (GameRun game = new GameRun())
+            {
+                File.WriteAllText(Path.Combine(game.DataPath, DDNA.EngagementsFile), "{\"CheckNewVersion\": {\"bundleVersion\": \"1.1.0\", "
+                    + "\"bundleIndentifier\": \"" + VersionController.Instance.BundleIdentifier + "\", \"newVersionChangeLog\": \"New levels\"}}");
+                game.Run("wait 5");
+                Assert.Equal("1.1.0", GameRun.Find<UILabel>("UINewVersionAvailableWindow/labelBundleVersion").text);
+                Assert.Equal("New levels", GameRun.Find<UILabel>("UINewVersionAvailableWindow/labelChangeLog").text);
+                game.Run("click UINewVersionAvailableWindow/ButtonOk");
+                Assert.Null(GameObject.Find("UINewVersionAvailableWindow/labelBundleVersion"));
+            }
+        }
+
+        [Fact]
         public void ArenaDeletesTheSaveAndLoadsTheDojo()
         {
             using (GameRun game = new GameRun())
