@@ -108,13 +108,7 @@ namespace Player
         // A 3x2x3 m trigger zone on the ground, out of the taps' raycasts; one under a parent stays closed until it is opened.
         private static GameObject Zone(SceneBuilder scene, string name, Vector3 position, Transform parent, params Type[] components)
         {
-            GameObject zone = scene.Object(name, parent, typeof(BoxCollider));
-            zone.layer = LayerMask.NameToLayer("Ignore Raycast");
-            zone.transform.position = position;
-            BoxCollider box = zone.GetComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.center = new Vector3(0f, 1f, 0f);
-            box.size = new Vector3(3f, 2f, 3f);
+            GameObject zone = Trigger(scene, name, position, new Vector3(3f, 2f, 3f), "Ignore Raycast", parent);
             foreach (Type component in components)
             {
                 zone.AddComponent(component);

@@ -250,12 +250,8 @@ namespace Player
         // A trigger volume on the ground that taps see through.
         private static GameObject GuideZone(SceneBuilder scene, string name, Vector3 position, Type component)
         {
-            GameObject zone = scene.Object(name, null, typeof(BoxCollider), component);
-            zone.layer = LayerMask.NameToLayer("Ignore Raycast");
-            zone.transform.position = position;
-            BoxCollider box = zone.GetComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(1.5f, 2f, 1.5f);
+            GameObject zone = Trigger(scene, name, position, new Vector3(1.5f, 2f, 1.5f), "Ignore Raycast");
+            zone.AddComponent(component);
             return zone;
         }
 

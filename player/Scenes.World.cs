@@ -90,18 +90,7 @@ namespace Player
         /// <summary>A 3x2x3 m trigger volume standing on the ground, out of the taps' raycasts, with the given components.</summary>
         private static GameObject Volume(SceneBuilder scene, string name, Vector3 position, params Type[] components)
         {
-            GameObject volume = scene.Object(name, null, typeof(BoxCollider));
-            volume.layer = LayerMask.NameToLayer("Ignore Raycast");
-            volume.transform.position = position;
-            BoxCollider box = volume.GetComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.center = new Vector3(0f, 1f, 0f);
-            box.size = new Vector3(3f, 2f, 3f);
-            foreach (Type component in components)
-            {
-                volume.AddComponent(component);
-            }
-            return volume;
+            return Zone(scene, name, position, null, components);
         }
 
         /// <summary>An animation holding one clip of the given name, its default clip.</summary>
