@@ -10,15 +10,6 @@ namespace Game.Tests
     /// <summary>Jobs 20, 21, 26 and 12 in Level_001, two foes north of the spawn, reached by fast travel from a god new game.</summary>
     public class CombatTests
     {
-        private static GameRun Level001()
-        {
-            GameRun game = new GameRun();
-            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/Level_001",
-                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
-            Assert.Equal("Level_001", SceneManager.GetActiveScene().name);
-            return game;
-        }
-
         private static EnemyComponent Foe(string name)
         {
             return GameRun.Find<EnemyComponent>(name);
@@ -51,7 +42,7 @@ namespace Game.Tests
         [Fact]
         public void ATapLocksTheFoeAndSwipesCutItDownWithDamageTextsAStrikeCountXpAndMon()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 Engage(game);
                 Assert.True(Hero.InCombatMode);
@@ -86,7 +77,7 @@ namespace Game.Tests
         [Fact]
         public void TappingTheAttackerInItsLastMomentParriesPerfectlyAndStunsItAnEarlierTapOnlyParries()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 Engage(game);
                 float health = Hero.GetHealth();
@@ -112,7 +103,7 @@ namespace Game.Tests
         [Fact]
         public void HoldingThePlayerBlocksWithKiADoubleTapDodgesForKiAndIsRefusedWithoutIt()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 Engage(game);
                 Vector3 hero = Camera.main.WorldToScreenPoint(Hero.transform.position + Vector3.up);
@@ -141,7 +132,7 @@ namespace Game.Tests
         [Fact]
         public void FoesOutOfSightStandTillThePlayerComesInViewThenFlankHimAndAttackOneByOne()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 game.Run("wait 1");
                 Assert.False(Foe("Enemy_1").IsAwareOfAnEnemy());
@@ -166,7 +157,7 @@ namespace Game.Tests
         [Fact]
         public void DefeatCountsDownAndRestartWithoutACheckpointRestartsTheLevel()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 Engage(game);
                 Hero.SetHealth(1f);
@@ -188,7 +179,7 @@ namespace Game.Tests
         [Fact]
         public void ContinueAfterACheckpointSpendsACharmAndStandsThePlayerThere()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 Vector3 checkPoint = Camera.main.WorldToScreenPoint(new Vector3(8f, 0f, -2f));
                 game.Run("tap " + (int)checkPoint.x + " " + (int)checkPoint.y, "wait 3");
@@ -209,7 +200,7 @@ namespace Game.Tests
         [Fact]
         public void AnUnawareFoeDiesToAStealthKillAnUnarmedPlayerIsDefencelessAndEachResultScalesTheDamage()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 EnemyComponent foe = Foe("Enemy_1");
                 CombatService combat = CombatService.Instance;

@@ -15,16 +15,6 @@ namespace Game.Tests
         private const string HUD = "UIHudWindow/";
         private const string TOP_NOTIFICATION = "UINotifyWindow/topNotificationContainer";
 
-        // God New Game, then fast travel from the world map to Level_002.
-        private static GameRun Level002()
-        {
-            GameRun game = new GameRun();
-            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/Level_002",
-                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
-            Assert.Equal("Level_002", SceneManager.GetActiveScene().name);
-            return game;
-        }
-
         private static string Bubble()
         {
             UIHudSimpleDialogueComponent bubble = Object.FindObjectOfType<UIHudSimpleDialogueComponent>();
@@ -39,7 +29,7 @@ namespace Game.Tests
         [Fact]
         public void WalkingIntoTheShrineFiresItsHandlersAndTheOpenedGateIsReplayedAfterARestart()
         {
-            using (GameRun game = Level002())
+            using (GameRun game = GameRun.Travel("Level_002"))
             {
                 Assert.False(GameRun.Active(TOP_NOTIFICATION));
                 Assert.True(GameRun.Active("ShrineGate"));
@@ -79,7 +69,7 @@ namespace Game.Tests
         [Fact]
         public void TheShrineCinematicRunsItsStepsInOrderAsACinematicThenGivesTheGameBack()
         {
-            using (GameRun game = Level002())
+            using (GameRun game = GameRun.Travel("Level_002"))
             {
                 StartCinematic(game);
                 UIPanel hud = GameRun.Find<UIHudWindow>("UIHudWindow").Panel;
@@ -133,7 +123,7 @@ namespace Game.Tests
         [Fact]
         public void SlowMotionHoldsForItsTimeThroughAPauseThenRestoresTheTimeScale()
         {
-            using (GameRun game = Level002())
+            using (GameRun game = GameRun.Travel("Level_002"))
             {
                 StartCinematic(game);
                 for (int frame = 0; frame < 900 && Time.timeScale == 1f; frame++)

@@ -36,6 +36,16 @@ namespace Game.Tests
             Start(null);
         }
 
+        /// <summary>A god new game, then fast travel from its world map to level.</summary>
+        public static GameRun Travel(string level)
+        {
+            GameRun game = new GameRun();
+            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/" + level,
+                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
+            Assert.Equal(level, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            return game;
+        }
+
         public void Run(params string[] lines)
         {
             foreach (string line in lines)

@@ -13,16 +13,6 @@ namespace Game.Tests
         private const string NOTIFY = "UINotifyWindow/";
         private const string DEBUG = "UIDebugWindow/";
 
-        // The god save's map, then fast travel to Level_001.
-        private static GameRun Level001()
-        {
-            GameRun game = new GameRun();
-            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/Level_001",
-                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
-            Assert.Equal("Level_001", SceneManager.GetActiveScene().name);
-            return game;
-        }
-
         private static GameRun AkoCastle()
         {
             GameRun game = new GameRun();
@@ -40,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void WalkingIntoTheTriggerShowsTheCombatTutorialOnceWhoseButtonsPageThroughAndClose()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 Assert.False(GameRun.Active("UITutorialWindow"));
                 game.Run("tapon TutorialTrigger_Combat", "wait 2");
@@ -74,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void TheLockHintStaysUntilTheSentryIsTappedThenTheSwipeHintUntilASwipe()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 game.Run("tapon GestureTutorial", "wait 2");
                 Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
@@ -125,7 +115,7 @@ namespace Game.Tests
         [Fact]
         public void TheLevelThemePlaysStepsSoundAndLockingAFoeCrossfadesToTheCombatMusic()
         {
-            using (GameRun game = Level001())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 AudioSource first = GameRun.Find<AudioSource>("MusicController/themeAudioSource1");
                 AudioSource second = GameRun.Find<AudioSource>("MusicController/themeAudioSource2");

@@ -10,15 +10,6 @@ namespace Game.Tests
     {
         private const string VICTORY = "UIVictoryWindow/";
 
-        private static GameRun Travel(string level)
-        {
-            GameRun game = new GameRun();
-            game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 4", "click UIWorldMapWindow/Map/" + level,
-                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
-            Assert.Equal(level, SceneManager.GetActiveScene().name);
-            return game;
-        }
-
         private static string Label(string name)
         {
             return GameRun.Find<UILabel>(name).text;
@@ -40,7 +31,7 @@ namespace Game.Tests
         [Fact]
         public void WalkingIntoTheLevelEndShowsStarsLinesAndXpThenContinueOpensTheWorldMap()
         {
-            using (GameRun game = Travel("Level_001"))
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 game.Run("tapon CheckPoint_1", "wait 3", "tapon LevelEnd", "wait 4");
                 Assert.True(GameRun.Active("UIVictoryWindow"));
@@ -75,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void WalkingThroughTheCheckpointMakesItCurrentAndTheArrowPointsAtTheLevelEnd()
         {
-            using (GameRun game = Travel("Level_001"))
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 game.Run("wait 1");
                 Assert.True(GameRun.Active("ArrowController/arrowModel"));
@@ -94,7 +85,7 @@ namespace Game.Tests
         [Fact]
         public void TheSecretGivesItsXpAndItsStarAndTwoStarsAskForARatingBeforeTheMap()
         {
-            using (GameRun game = Travel("Level_001"))
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 game.Run("tapon CheckPoint_1", "wait 3", "tapon SecretSpot", "wait 2");
                 Assert.Equal(30f, PlayerComponent.Instance.GetXp());
@@ -116,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void NightmareDarkensTowardTheNextFxCheckpoint()
         {
-            using (GameRun game = Travel("Level_X1_Nightmare"))
+            using (GameRun game = GameRun.Travel("Level_X1_Nightmare"))
             {
                 // The first FX checkpoint's darkness at once, then deeper the nearer the player comes to the next.
                 UITexture nightmare = UIManager.Instance.NightmareTexture;
