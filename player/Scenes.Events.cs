@@ -16,7 +16,6 @@ namespace Player
 
         static partial void LevelEvents(SceneBuilder scene, UIManager ui, GameObject player)
         {
-            SimpleDialoguePrefab(scene.Find<UIHudWindow>());
             if (SceneManager.GetActiveScene().name != GameState.STATE.Level_002.ToString())
             {
                 return;
@@ -125,23 +124,6 @@ namespace Player
         private static T Handler<T>(GameObject holder, EventIdEnum id) where T : MonoBehaviour
         {
             return SceneBuilder.Set(holder.AddComponent<T>(), "eventId", id);
-        }
-
-        /// <summary>The HUD's dialogue bubble prefab as saved: a label for its text and a collider on its background for taps, on the UI layer.</summary>
-        private static void SimpleDialoguePrefab(UIHudWindow hud)
-        {
-            UIHudSimpleDialogueComponent bubble = ((GameObject)SceneBuilder.Get(hud, "simpleDialoguePrefab")).GetComponent<UIHudSimpleDialogueComponent>();
-            GameObject text = (GameObject)SceneBuilder.Get(bubble, "simpleDialogueText");
-            if (text.GetComponent<UILabel>() == null)
-            {
-                text.AddComponent<UILabel>();
-            }
-            UIWidget background = (UIWidget)SceneBuilder.Get(bubble, "simpleDialogueBackground");
-            if (background.GetComponent<BoxCollider>() == null)
-            {
-                background.gameObject.AddComponent<BoxCollider>();
-            }
-            background.gameObject.layer = LayerMask.NameToLayer("UI");
         }
     }
 }

@@ -69,13 +69,6 @@ namespace Player
                 SceneBuilder.Set(dumb.AddComponent<ThrowGameObjectComponent>(), "layerMask", (LayerMask)LayerMask.GetMask("Ground"));
             }
             UIHudWindow hud = scene.Find<UIHudWindow>();
-            UIHudSimpleDialogueComponent bubble = ((GameObject)SceneBuilder.Get(hud, "simpleDialoguePrefab")).GetComponent<UIHudSimpleDialogueComponent>();
-            GameObject text = (GameObject)SceneBuilder.Get(bubble, "simpleDialogueText");
-            if (text.GetComponent<UILabel>() == null)
-            {
-                text.AddComponent<UILabel>();
-                ((UIWidget)SceneBuilder.Get(bubble, "simpleDialogueBackground")).gameObject.AddComponent<BoxCollider>();
-            }
             UISmartObjectIcon icon = ((GameObject)SceneBuilder.Get(hud, "smartObjectIconPrefab")).GetComponent<UISmartObjectIcon>();
             UIAtlas atlas = scene.Object("SmartObjectIconsAtlas", icon.transform, typeof(UIAtlas)).GetComponent<UIAtlas>();
             foreach (string sprite in new[] { "Icon_Talk", "Icon_Chest", "Icon_Chest_Locked", "Icon_Storage", "Icon_PickUp" })

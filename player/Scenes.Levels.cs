@@ -377,7 +377,13 @@ namespace Player
             HudPrefab(hud, "combatSpritePrefab", typeof(UIHudCombatSprites));
             HudPrefab(hud, "parryIconPrefab", typeof(UIParryIcon));
             HudPrefab(hud, "duelParryIconPrefab", typeof(UIParryIcon));
-            SceneBuilder.Set(HudPrefab(hud, "simpleDialoguePrefab", typeof(UIHudSimpleDialogueComponent)).GetComponent<UIHudSimpleDialogueComponent>(), "uiHudWindow", hud);
+            // The dialogue bubble: a label for its text and a collider on its background for taps, on the UI layer.
+            UIHudSimpleDialogueComponent bubble = HudPrefab(hud, "simpleDialoguePrefab", typeof(UIHudSimpleDialogueComponent)).GetComponent<UIHudSimpleDialogueComponent>();
+            SceneBuilder.Set(bubble, "uiHudWindow", hud);
+            ((GameObject)SceneBuilder.Get(bubble, "simpleDialogueText")).AddComponent<UILabel>();
+            GameObject bubbleBackground = ((UIWidget)SceneBuilder.Get(bubble, "simpleDialogueBackground")).gameObject;
+            bubbleBackground.AddComponent<BoxCollider>();
+            bubbleBackground.layer = LayerMask.NameToLayer("UI");
             HudPrefab(hud, "smartObjectIconPrefab", typeof(UIWidget), typeof(UIFollowTargetCustom), typeof(UISmartObjectIcon));
             HudPrefab(hud, "ui3dItemIconPrefab", typeof(UIWidget), typeof(UIFollowTargetCustom), typeof(UI3dItemIcon));
             HudPrefab(hud, "uiActiveEffectPrefab", typeof(UIWidget), typeof(UIActiveEffect));
