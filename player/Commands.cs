@@ -43,7 +43,7 @@ namespace Player
                     case "drag": Drag(words[1], words[2]); break;
                     case "key": Key(words[1], words.Length > 2 ? Number(words[2]) : 0.1f); break;
                     case "dump": output.Write(Dump(words.Length > 1 ? Rest(words, 1) : null)); break;
-                    case "quit": return false;
+                    case "quit": Application.Quit(); break;
                     default: output.WriteLine("unknown command: " + words[0]); break;
                 }
             }

@@ -26,6 +26,8 @@ namespace Player
                     break;
                 }
             }
+            // The end of the input closes the player as the quit command does.
+            Application.Quit();
             return 0;
         }
 

@@ -89,7 +89,8 @@ namespace Player
             return window;
         }
 
-        /// <summary>The UI root: UIRoot and UIManager, its NGUI camera, and the fade sprites.</summary>
+        /// <summary>The UI root: UIRoot and UIManager, its NGUI camera, the fade sprites, and the notification window (its pop-ups hidden)
+        /// that NotifyManager shows in every scene.</summary>
         public UIManager UiRoot()
         {
             GameObject root = Object("UI Root", null, typeof(UIRoot), typeof(UIPanel), typeof(UIManager));
@@ -103,6 +104,8 @@ namespace Player
                 tween.enabled = false;
             }
             ((UITexture)Get(manager, "nightmareTexture")).material = new Material(Shader.Find("Nightmare"));
+            Hide(Window<UINotifyWindow>(manager, UIEnumIdentifier.UINotifyWindow), "forfeitPopUpContainer", "centerNotificationContainer",
+                "topNotificationContainer", "simplePushNotificationContainer", "rateContainer");
             return manager;
         }
 

@@ -44,13 +44,16 @@ namespace Player
             CutsceneButtons(scene, ((GameObject)SceneBuilder.Get(options, "cutsceneContainer")).transform, menu);
         }
 
-        /// <summary>The opening: boards shown in turn (a tap skips to the next), a fade, then the dark vision with the intro dialogue.</summary>
+        /// <summary>The opening: boards shown in turn (a tap skips to the next), a fade, then the dark vision with the intro dialogue. It is
+        /// build index 3, the scene without the player where the save loads for the daily rewards.</summary>
         private static void Opening()
         {
             SceneBuilder scene = new SceneBuilder();
-            Managers(scene, false);
+            Managers(scene, true);
+            CachedPersistence(scene);
             scene.Object("EasyTouch", null, typeof(EasyTouch));
             UIManager ui = scene.UiRoot();
+            DailyRewards(scene, ui);
             IntroStoryBoard storyBoard = scene.Object("IntroStoryBoard", ui.transform, typeof(IntroStoryBoard)).GetComponent<IntroStoryBoard>();
             for (int i = 1; i < OPENING_BOARD_TIMES.Length; i++)
             {

@@ -117,7 +117,6 @@ namespace Player
             scene.Object("StatisticsManager", null, typeof(StatisticsManager));
             scene.Object("VictoryManager", null, typeof(VictoryManager));
             scene.Object("SpawnManager", null, typeof(SpawnManager));
-            scene.Object("NotifyManager", null, typeof(NotifyManager));
             Particles(scene.Object("ParticlesController", null, typeof(ParticlesController)).GetComponent<ParticlesController>());
             scene.Object("GroundMaterialManager", null, typeof(GroundMaterialManager));
             scene.Object("CombatAnimationController", null, typeof(CombatAnimationController));
@@ -220,7 +219,13 @@ namespace Player
             character.AddComponent<NavMeshAgent>();
             character.AddComponent<Animator>().runtimeAnimatorController = animator;
             character.AddComponent<Backpack>();
-            EquipmentManager equipment = character.AddComponent<EquipmentManager>();
+            EquipmentSlots(character.AddComponent<EquipmentManager>());
+            return character;
+        }
+
+        /// <summary>The equipment's slots as the saves fill them (EQUIPMENT_SLOTS), each holding its one type.</summary>
+        private static void EquipmentSlots(EquipmentManager equipment)
+        {
             EquipmentManager.SlotConfigStruct[] slots = new EquipmentManager.SlotConfigStruct[EQUIPMENT_SLOTS.Length];
             for (int i = 0; i < slots.Length; i++)
             {
@@ -229,7 +234,6 @@ namespace Player
                 slots[i] = (EquipmentManager.SlotConfigStruct)slot;
             }
             SceneBuilder.Set(equipment, "slotsConfig", slots);
-            return character;
         }
 
         /// <summary>The player character as its prefab: tag and layer Player, collider, kinematic body, agent, animator and components.</summary>
@@ -403,7 +407,7 @@ namespace Player
             UISlider volume = (UISlider)SceneBuilder.Get(pause, "masterVolumeSlider");
             EventDelegate.Add(volume.onChange, new EventDelegate(pause, "OnMasterVolumeChange"));
 
-            UINotifyWindow notify = scene.Window<UINotifyWindow>(ui, UIEnumIdentifier.UINotifyWindow);
+            UINotifyWindow notify = ui.GetComponentInChildren<UINotifyWindow>(true);
             Part<UICenterScroll>(scene, notify, "forfeitCenterScroll");
             Part<UIGrid>(scene, notify, "forfeitSlotsGrid");
             SceneBuilder.Set(notify, "forfeitSlots", new UIForfeitPopUpSlot[0]);
@@ -423,7 +427,6 @@ namespace Player
             {
                 starts.Add(start);
             }
-            SceneBuilder.Hide(notify, "forfeitPopUpContainer", "centerNotificationContainer", "topNotificationContainer", "simplePushNotificationContainer", "rateContainer");
 
             UIDefeatedWindow defeated = scene.Window<UIDefeatedWindow>(ui, UIEnumIdentifier.UIDefeatedWindow);
             SceneBuilder.Button(defeated, "buttonRestart", "ButtonRestartOnClick");

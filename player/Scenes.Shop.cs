@@ -205,10 +205,9 @@ namespace Player
             return slots;
         }
 
-        /// <summary>BushidoIapManager with its store window (coin packs and the charms pack), opened from the world map's store button.</summary>
+        /// <summary>The store window of the kept BushidoIapManager (coin packs and the charms pack), opened from the world map's store button.</summary>
         private static void Store(SceneBuilder scene, UIManager ui)
         {
-            scene.Object("BushidoIapManager", null, typeof(BushidoIapManager));
             UIStoreWindow store = scene.Window<UIStoreWindow>(ui, UIEnumIdentifier.UIStoreWindow);
             SceneBuilder.Button(scene.Object("ButtonClose", store.transform), store, "CloseButtonClick");
             UIStoreProduct[] products = new UIStoreProduct[6];
@@ -230,11 +229,11 @@ namespace Player
             UIWorldMapWindow map = ui.GetComponentInChildren<UIWorldMapWindow>(true);
             SceneBuilder.Button(scene.Object("ButtonStore", map.transform), map, "OnStoreButtonClickCallBack");
         }
-        /// <summary>EngagementManager with its windows and connection check. It asks the new-version engagement in build index 1 (Menu) and
-        /// shows the daily rewards after the save loads in build index 3, so it belongs in those scenes, not in a level.</summary>
+
+        /// <summary>The kept EngagementManager's connection check and new-version window: it asks the new-version engagement when the scene
+        /// at build index 1 (Menu) loads.</summary>
         internal static void Engagement(SceneBuilder scene, UIManager ui)
         {
-            scene.Object("EngagementManager", null, typeof(EngagementManager));
             if (scene.Find<InternetConnectionManager>() == null)
             {
                 InternetConnectionManager connection = scene.Object("InternetConnectionManager", null, typeof(InternetConnectionManager)).GetComponent<InternetConnectionManager>();
@@ -242,6 +241,12 @@ namespace Player
             }
             UINewVersionAvailableWindow version = scene.Window<UINewVersionAvailableWindow>(ui, UIEnumIdentifier.UINewVersionAvailableWindow);
             SceneBuilder.Button(scene.Object("ButtonOk", version.transform), version, "OnOkClicked");
+        }
+
+        /// <summary>The daily rewards window of the kept EngagementManager, with the week's days and the description of a day's item: it
+        /// shows after the save loads in the scene at build index 3, and Collect gives the item to CachedPersistenceController.</summary>
+        internal static void DailyRewards(SceneBuilder scene, UIManager ui)
+        {
             UIDailyRewardsWindow daily = scene.Window<UIDailyRewardsWindow>(ui, UIEnumIdentifier.UIDailyRewardsWindow);
             SceneBuilder.Button(daily, "buttonCollect", "OnCollectButtonClick");
             UIDailyRewardsDay[] days = new UIDailyRewardsDay[7];
@@ -253,6 +258,7 @@ namespace Player
                 SceneBuilder.Hide(days[i], "check", "todayCursor", "tomorrowCursor");
             }
             SceneBuilder.Set(daily, "days", days);
+            ItemDescriptionWindow(scene, ui);
         }
     }
 }

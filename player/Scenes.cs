@@ -1,4 +1,5 @@
 // The scene table: one setup per scene the game loads, creating that scene's objects from the game's own components.
+using System;
 using Iap;
 using Ui;
 using UnityEngine;
@@ -26,10 +27,11 @@ namespace Player
         static partial void WorldMapWindows(SceneBuilder scene, UIManager ui);
         static partial void ItemPrefabs(SceneBuilder scene, ItemsManager items);
 
-        /// <summary>The splash logo, the expansion-file downloader with its connection check, and the managers the start needs.</summary>
+        /// <summary>The splash logo, the expansion-file downloader with its connection check, and the managers the game keeps from here on.</summary>
         private static void SplashScreen()
         {
             SceneBuilder scene = new SceneBuilder();
+            KeptManagers(scene);
             Managers(scene, false);
             UIManager ui = scene.UiRoot();
             scene.Window<UISplashWindow>(ui, UIEnumIdentifier.UISplashWindow);
@@ -44,11 +46,12 @@ namespace Player
             scene.Activate();
         }
 
-        /// <summary>The main menu with its options and their credits scroll, over the saved game.</summary>
+        /// <summary>The main menu with its options and their credits scroll, over the saved game that CachedPersistenceController holds for Continue.</summary>
         private static void Menu()
         {
             SceneBuilder scene = new SceneBuilder();
             Managers(scene, true);
+            CachedPersistence(scene);
             UIManager ui = scene.UiRoot();
             UIMainMenuWindow menu = scene.Window<UIMainMenuWindow>(ui, UIEnumIdentifier.UIMainMenuWindow);
             SceneBuilder.Button(menu, "goButtonContinue", "ButtonContinueOnClick");
@@ -105,22 +108,42 @@ namespace Player
             scene.Activate();
         }
 
-        /// <summary>The managers every scene holds: the save with its default and god data, version, world map,
-        /// analytics and its DeltaDNA bridge, sign-in; GameManager, where the scene loads the save at its start.</summary>
-        internal static void Managers(SceneBuilder scene, bool loadsSave)
+        /// <summary>The managers the game makes once, in its first scene, and keeps through every load (they listen to the save, to static
+        /// events and to OnLevelWasLoaded): the save with its default and god data, version, DeltaDNA bridge, the in-app store, analytics,
+        /// sign-in, engagements and notifications.</summary>
+        private static void KeptManagers(SceneBuilder scene)
         {
-            PersistenceManager persistence = scene.Object("PersistenceManager", null, typeof(PersistenceManager)).GetComponent<PersistenceManager>();
+            foreach (Type manager in new[] { typeof(PersistenceManager), typeof(VersionController), typeof(DeltaDnaBridge), typeof(BushidoIapManager),
+                typeof(AnalyticsManager), typeof(FacebookIntegrationManager), typeof(EngagementManager), typeof(NotifyManager) })
+            {
+                UnityEngine.Object.DontDestroyOnLoad(scene.Object(manager.Name, null, manager));
+            }
+            PersistenceManager persistence = scene.Find<PersistenceManager>();
             SceneBuilder.Set(persistence, "defaultStateDataXml", Resources.Load<TextAsset>("xml/DefaultStateData"));
             SceneBuilder.Set(persistence, "godStateDataXml", Resources.Load<TextAsset>("xml/GodStateData"));
+        }
+
+        /// <summary>The managers each scene holds beside the kept ones: the world map with its points, and GameManager where the scene
+        /// loads the save at its start.</summary>
+        internal static void Managers(SceneBuilder scene, bool loadsSave)
+        {
             if (loadsSave)
             {
                 scene.Object("GameManager", null, typeof(GameManager));
             }
-            scene.Object("VersionController", null, typeof(VersionController));
             MapPoints(scene, scene.Object("WorldMapManager", null, typeof(WorldMapManager)).transform);
-            scene.Object("DeltaDnaBridge", null, typeof(DeltaDnaBridge));
-            scene.Object("AnalyticsManager", null, typeof(AnalyticsManager));
-            scene.Object("FacebookIntegrationManager", null, typeof(FacebookIntegrationManager));
+        }
+
+        /// <summary>CachedPersistenceController, which stands in for the player where there is none: the save's level, mon and items
+        /// (in an emulated backpack and equipment, made by ItemsManager), saved back when a reward or purchase adds to them.</summary>
+        internal static void CachedPersistence(SceneBuilder scene)
+        {
+            ItemPrefabs(scene, scene.Object("ItemsManager", null, typeof(ItemsManager)).GetComponent<ItemsManager>());
+            GameObject inventory = scene.Object("PlayerEmulatedInventory", null, typeof(Backpack), typeof(EquipmentManager));
+            EquipmentSlots(inventory.GetComponent<EquipmentManager>());
+            CachedPersistenceController cached = scene.Object("CachedPersistenceController", null, typeof(CachedPersistenceController)).GetComponent<CachedPersistenceController>();
+            SceneBuilder.Set(cached, "playerEmulatedBackpack", inventory.GetComponent<Backpack>());
+            SceneBuilder.Set(cached, "playerEmulatedEquipment", inventory.GetComponent<EquipmentManager>());
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using DeltaDNA;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -25,11 +26,8 @@ namespace Game.Tests
             using (GameRun game = new GameRun())
             {
                 game.Run("wait 5");
-                List<string> flow = CodeFlow();
-                int splash = flow.IndexOf("500");
-                Assert.Equal(new[] { "500", "2", "1000", "4" }, flow.Skip(splash).Take(4));
-                Assert.Equal(new[] { "7", "8", "9" }, flow.Skip(flow.Count - 3));
-                Assert.Contains("1005", flow);
+                // AnalyticsManager wakes and starts once, in the splash, and records the menu's load when it comes.
+                Assert.Equal(new[] { "1000", "1001", "1", "500", "2", "4", "2", "1005", "7", "8", "9" }, CodeFlow());
                 Assert.DoesNotContain("gameStarted", Events());
 
                 game.Run("click facebookSignInWindow/ButtonNo");
@@ -39,6 +37,34 @@ namespace Game.Tests
                 game.Run("wait 5");
                 Assert.Contains("gameStarted", Events());
                 Assert.DoesNotContain("newPlayer", Events());
+            }
+        }
+
+        private static List<Dictionary<string, object>> Params(string eventName)
+        {
+            return DDNA.Instance.Events.Where(e => (string)e["eventName"] == eventName).Select(e => (Dictionary<string, object>)e["eventParams"]).ToList();
+        }
+
+        [Fact]
+        public void AContinuedGameRecordsItsSaveEachSceneOnceOnePurchaseOnceAndTheQuit()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text.Replace("<level>1</level>", "<level>2</level>").Replace("<mon>999999</mon>", "<mon>4000</mon>"));
+                game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue");
+                Dictionary<string, object> continued = Params("continue").Single();
+                Assert.Equal(2, continued["userLevel"]);
+                Assert.Equal(4000, continued["money"]);
+
+                game.Run("wait 3", "tapon Shopkeeper_Smith", "wait 3", "click UIShopWindow/showcaseContainer/Showcase0",
+                    "click UIShopWindow/catalogContainer/actionButton", "frames 2");
+                Assert.Equal(3500, PlayerComponent.Instance.GetMon());
+                Assert.Equal("W_Katana", Params("bushidoTransaction").Single()["purchasedItemId"]);
+                Assert.Equal(new[] { "SplashScreen", "Menu", "LoadingScreen", "Level_A_AkoCastle" }, Params("sceneLoaded").Select(e => e["currentLevel"]));
+
+                game.Run("quit");
+                Assert.True(EngineLoop.QuitRequested);
+                Assert.Single(Params("gameEnded"));
             }
         }
     }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -37,6 +38,21 @@ namespace Game.Tests
                 Assert.False(FB.IsLoggedIn);
                 Assert.True(GameRun.Active(MENU + "facebookLoginButton"));
                 Assert.False(GameRun.Active(MENU + "facebookLogoutButton"));
+            }
+        }
+
+        [Fact]
+        public void TheSignedInPlayerGetsTheRewardAtTheNextLoadOnce()
+        {
+            using (GameRun game = new GameRun())
+            {
+                File.WriteAllText(Path.Combine(game.DataPath, FB.ProfileFile), PROFILE);
+                game.Run("wait 5", "click facebookSignInWindow/ButtonYes", "click " + MENU + "ButtonGodNewGame", "wait 4");
+                Assert.Equal(999999 + 1500, PlayerComponent.Instance.GetMon());
+
+                game.Run("click UIWorldMapWindow/Map/Level_002", "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
+                Assert.Equal("Level_002", SceneManager.GetActiveScene().name);
+                Assert.Equal(999999 + 1500, PlayerComponent.Instance.GetMon());
             }
         }
 

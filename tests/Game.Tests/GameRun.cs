@@ -84,6 +84,8 @@ namespace Game.Tests
 
         private static void Start(Action beforeFirstFrame)
         {
+            // A launch starts with the game's statics as a new process has them: the static trade event holds no listener of a former run.
+            TradeService.OnTransactionHappened = null;
             if (beforeFirstFrame == null)
             {
                 Program.Start();

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 3, 4 and 6: the main menu, its options window, and the loading screen it opens.</summary>
+    /// <summary>Jobs 3, 4, 6 and 16: the main menu, its options window, the loading screen it opens, and the engagements (new version, daily rewards).</summary>
     public class MenuTests
     {
         private const string MENU = "UIMainMenuWindow/";
@@ -69,6 +69,33 @@ namespace Game.Tests
                 Assert.Equal("New levels", GameRun.Find<UILabel>("UINewVersionAvailableWindow/labelChangeLog").text);
                 game.Run("click UINewVersionAvailableWindow/ButtonOk");
                 Assert.Null(GameObject.Find("UINewVersionAvailableWindow/labelBundleVersion"));
+            }
+        }
+
+        [Fact]
+        public void TheFirstRunOfTheDayShowsTheDailyRewardsInTheOpeningAndCollectSavesTheDaysItem()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Run("wait 5", "click facebookSignInWindow/ButtonNo", "click " + MENU + "newGameButton", "wait 3");
+                Assert.Equal("Cutscene_1_Opening", SceneManager.GetActiveScene().name);
+                Assert.Equal("Pouch of Mon", GameRun.Find<UILabel>("UIDailyRewardsWindow/Day0/itemNameLabel").text);
+                Assert.True(GameRun.Active("UIDailyRewardsWindow/Day0/todayCursor"));
+                Assert.True(GameRun.Active("UIDailyRewardsWindow/Day1/tomorrowCursor"));
+                Assert.DoesNotContain("C_Mon_Pouch", game.SaveXml());
+
+                game.Run("click UIDailyRewardsWindow/buttonCollect", "wait 2");
+                Assert.False(GameRun.Active("UIDailyRewardsWindow"));
+                string save = game.SaveXml();
+                Assert.Contains("<Id>C_Mon_Pouch</Id>", save);
+                Assert.Contains("<DailyRewardPreviousDateTime>" + System.DateTime.Today + "</DailyRewardPreviousDateTime>", save);
+                Assert.Contains("<DailyRewardPreviousDay>0</DailyRewardPreviousDay>", save);
+
+                // The save now holds a game: a second start continues it, and its load does not offer the day's reward again.
+                game.Restart();
+                game.Run("wait 5", "click " + MENU + "goButtonContinue", "wait 3");
+                Assert.Equal("Level_A_AkoCastle", SceneManager.GetActiveScene().name);
+                Assert.False(GameRun.Active("UIDailyRewardsWindow"));
             }
         }
 

@@ -497,7 +497,7 @@ public class AnalyticsManager : MonoBehaviour
         }
         else if (CachedPersistenceController.Instance != null)
         {
-            return CachedPersistenceController.Instance.GetLevel();
+            return CachedPersistenceController.Instance.GetMoney();
         }
         else
         {
