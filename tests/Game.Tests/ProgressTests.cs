@@ -60,6 +60,7 @@ namespace Game.Tests
                 Assert.False(GameRun.Active("UIWorldMapWindow/Map/Level_001/spriteSecondStarReached"));
                 Assert.Equal(2, PlayerComponent.Instance.GetLevel());
                 Assert.DoesNotContain("Exception", game.Log.ToString());
+                Assert.DoesNotContain("levelAbandoned", game.Log.ToString());
             }
         }
 

@@ -147,7 +147,7 @@ public class LevelCompleteGameAction : MonoBehaviour
         {
             WorldMapManager.Instance.LoadWorldMapScene();
         }
-        if (showCutscene)
+        else if (showCutscene)
         {
             // The cutscene must have an activated action to load the proper scene
             Ui.UIManager.Instance.StartFade(true, FADE_IN_DURATION, 0f, StartCutsceneSet, Color.black);
