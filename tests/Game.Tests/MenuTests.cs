@@ -100,7 +100,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ArenaDeletesTheSaveAndLoadsTheDojo()
+        public void ArenaDeletesTheSaveAndLoadsTheDojoWithItsMusic()
         {
             using (GameRun game = new GameRun())
             {
@@ -110,6 +110,10 @@ namespace Game.Tests
 
                 Assert.False(File.Exists(game.SavePath));
                 Assert.Equal("Ako_Dojo", SceneManager.GetActiveScene().name);
+                game.Run("wait 1");
+                AudioSource music = GameRun.Find<AudioSource>("MusicController/themeAudioSource1");
+                Assert.True(music.isPlaying);
+                Assert.EndsWith("learning", music.clip.name);
             }
         }
 

@@ -203,6 +203,7 @@ public class MenuSceneManager : MonoBehaviour
     {
         DisableButtons();
         PersistenceManager.DeleteStateData();
+        GameState.changeState(GameState.STATE.Ako_Dojo);
         SceneManager.LoadScene(GameState.STATE.Ako_Dojo.ToString(), LoadSceneMode.Single);
     }
     public void DisableButtons()
