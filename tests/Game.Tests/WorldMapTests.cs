@@ -15,15 +15,12 @@ namespace Game.Tests
             return GameRun.Find<UILabel>(name).text;
         }
 
-        /// <summary>The default save with one key and the first and third stars of Level_001.</summary>
-        private static string SaveWithAKeyAndStars()
+        /// <summary>The default save with the second star of Level_001, from an earlier completion.</summary>
+        private static string SaveWithAStar()
         {
-            string save = Resources.Load<TextAsset>("xml/DefaultStateData").text.Replace("<Keys>0</Keys>", "<Keys>1</Keys>");
-            int level = save.IndexOf("<gameState>Level_001</gameState>");
-            int end = save.IndexOf("</MapPoint>", level);
-            string point = save.Substring(level, end - level).Replace("<fristStarReached>False", "<fristStarReached>True")
-                .Replace("<thirdStarReached>False", "<thirdStarReached>True");
-            return save.Substring(0, level) + point + save.Substring(end);
+            string save = Resources.Load<TextAsset>("xml/DefaultStateData").text;
+            int star = save.IndexOf("<secondStarReached>False", save.IndexOf("<gameState>Level_001</gameState>"));
+            return save.Remove(star, "<secondStarReached>False".Length).Insert(star, "<secondStarReached>True");
         }
 
         [Fact]
@@ -53,18 +50,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASavedMapShowsClosedLockedPointsAndStarsAndAKeyUnlocksANightmareOnce()
+        public void StarsReachingTheGoalEarnAKeyThatUnlocksANightmareOnce()
         {
             using (GameRun game = new GameRun())
             {
                 game.Run("wait 5", "click UIMainMenuWindow/ButtonGodNewGame");
                 // The god save is written; the map's level reads this one at its start.
-                game.WriteSave(SaveWithAKeyAndStars());
+                game.WriteSave(SaveWithAStar());
                 game.Run("wait 4");
-                Assert.True(GameRun.Active(MAP + "Level_001/spriteFristStarReached"));
-                Assert.False(GameRun.Active(MAP + "Level_001/spriteSecondStarReached"));
-                Assert.True(GameRun.Active(MAP + "Level_001/spriteThirdStarReached"));
-                Assert.Equal("2/30", Label("UIWorldMapWindow/starsLabel"));
+                Assert.True(GameRun.Active(MAP + "Level_001/spriteSecondStarReached"));
+                Assert.False(GameRun.Active(MAP + "Level_001/spriteFristStarReached"));
+                Assert.Equal("1/3", Label("UIWorldMapWindow/starsLabel"));
+                Assert.Equal("0", Label("UIWorldMapWindow/keysLabel"));
                 Assert.True(GameRun.Active(MAP + "Level_002/goSpriteClosed"));
                 Assert.True(GameRun.Active(MAP + "Level_X1_Nightmare/goSpriteLockedSymbol"));
 
@@ -73,8 +70,20 @@ namespace Game.Tests
                 Assert.False(GameRun.Active("UIWorldMapLevelDetailWindow"));
                 game.Run("click UIWorldMapLevelBlockedWindow/ButtonClose", "click " + MAP + "Level_X1_Nightmare",
                     "click UIWorldMapUnlockLevel/ButtonUnlock");
+                Assert.True(GameRun.Active("UIWorldMapEnoughKeyWindow"));
+
+                // Completing Level_001 with its secret gives the first and third stars: three reach the goal.
+                game.Run("click UIWorldMapEnoughKeyWindow/ButtonCancel", "click " + MAP + "Level_001", "click UIWorldMapLevelDetailWindow/buttonFastTravel",
+                    "wait 4", "tapon CheckPoint_1", "wait 3", "tapon SecretSpot", "wait 2", "tapon LevelEnd", "wait 5",
+                    "click UIVictoryWindow/buttonContinue", "click UINotifyWindow/rateContainer/ButtonNo", "wait 5");
+                Assert.Equal("Level_A_AkoCastle", SceneManager.GetActiveScene().name);
+                Assert.Equal("3/6", Label("UIWorldMapWindow/starsLabel"));
+                Assert.Equal("1", Label("UIWorldMapWindow/keysLabel"));
+
+                game.Run("click " + MAP + "Level_X1_Nightmare", "click UIWorldMapUnlockLevel/ButtonUnlock");
                 Assert.True(GameRun.Active(MAP + "Level_X1_Nightmare/goSpriteOpen"));
                 Assert.Equal("0", Label("UIWorldMapWindow/keysLabel"));
+                Assert.Contains("<currentStarsGoal>6</currentStarsGoal>", game.SaveXml());
                 Assert.Contains("<Keys>0</Keys>", game.SaveXml());
 
                 game.Run("click " + MAP + "Level_X2_Nightmare", "click UIWorldMapUnlockLevel/ButtonUnlock");

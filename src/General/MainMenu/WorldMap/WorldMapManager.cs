@@ -29,7 +29,7 @@ public class WorldMapManager : MonoBehaviour
     private GameState.STATE nextMapPoint;
     private GameState.STATE selectedMapPoint;
     private int keys;
-    private int starsGoal;
+    private int starsGoal = STARS_PER_MAP_POINT;
     private UIWorldMapWindow uiWorldMapWindow;
 
     public static WorldMapManager Instance
@@ -100,7 +100,7 @@ public class WorldMapManager : MonoBehaviour
         currentMapPoint = data.CurrentMapPoint;
         nextMapPoint = data.NextMapPoint;
         keys = data.Keys;
-        starsGoal = data.CurrentStarsGoal;
+        starsGoal = Math.Max(data.CurrentStarsGoal, STARS_PER_MAP_POINT);
 
         foreach (Dictionary<string, string> mapPointData in data.WorldMapPoints)
         {
@@ -188,6 +188,14 @@ public class WorldMapManager : MonoBehaviour
         }
 
         Debug.Log("[WorldMapManager] Completed " + state + " with " + mapPoint.Stars + " stars, " + mapPoint.Replay + " times", this);
+
+        // Each stars goal reached earns a key; the next goal lies a map point's stars further.
+        while (CalculateMapPointsStars() >= starsGoal)
+        {
+            keys++;
+            starsGoal += STARS_PER_MAP_POINT;
+            Debug.Log("[WorldMapManager] Stars goal reached: " + keys + " keys, next goal " + starsGoal + " stars", this);
+        }
     }
 
     public int CalculateMapPointsStars()
@@ -230,10 +238,8 @@ public class WorldMapManager : MonoBehaviour
 
     private void RefreshWorldMap()
     {
-        int goal = starsGoal > 0 ? starsGoal : mapPoints.Count * STARS_PER_MAP_POINT;
-
         uiWorldMapWindow.SetupMapPoints(mapPoints);
-        uiWorldMapWindow.UpdateHud(PlayerComponent.Instance.GetMon(), CalculateMapPointsStars(), 0, goal, keys);
+        uiWorldMapWindow.UpdateHud(PlayerComponent.Instance.GetMon(), CalculateMapPointsStars(), starsGoal - STARS_PER_MAP_POINT, starsGoal, keys);
     }
 
     private void OnMapPointClick(GameState.STATE state)
