@@ -322,7 +322,7 @@ namespace Player
             upper.AddTransition("SwordDraw", "Empty").ExitTime(1f);
             Move(upper, "Empty", "SwordSheathe", "SheatheSword", true);
             upper.AddState("SwordSheathe", 0.6f).AddEvent(0.4f, "onAnimationEvent", "SwordSheated");
-            upper.AddTransition("SwordSheathe", "Empty").ExitTime(1f);
+            upper.AddTransition("SwordSheathe", "Empty").ExitTime(1f).AddCondition(AnimatorConditionMode.IfNot, "SheatheSword");
             return data;
         }
 

@@ -168,6 +168,7 @@ namespace Game.Tests
                 game.Run("wait 2");
                 Assert.Equal("8", GameRun.Find<UILabel>("UIDefeatedWindow/labelCounter").text);
                 Assert.False(GameRun.Find<UIButton>("UIDefeatedWindow/buttonContinue").isEnabled, "no checkpoint reached");
+                Assert.DoesNotContain("onAnimationEvent", game.Log.ToString());
                 game.Run("click UIDefeatedWindow/buttonRestart", "wait 4");
                 Assert.Equal("Level_001", SceneManager.GetActiveScene().name);
                 Assert.False(Hero.IsDead());
