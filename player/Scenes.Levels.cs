@@ -294,7 +294,7 @@ namespace Player
                 .behaviours.Add(new AttackAnimatorState());
             Action(layer, "SpecialAttack", 1.2f, "SpecialAttack", true, "Attack").AddEvent(0.5f, "onAnimationEvent", "SpecialAttackHit");
             Action(layer, "Dodge", 0.8f, "Dodge", false).AddEvent(0.1f, "onAnimationEvent", "EvasionTimeStart").AddEvent(0.6f, "onAnimationEvent", "EvasionTimeEnd");
-            Action(layer, "Parry", 0.8f, "Parry", true).AddEvent(0.05f, "onAnimationEvent", "PerfectParryStart").AddEvent(0.6f, "onAnimationEvent", "ParryEnd");
+            Action(layer, "Parry", 0.8f, "Parry", true);
             Action(layer, "Hit", 0.6f, "GotHit", true);
             Action(layer, "BowLongShooting", 0.5f, "BowLongShooting", true).AddEvent(0.1f, "onAnimationEvent", "ShootArrow")
                 .behaviours.Add(new BowShootingAnimatorState());

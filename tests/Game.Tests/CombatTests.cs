@@ -97,6 +97,7 @@ namespace Game.Tests
                 Assert.False(attacker.CharacterController.IsStunned());
                 Assert.True(attacker.IsOverParryNegativeEffect());
                 Assert.Equal(health, Hero.GetHealth(), 1);
+                Assert.DoesNotContain("should not be NONE", game.Log.ToString());
             }
         }
 
