@@ -25,7 +25,7 @@ namespace Player
             {
                 GameObject trigger = GuideZone(scene, "TutorialTrigger_Combat", TUTORIAL_TRIGGER_POSITION, typeof(TutorialTriggerComponent));
                 SceneBuilder.Set(trigger.GetComponent<TutorialTriggerComponent>(), "tutorialId", TutorialManager.TutorialID.Combat);
-                GameObject sentry = Enemy(scene, "Enemy_Sentry", GESTURE_TUTORIAL_POSITION + new Vector3(-3f, 0f, -3f));
+                GameObject sentry = Enemy(scene, "Enemy_Sentry", GESTURE_TUTORIAL_POSITION + new Vector3(-6f, 0f, -8f));
                 sentry.transform.rotation = Quaternion.LookRotation(Vector3.back);
                 CharacterSounds(sentry.GetComponent<CharacterAudioController>());
                 GuideGestureTutorial(scene, sentry.GetComponent<EnemyComponent>());

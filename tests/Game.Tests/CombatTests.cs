@@ -68,6 +68,31 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void WhenTheLastFoeFallsNearTheSpawnThePlayerSheathesAndThePlayerSheetButtonReturns()
+        {
+            using (GameRun game = GameRun.Travel("Level_001"))
+            {
+                Vector3 near = Camera.main.WorldToScreenPoint(Scenes.SPAWN_POSITION + new Vector3(0f, 0f, 4f));
+                game.Run("tap " + (int)near.x + " " + (int)near.y);
+                Assert.True(Until(game, () => Foe("Enemy_1").IsOnFlank() && Foe("Enemy_2").IsOnFlank(), 5f));
+                game.Run("tapon Enemy_1", "wait 0.5");
+                Assert.False(GameRun.Active("UIHudWindow/buttonPlayerSheetCollider"));
+                foreach (EnemyComponent foe in new[] { Foe("Enemy_1"), Foe("Enemy_2") })
+                {
+                    foe.SetHealth(1f);
+                    for (int swipe = 0; swipe < 4 && !foe.IsDead(); swipe++)
+                    {
+                        Until(game, () => !PlayerController.Instance.IsAttacking() && !foe.IsSetToAnAttackState(), 2f);
+                        game.Run("swipe 500 300 800 300", "wait 0.8");
+                    }
+                    Assert.True(foe.IsDead());
+                }
+                Assert.False(Hero.InCombatMode, "no other foe within reach takes the lock");
+                Assert.True(Until(game, () => GameRun.Active("UIHudWindow/buttonPlayerSheetCollider"), 2f));
+            }
+        }
+
         // The foe whose attack is in the given state, if any.
         private static EnemyComponent Attacker(Func<EnemyComponent, bool> state)
         {
