@@ -1,4 +1,3 @@
-// The ids of the characters' item presets (vendors' backpacks by level).
 public enum CharacterPresetIdEnum
 {
     None,

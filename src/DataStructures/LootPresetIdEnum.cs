@@ -1,4 +1,3 @@
-// The ids of the loot holders' item presets.
 public enum LootPresetIdEnum
 {
     Undefined

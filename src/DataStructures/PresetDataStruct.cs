@@ -1,4 +1,3 @@
-// A preset of items: its id (character, loot or daily reward), the fixed items and the random bundles with their chances.
 [System.Serializable]
 public struct PresetData
 {

@@ -1,4 +1,3 @@
-// A trigger zone of the guiding arrow (ArrowController): entering it (unless used) makes it the current checkpoint, and near it the arrow points to ArrowPointReference, shown as set here.
 using UnityEngine;
 
 [RequireComponent(typeof(Collider))]

@@ -1,4 +1,3 @@
-// A place in a level where the player may come back to life: reaching its trigger makes it the current checkpoint.
 using UnityEngine;
 
 [RequireComponent(typeof(Collider))]

@@ -1,4 +1,3 @@
-// The game's scenes as states: STATE names are the scene names the game loads; state is the one being (or about to be) played.
 public class GameState
 {
     public enum STATE

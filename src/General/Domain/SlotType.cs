@@ -1,4 +1,3 @@
-// Kind of a saved Slot.
 public enum SlotType
 {
     None

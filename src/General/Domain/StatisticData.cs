@@ -1,4 +1,3 @@
-// One statistic of a level: how many (Count), the XP each one is worth (XpUnit) and its display Name.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// A component that runs its action when its event is triggered through EventsManager.
 namespace EventsSystem
 {
     public interface IEventHandler

@@ -1,4 +1,3 @@
-// A component that activates and triggers its event through EventsManager.
 namespace EventsSystem
 {
     public interface IEventTrigger

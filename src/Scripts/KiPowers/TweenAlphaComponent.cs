@@ -1,4 +1,3 @@
-// Fades the alpha of a 3D effect's renderers between two values, forward or in reverse, from where it stands.
 using UnityEngine;
 
 public class TweenAlphaComponent : MonoBehaviour

@@ -1,4 +1,3 @@
-// Character progression: the total XP each level requires, the stats a level gives, and the player's level-ups.
 using UnityEngine;
 
 public class ProgressionManager : MonoBehaviour

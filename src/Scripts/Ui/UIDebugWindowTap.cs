@@ -1,4 +1,3 @@
-// UIDebugWindow's tap on the level after a debug choice: spawns the chosen enemy or moves the player to the tapped ground.
 using UnityEngine;
 
 namespace Ui

@@ -1,4 +1,3 @@
-// Keeps a HUD widget over a world target: the target's main-camera viewport point placed through the UI camera.
 using UnityEngine;
 
 public class UIFollowTargetCustom : MonoBehaviour

@@ -1,4 +1,3 @@
-// Nightmare rock puzzle: pressure plates move the rocks of one axis forward (up / along Z) or back.
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// Tells the analytics and engagement code whether DeltaDNA is there to answer (and enabled for this build).
 using DeltaDNA;
 using UnityEngine;
 

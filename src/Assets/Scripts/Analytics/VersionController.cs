@@ -1,4 +1,3 @@
-// The build's version data shown in the menu and sent with analytics; expansion files (OBB) are off.
 using UnityEngine;
 
 public class VersionController : MonoBehaviour

@@ -1,4 +1,3 @@
-// Sells BushidoIapAssets' products through Unity IAP, in the store window or the shop's InApp tab, and grants what is bought.
 using System;
 using System.Collections.Generic;
 using Ui;

@@ -1,4 +1,3 @@
-// Serializes an object to XML and encrypts the text the way the game's saves are stored.
 using System.IO;
 using System.Xml.Serialization;
 

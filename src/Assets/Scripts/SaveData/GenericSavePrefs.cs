@@ -1,4 +1,3 @@
-// One saved preference of a scene: a key and a value of any serializable type.
 using System;
 
 public class GenericSavePrefs

@@ -1,4 +1,3 @@
-// A save-game slot of SaveManager: its index and its name.
 public class SaveGameController
 {
     public int slotIndex;

@@ -1,4 +1,3 @@
-// One learnable skill: id, prices per level, max level, per-level values, texts and sprite names.
 using UnityEngine;
 
 [System.Serializable]

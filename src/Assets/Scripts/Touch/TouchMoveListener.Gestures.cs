@@ -1,4 +1,3 @@
-// TouchMoveListener's gesture half: raycasts through the touch point, swipe attack and hold-to-drive movement.
 using UnityEngine;
 
 public partial class TouchMoveListener

@@ -1,4 +1,3 @@
-// One showcase slot of the shop window: an item's picture, quality frame, name and price; a tap opens it in the catalog.
 using UnityEngine;
 
 namespace Ui

@@ -1,4 +1,3 @@
-// Animator state full-path hashes ("Layer.State") the controllers compare with AnimatorStateInfo.fullPathHash.
 using UnityEngine;
 
 public static class ActionStateManager

@@ -1,4 +1,3 @@
-// Animator parameter and tag hashes; each parameter's name is the field's name.
 using UnityEngine;
 
 public static class AnimHashes

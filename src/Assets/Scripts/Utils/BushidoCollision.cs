@@ -1,4 +1,3 @@
-// Physics layer masks of the game, built from the project's layer names.
 using UnityEngine;
 
 public static class BushidoCollision

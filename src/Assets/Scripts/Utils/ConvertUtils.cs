@@ -1,4 +1,3 @@
-// Converts the game's persisted strings (XML texts, dictionary values) to typed values, culture-independent.
 using System;
 using System.Globalization;
 

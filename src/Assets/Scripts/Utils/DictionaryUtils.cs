@@ -1,4 +1,3 @@
-// Reads typed values out of the name/value dictionaries the persistence uses, and clones them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,3 @@
-// TriggerEventComponent's element: the methods (public or not) of a target's components, the selected one, its tags, and the call.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

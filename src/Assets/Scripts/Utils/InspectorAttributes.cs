@@ -1,4 +1,3 @@
-// Inspector attributes: EditorButton shows a method as a button, Disable shows a field read-only.
 using System;
 using UnityEngine;
 

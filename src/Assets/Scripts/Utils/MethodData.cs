@@ -1,4 +1,3 @@
-// One public method of a component that an event element can call, with its parameters.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// One parameter of a MethodData: its type and the value passed (object, string, int, float, enum or the triggering object).
 using System;
 
 [Serializable]

@@ -1,4 +1,3 @@
-// The Unity tags the game compares against (Tags.X.ToString() is the tag name).
 public enum Tags
 {
     Player,

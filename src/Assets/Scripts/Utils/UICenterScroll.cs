@@ -1,4 +1,3 @@
-// Springs its scroll view so that a given child sits at the centre of the panel (NGUI's centre-on-child, on demand).
 using UnityEngine;
 
 [RequireComponent(typeof(UIScrollView))]

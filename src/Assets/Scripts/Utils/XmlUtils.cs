@@ -1,4 +1,3 @@
-// Reads the game's XML data: typed child values and name/value dictionaries of an element's children.
 using System.Collections.Generic;
 using System.Xml;
 

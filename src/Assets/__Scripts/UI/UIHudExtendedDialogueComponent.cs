@@ -1,4 +1,3 @@
-// The HUD's extended dialogue: one line at a time with the speaker's bust and name, advanced by the game or a tap.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The level's gameplay state machine (gameplay, cinematic, interaction, pause), the player's saved progress, kills, restarts, gameplay time, keys to activate logic and timed custom updates by id.
 using System;
 using System.Collections.Generic;
 using Ui;

@@ -1,5 +1,3 @@
-// The world map: its points (the MapPointDomain children) by level, where the player is and goes next, stars, replays and keys,
-// saved through PersistenceManager; it shows the world map window and its level detail, blocked, unlock and not-enough-keys windows.
 using System;
 using System.Collections.Generic;
 using System.Linq;

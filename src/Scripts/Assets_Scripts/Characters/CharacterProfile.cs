@@ -1,4 +1,3 @@
-// The story character a Character plays.
 public enum CharacterProfile
 {
     Kuranosuke

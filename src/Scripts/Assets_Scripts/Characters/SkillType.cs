@@ -1,4 +1,3 @@
-// Kind of skill a character uses (Character.currentSkillType, SaveGame.power).
 public enum SkillType
 {
     None

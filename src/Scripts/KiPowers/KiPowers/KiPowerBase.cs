@@ -1,4 +1,3 @@
-// Base of the Ki powers: per-level data (cost, damage, prices, texts), owner, execution and hit trigger.
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// One day of the daily rewards window: its item, the collected check and the today/tomorrow cursors.
 using UnityEngine;
 
 namespace Ui

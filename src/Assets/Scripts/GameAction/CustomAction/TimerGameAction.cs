@@ -1,4 +1,3 @@
-// Game action that waits its time, then is done.
 using System.Collections;
 using UnityEngine;
 

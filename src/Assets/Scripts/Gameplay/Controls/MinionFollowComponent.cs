@@ -1,4 +1,3 @@
-// While enabled, walks its minion after the player and stops it within followDistance.
 using UnityEngine;
 
 public class MinionFollowComponent : MonoBehaviour

@@ -1,4 +1,3 @@
-// One party's trading side (the player or a shopkeeper): its character, backpack, equipment, negotiable desk and price tags.
 using System.Collections.Generic;
 using UnityEngine;
 

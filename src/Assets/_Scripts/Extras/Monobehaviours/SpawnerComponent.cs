@@ -1,4 +1,3 @@
-// Wave spawner: spawns its objects when activated (by call or by the player's distance), counts them done, sleeps by a rule and wakes when the player is back in range.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

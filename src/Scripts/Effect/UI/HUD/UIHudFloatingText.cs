@@ -1,4 +1,3 @@
-// A HUD text over a character (damage, parry, block): fades in, damage texts rise, then fades out and is destroyed.
 using UnityEngine;
 
 public class UIHudFloatingText : MonoBehaviour

@@ -1,4 +1,3 @@
-// Destroys its object when the player enters its trigger, telling OnActivated listeners first.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// Coordinates the enemies: combat tactic, who may close to melee on the flank spots, who attacks and when, duel mode.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// Indices of the weapon hand slots in a character's EquipmentManager.
 public static class EquipmentComponent
 {
     public enum Slot

@@ -1,4 +1,3 @@
-// The level's tutorials in UITutorialWindow: side tutorials by id, step by step, the help pages, and the gesture hints.
 using System;
 using Ui;
 using UnityEngine;
