@@ -46,6 +46,22 @@ namespace Game.Tests
             return game;
         }
 
+        /// <summary>The god save (or the one given) written, then Continue from the menu into Akō Castle.</summary>
+        public static GameRun Continue(string save = null)
+        {
+            GameRun game = new GameRun();
+            game.WriteSave(save ?? GodSave);
+            game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3");
+            Assert.Equal("Level_A_AkoCastle", SceneManager.GetActiveScene().name);
+            return game;
+        }
+
+        /// <summary>The god save: every point open, 99 keys; katana, bow, coif, kusari, pack on; arrows, charms, potions, lockpicks packed.</summary>
+        public static string GodSave
+        {
+            get { return Resources.Load<TextAsset>("xml/GodStateData").text; }
+        }
+
         public void Run(params string[] lines)
         {
             foreach (string line in lines)

@@ -13,15 +13,6 @@ namespace Game.Tests
         private const string NOTIFY = "UINotifyWindow/";
         private const string DEBUG = "UIDebugWindow/";
 
-        private static GameRun AkoCastle()
-        {
-            GameRun game = new GameRun();
-            game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text);
-            game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3");
-            Assert.Equal("Level_A_AkoCastle", SceneManager.GetActiveScene().name);
-            return game;
-        }
-
         private static string Label(string name)
         {
             return GameRun.Find<UILabel>(name).text;
@@ -88,7 +79,7 @@ namespace Game.Tests
         [Fact]
         public void PauseHelpPagesThroughTheTutorialsWithAContentPerStep()
         {
-            using (GameRun game = AkoCastle())
+            using (GameRun game = GameRun.Continue())
             {
                 string page = "UITutorialWindow/helpTutorialContainer/helpTutorialPageContainer/";
                 game.Run("click UIHudWindow/buttonPauseCollider", "click UIPauseWindow/ButtonHelp");
@@ -143,7 +134,7 @@ namespace Game.Tests
         [Fact]
         public void CentreAndTopNotificationsHidePushesQueueAndTheRatePromptOpensTheStore()
         {
-            using (GameRun game = AkoCastle())
+            using (GameRun game = GameRun.Continue())
             {
                 NotifyManager.Instance.ShowCenterNotification("Consumed!", true, "Item");
                 Assert.Equal("Consumed!", Label(NOTIFY + "centerNotificationLabel"));
@@ -185,7 +176,7 @@ namespace Game.Tests
         [Fact]
         public void TheDebugFpsButtonTogglesTheHudCounterAndSwitchPositionPutsThePlayerWhereTapped()
         {
-            using (GameRun game = AkoCastle())
+            using (GameRun game = GameRun.Continue())
             {
                 Assert.False(GameRun.Active("UIHudWindow/fps"));
                 game.Run("click UIHudWindow/buttonHackCollider", "click " + DEBUG + "ShowFps");

@@ -15,15 +15,6 @@ namespace Game.Tests
         private const string SHEET = "UIPlayerSheetWindow/";
         private const string STORAGE = "UIPlayerStorageWindow/";
 
-        /// <summary>Akō Castle over the god save (katana, bow, coif, kusari, pack on; arrows, charms, potions, lockpicks packed).</summary>
-        private static GameRun Hub()
-        {
-            GameRun game = new GameRun();
-            game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text);
-            game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3");
-            return game;
-        }
-
         private static Item[] Pack
         {
             get { return PlayerController.Instance.GetComponent<Backpack>().Slots; }
@@ -37,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void TappingTheMonkWalksToHimAndHisLinesShowInABubbleThenHisSecondLinesNextTime()
         {
-            using (GameRun game = Hub())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("tapon Npc_Monk", "wait 2");
                 Assert.Equal("Welcome home to Ako, samurai.", GameRun.Find<UILabel>(BUBBLE).text);
@@ -56,7 +47,7 @@ namespace Game.Tests
         [Fact]
         public void AChestTappedOpensAndThrowsItsLootWhichTappedGoesToTheBackpack()
         {
-            using (GameRun game = Hub())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("tapon Chest", "wait 4");
                 Assert.Equal(2, Object.FindObjectsOfType<DumbCollectableItemComponent>().Length);
@@ -71,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void ALockedChestTakesNoTapAFailedPickSpendsTheLockpickAndASkilledPickUnlocksIt()
         {
-            using (GameRun game = Hub())
+            using (GameRun game = GameRun.Continue())
             {
                 Assert.Equal("Icon_Chest_Locked", IconOf("LockedChest"));
                 game.Run("tapon LockedChest", "wait 3", "key D 0.6", "wait 1");
@@ -111,7 +102,7 @@ namespace Game.Tests
         [Fact]
         public void TheStorageChestOpensItsWindowAndADraggedItemMovesFromTheBackpackToStorageAndBack()
         {
-            using (GameRun game = Hub())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("tapon StorageChest", "wait 3");
                 Assert.True(GameRun.Active("UIPlayerStorageWindow"));
@@ -140,7 +131,7 @@ namespace Game.Tests
         [Fact]
         public void TappingTheRiceBundleGivesItsRiceAndItIsGone()
         {
-            using (GameRun game = Hub())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("tapon RiceBundle", "wait 3");
                 Assert.True(Packed("C_Rice_Bushel"));
@@ -151,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void WalkingOverCoinsAddsMonAndOverAKiOrbAddsKi()
         {
-            using (GameRun game = Hub())
+            using (GameRun game = GameRun.Continue())
             {
                 PlayerComponent player = PlayerComponent.Instance;
                 int mon = player.GetMon();

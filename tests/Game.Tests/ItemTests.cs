@@ -16,15 +16,9 @@ namespace Game.Tests
         /// <summary>Akō Castle over the god save (katana, bow, coif, kusari, pack on; arrows, charms, potions, lockpicks), sheet open.</summary>
         private static GameRun SheetOpen(string save = null)
         {
-            GameRun game = new GameRun();
-            game.WriteSave(save ?? GodSave());
-            game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3", "click UIHudWindow/buttonPlayerSheetCollider", "frames 2");
+            GameRun game = GameRun.Continue(save);
+            game.Run("click UIHudWindow/buttonPlayerSheetCollider", "frames 2");
             return game;
-        }
-
-        private static string GodSave()
-        {
-            return Resources.Load<TextAsset>("xml/GodStateData").text;
         }
 
         private static Item[] Equipped
@@ -133,7 +127,7 @@ namespace Game.Tests
         [Fact]
         public void AWeaponWornDownToNothingBreaksAndTheSheetShowsItBroken()
         {
-            string save = GodSave();
+            string save = GameRun.GodSave;
             int katana = save.IndexOf("<Id>W_Katana_sup</Id>");
             int percent = save.IndexOf("<PercentOfDurability>1</PercentOfDurability>", katana);
             save = save.Substring(0, percent) + "<PercentOfDurability>0.01</PercentOfDurability>" + save.Substring(percent + 44);
@@ -156,7 +150,7 @@ namespace Game.Tests
         [Fact]
         public void SpendingAPowerPointLearnsAKiPowerAndASkillPointImprovesAnUnlockedSkill()
         {
-            string save = GodSave().Replace("</RootData>", "<RootSkills><UnlockedSkills>Swimming</UnlockedSkills></RootSkills></RootData>");
+            string save = GameRun.GodSave.Replace("</RootData>", "<RootSkills><UnlockedSkills>Swimming</UnlockedSkills></RootSkills></RootData>");
             using (GameRun game = SheetOpen(save))
             {
                 PlayerComponent player = PlayerComponent.Instance;

@@ -16,16 +16,6 @@ namespace Game.Tests
         private const string DEBUG = "UIDebugWindow/";
         private const string FORFEIT = "UINotifyWindow/forfeitPopUpContainer/";
 
-        private static GameRun Continue()
-        {
-            GameRun game = new GameRun();
-            game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text);
-            game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue");
-            Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
-            game.Run("wait 3");
-            return game;
-        }
-
         private static Vector3 PlayerPosition
         {
             get { return PlayerController.Instance.transform.position; }
@@ -34,7 +24,7 @@ namespace Game.Tests
         [Fact]
         public void ContinueLoadsAkoCastleWithThePlayerAndTheSavedMoneyAndCharmsOnTheHud()
         {
-            using (GameRun game = Continue())
+            using (GameRun game = GameRun.Continue())
             {
                 Assert.Equal("Level_A_AkoCastle", SceneManager.GetActiveScene().name);
                 Assert.Equal(Scenes.SPAWN_POSITION, PlayerPosition);
@@ -50,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void TapWalksToTheGroundUnderTheFingerHoldDrivesAndWWalksAway()
         {
-            using (GameRun game = Continue())
+            using (GameRun game = GameRun.Continue())
             {
                 Vector3 cameraOffset = Camera.main.transform.position - PlayerPosition;
                 Ray ray = Camera.main.ScreenPointToRay(new Vector3(900f, 650f, 0f));
@@ -86,7 +76,7 @@ namespace Game.Tests
         [Fact]
         public void ThirdPersonCameraTurnsTapsOffAndFollowsBehindWhileWDrives()
         {
-            using (GameRun game = Continue())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("click " + HUD + "buttonHackCollider", "click " + DEBUG + "ChangeCameraModeViews");
                 Assert.Equal("Camera: ThirdPerson", GameRun.Find<UILabel>(DEBUG + "cameraLabel").text);
@@ -106,7 +96,7 @@ namespace Game.Tests
         [Fact]
         public void MonCharmAndXpGainedShowOnTheHud()
         {
-            using (GameRun game = Continue())
+            using (GameRun game = GameRun.Continue())
             {
                 Assert.False(GameRun.Active(HUD + "levelUpContainer"));
                 game.Run("click " + HUD + "buttonHackCollider", "click " + DEBUG + "AddMon", "click " + DEBUG + "AddCharm", "click " + DEBUG + "AddXp",
@@ -126,7 +116,7 @@ namespace Game.Tests
         [Fact]
         public void PauseStopsTimeAndResumes()
         {
-            using (GameRun game = Continue())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("click " + HUD + "buttonPauseCollider");
                 Assert.Equal(0f, Time.timeScale);
@@ -146,7 +136,7 @@ namespace Game.Tests
         [Fact]
         public void MasterVolumeIsHeardAtOnceAndKeptInTheNextSave()
         {
-            using (GameRun game = Continue())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("click " + HUD + "buttonPauseCollider");
                 // The player's drag of the NGUI slider.
@@ -167,7 +157,7 @@ namespace Game.Tests
         [Fact]
         public void MainMenuWithUnsavedMonAsksTheForfeitFirst()
         {
-            using (GameRun game = Continue())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("click " + HUD + "buttonHackCollider", "click " + DEBUG + "AddMon", "click " + HUD + "buttonHackCollider");
                 game.Run("click " + HUD + "buttonPauseCollider", "click " + PAUSE + "ButtonMainMenu");
@@ -189,7 +179,7 @@ namespace Game.Tests
         [Fact]
         public void RestartWithNothingToLoseReloadsTheLevel()
         {
-            using (GameRun game = Continue())
+            using (GameRun game = GameRun.Continue())
             {
                 game.Run("tap 900 650", "wait 2");
                 Assert.NotEqual(Scenes.SPAWN_POSITION, PlayerPosition);

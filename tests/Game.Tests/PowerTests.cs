@@ -26,7 +26,7 @@ namespace Game.Tests
                 }
                 equipped += "<EquipedKiPower>" + (i * 2 < powers.Length ? powers[i * 2] : "None") + "</EquipedKiPower>";
             }
-            string save = Resources.Load<TextAsset>("xml/GodStateData").text;
+            string save = GameRun.GodSave;
             int start = save.IndexOf("<RootKiPowers>") + "<RootKiPowers>".Length;
             save = save.Substring(0, start) + learnt + equipped + save.Substring(save.IndexOf("</RootKiPowers>"));
             if (dropped != null)
@@ -34,10 +34,7 @@ namespace Game.Tests
                 int item = save.LastIndexOf("<Item>", save.IndexOf("<Id>" + dropped + "</Id>"));
                 save = save.Remove(item, save.IndexOf("</Item>", item) + "</Item>".Length - item);
             }
-            GameRun game = new GameRun();
-            game.WriteSave(save);
-            game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3");
-            return game;
+            return GameRun.Continue(save);
         }
 
         [Fact]

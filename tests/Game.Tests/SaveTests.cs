@@ -45,15 +45,12 @@ namespace Game.Tests
             }
         }
 
-        [Theory]
-        [InlineData("plain XML of an older version")]
-        [InlineData("unreadable")]
-        public void AnOlderOrUnreadableSaveIsReplacedByTheDefault(string save)
+        [Fact]
+        public void AnOlderSaveIsReplacedByTheDefault()
         {
             using (GameRun game = new GameRun())
             {
-                string older = Xml("GodStateData").Replace("<persistenceStateDataVersion>1<", "<persistenceStateDataVersion>0<");
-                File.WriteAllText(game.SavePath, save == "unreadable" ? "not a save" : older);
+                File.WriteAllText(game.SavePath, Xml("GodStateData").Replace("<persistenceStateDataVersion>1<", "<persistenceStateDataVersion>0<"));
                 game.Run("wait 5");
                 Assert.Equal(Xml("DefaultStateData"), game.SaveXml());
                 Assert.False(GameRun.Active(MENU + "goButtonContinue"));

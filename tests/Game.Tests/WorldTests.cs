@@ -8,16 +8,6 @@ namespace Game.Tests
     /// <summary>Jobs 37 and 27: the hazards of Level_001 met on foot, and the dojo's arena waves.</summary>
     public class WorldTests
     {
-        // A level by the god save's world map and fast travel.
-        private static GameRun Level(string level = "Level_001")
-        {
-            GameRun game = new GameRun();
-            game.Run("wait 4.5", "click UIMainMenuWindow/ButtonGodNewGame", "wait 3", "click UIWorldMapWindow/Map/" + level,
-                "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 3");
-            Assert.Equal(level, SceneManager.GetActiveScene().name);
-            return game;
-        }
-
         private static Vector3 PlayerPosition
         {
             get { return PlayerController.Instance.transform.position; }
@@ -36,7 +26,7 @@ namespace Game.Tests
         [Fact]
         public void ThePressurePlateOpensTheGateAfterItsDelay()
         {
-            using (GameRun game = Level())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 GateComponent gate = GameRun.Find<GateComponent>("Gate");
                 PressurePlateComponent plate = GameRun.Find<PressurePlateComponent>("PressurePlate");
@@ -55,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void TheFallingPlatformFallsAfterItsResistanceOnceThePlayerStepsOnIt()
         {
-            using (GameRun game = Level())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 Rigidbody plank = GameRun.Find<Rigidbody>("FallingPlatform/Plank0");
                 float top = plank.transform.position.y;
@@ -74,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void WalkingIntoTheKillZoneKillsThePlayerAndShowsTheDefeat()
         {
-            using (GameRun game = Level())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 game.Run("tapon KillZone", "wait 5");
                 Assert.True(PlayerComponent.Instance.IsDead());
@@ -85,7 +75,7 @@ namespace Game.Tests
         [Fact]
         public void TheRestrictedAreaWalksThePlayerBackOutInACinematic()
         {
-            using (GameRun game = Level())
+            using (GameRun game = GameRun.Travel("Level_001"))
             {
                 BoxCollider area = GameRun.Find<BoxCollider>("RestrictedArea");
                 game.Run("tapon RestrictedArea");
@@ -102,7 +92,7 @@ namespace Game.Tests
         [Fact]
         public void NightmarePlatesMoveTheirAxisRocksForwardAndBack()
         {
-            using (GameRun game = Level("Level_X1_Nightmare"))
+            using (GameRun game = GameRun.Travel("Level_X1_Nightmare"))
             {
                 Transform raised = GameObject.Find("RockPuzzle/RockY0").transform;
                 Vector3 start = raised.localPosition;
