@@ -8,6 +8,7 @@ namespace BehaviorDesigner.Runtime
     public abstract class Behavior : MonoBehaviour
     {
         // Stand-in only (the graph asset): a repeating selector of sequences; leading conditionals re-evaluated each tick.
+        // Its tasks are the asset's: each tree runs its own copies of them, as Behavior Designer deserializes on instantiate.
         public List<Task[]> Branches = new List<Task[]>();
 
         private List<Task[]> graph;
@@ -25,20 +26,14 @@ namespace BehaviorDesigner.Runtime
                 Task[] branch = new Task[Branches[b].Length];
                 for (int i = 0; i < branch.Length; i++)
                 {
-                    Task task = Branches[b][i];
-                    branch[i] = task.Owner == null || task.Owner == this ? task : task.Copy();
-                    branch[i].Owner = this;
+                    branch[i] = Branches[b][i].Copy();
                     branch[i].gameObject = gameObject;
                     branch[i].transform = transform;
                 }
                 graph.Add(branch);
                 foreach (Task task in branch)
                 {
-                    if (!task.awake)
-                    {
-                        task.awake = true;
-                        task.OnAwake();
-                    }
+                    task.OnAwake();
                 }
             }
             executing = true;

@@ -14,11 +14,8 @@ namespace BehaviorDesigner.Runtime.Tasks
 
     public abstract class Task
     {
-        internal bool awake;
         internal bool started;
         internal TaskStatus lastStatus;
-
-        public Behavior Owner { get; internal set; }
 
         public GameObject gameObject { get; internal set; }
 
@@ -46,13 +43,10 @@ namespace BehaviorDesigner.Runtime.Tasks
             return gameObject.GetComponent<T>();
         }
 
+        // A tree's own task, made from the graph asset's, which never runs.
         internal Task Copy()
         {
-            Task copy = (Task)MemberwiseClone();
-            copy.awake = false;
-            copy.started = false;
-            copy.lastStatus = TaskStatus.Inactive;
-            return copy;
+            return (Task)MemberwiseClone();
         }
     }
 

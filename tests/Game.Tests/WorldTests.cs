@@ -106,15 +106,23 @@ namespace Game.Tests
             }
         }
 
-        // Locks the enemy with a tap on it and strikes with swipes until it is dead.
-        private static void Fight(GameRun game, EnemyComponent enemy)
+        // Strikes each foe in turn, a tap on it then a swipe, till all are dead; a blow of any of them is parried with a tap on its head.
+        private static void Fight(GameRun game, params EnemyComponent[] foes)
         {
-            for (int i = 0; i < 40 && !enemy.IsDead(); i++)
+            foreach (EnemyComponent enemy in foes)
             {
-                Vector3 point = Camera.main.WorldToScreenPoint(enemy.transform.position + Vector3.up);
-                game.Run("tap " + (int)point.x + " " + (int)point.y, "swipe 600 300 800 300", "wait 0.5");
+                for (int frame = 0; frame < 3600 && !enemy.IsDead() && !PlayerComponent.Instance.IsDead(); frame += 10)
+                {
+                    EnemyComponent attacker = System.Array.Find(foes, foe => !foe.IsDead() && foe.CanReceiveAnyParryFromAttack());
+                    if (attacker != null || !PlayerController.Instance.IsAttacking())
+                    {
+                        Vector3 point = Camera.main.WorldToScreenPoint((attacker ?? enemy).transform.position + Vector3.up * 1.7f);
+                        game.Run("tap " + (int)point.x + " " + (int)point.y, attacker == null ? "swipe 600 300 800 300" : "");
+                    }
+                    game.Run("frames 10");
+                }
+                Assert.True(enemy.IsDead());
             }
-            Assert.True(enemy.IsDead());
         }
 
         [Fact]
@@ -138,6 +146,8 @@ namespace Game.Tests
                 game.Run("wait 1");
                 Assert.True(second.IsActivated());
                 Assert.Equal(2, second.GetSpawnedObjects().Count);
+                Fight(game, second.GetSpawnedObjects().ConvertAll(ronin => ronin.GetComponent<EnemyComponent>()).ToArray());
+                Assert.Contains("All Waves finished!", game.Log.ToString());
                 Assert.False(PlayerComponent.Instance.IsDead());
             }
         }
