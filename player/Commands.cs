@@ -40,7 +40,7 @@ namespace Player
                     case "swipe": Swipe(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4]))); break;
                     case "hold": Hold(new Vector2(Number(words[1]), Number(words[2])), Number(words[3])); break;
                     case "tapon": TapOn(Rest(words, 1)); break;
-                    case "drag": Drag(words[1], words[2]); break;
+                    case "drag": Drag(words[1], words.Skip(2).ToArray()); break;
                     case "key": Key(words[1], words.Length > 2 ? Number(words[2]) : 0.1f); break;
                     case "dump": output.Write(Dump(words.Length > 1 ? Rest(words, 1) : null)); break;
                     case "quit": Application.Quit(); break;
@@ -111,13 +111,18 @@ namespace Player
             Tap(new Vector2(point.x, point.y));
         }
 
-        public void Drag(string name, string onto)
+        /// <summary>An NGUI drag of the named object onto another (looked up once the drag has started, as a finger would find
+        /// what the drag shows) or onto a screen point "X Y".</summary>
+        public void Drag(string name, string[] onto)
         {
+            Vector2? point = onto.Length == 2 ? new Vector2(Number(onto[0]), Number(onto[1])) : (Vector2?)null;
+            string surfaceName = point.HasValue ? null : onto[0];
             GameObject item = Find(name);
-            GameObject surface = Find(onto);
-            if (item != null && surface != null)
+            UICamera.MouseOrTouch touch = item != null ? UICamera.DragStart(item) : null;
+            if (touch != null)
             {
-                UICamera.Drag(item, surface);
+                GameObject surface = point.HasValue ? null : Find(surfaceName);
+                UICamera.DragEnd(touch, surface, point ?? (surface != null ? UICamera.ScreenPoint(surface) : touch.pos));
                 EngineLoop.RunFrames(1);
             }
         }

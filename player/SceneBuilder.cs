@@ -89,12 +89,14 @@ namespace Player
             return window;
         }
 
-        /// <summary>The UI root: UIRoot and UIManager, its NGUI camera, the fade sprites, and the notification window (its pop-ups hidden)
-        /// that NotifyManager shows in every scene.</summary>
+        /// <summary>The UI root: UIRoot and UIManager, its orthographic NGUI camera (a UI unit a screen pixel), the fade sprites, and the
+        /// notification window (its pop-ups hidden) that NotifyManager shows in every scene.</summary>
         public UIManager UiRoot()
         {
             GameObject root = Object("UI Root", null, typeof(UIRoot), typeof(UIPanel), typeof(UIManager));
             GameObject camera = Object("Camera", root.transform, typeof(Camera), typeof(UICamera));
+            camera.GetComponent<Camera>().orthographic = true;
+            camera.GetComponent<Camera>().orthographicSize = root.GetComponent<UIRoot>().manualHeight / 2f;
             UIManager manager = root.GetComponent<UIManager>();
             Set(manager, "uiCamera", camera.GetComponent<Camera>());
             foreach (string fade in new[] { "fadeInImageTweenAlpha", "fadeOutImageTweenAlpha" })

@@ -406,6 +406,9 @@ namespace Player
             SceneBuilder.Button(scene.Object("ButtonHelp", pause.transform), pause, "ButtonHelpOnClick");
             UISlider volume = (UISlider)SceneBuilder.Get(pause, "masterVolumeSlider");
             EventDelegate.Add(volume.onChange, new EventDelegate(pause, "OnMasterVolumeChange"));
+            UISprite volumeBar = scene.Object("Foreground", volume.transform, typeof(UISprite)).GetComponent<UISprite>();
+            volumeBar.width = 400;
+            SceneBuilder.Set(volume, "mFG", volumeBar);
 
             UINotifyWindow notify = ui.GetComponentInChildren<UINotifyWindow>(true);
             Part<UICenterScroll>(scene, notify, "forfeitCenterScroll");

@@ -139,7 +139,11 @@ namespace Player
             SceneBuilder.Set(quantity, "uiShopWindow", shop);
             SceneBuilder.Button(quantity, "buyButton", "OnBuyButtonClick");
             SceneBuilder.Button(scene.Object("ButtonCancel", quantity.transform), quantity, "OnCancelButtonClick");
-            EventDelegate.Add(((UISlider)SceneBuilder.Get(quantity, "quantitySlider")).onChange, new EventDelegate(quantity, "UpdateCurrentQuantity"));
+            UISlider quantitySlider = (UISlider)SceneBuilder.Get(quantity, "quantitySlider");
+            EventDelegate.Add(quantitySlider.onChange, new EventDelegate(quantity, "UpdateCurrentQuantity"));
+            UISprite quantityBar = scene.Object("Foreground", quantitySlider.transform, typeof(UISprite)).GetComponent<UISprite>();
+            quantityBar.width = 400;
+            SceneBuilder.Set(quantitySlider, "mFG", quantityBar);
 
             Transform inApp = ((GameObject)SceneBuilder.Get(shop, "inAppContainer")).transform;
             ((UIScrollView)SceneBuilder.Get(shop, "inAppScrollViewPanel")).transform.SetParent(inApp, false);

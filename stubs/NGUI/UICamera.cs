@@ -34,6 +34,7 @@ public class UICamera : MonoBehaviour
 
     void OnEnable()
     {
+        list.RemoveAll(c => c == null);
         list.Add(this);
         list.Sort((a, b) => b.cachedCamera != null && a.cachedCamera != null ? b.cachedCamera.depth.CompareTo(a.cachedCamera.depth) : 0);
     }
@@ -70,11 +71,12 @@ public class UICamera : MonoBehaviour
         return true;
     }
 
-    public static bool Drag(GameObject go, GameObject onto)
+    // A press on go and, after its press-and-hold delay, the start of its drag; null when go can't be hit.
+    public static MouseOrTouch DragStart(GameObject go)
     {
         if (!CanHit(go))
         {
-            return false;
+            return null;
         }
         MouseOrTouch t = Press(go);
         float hold = 0f;
@@ -83,15 +85,20 @@ public class UICamera : MonoBehaviour
             hold = Mathf.Max(hold, item.pressAndHoldDelay);
         }
         EngineLoop.RunFrames(Mathf.CeilToInt(hold * 60f) + 2);
-        Vector2 from = t.pos;
-        Vector2 to = onto != null ? ScreenPoint(onto) : from;
         Begin(t, go);
         t.dragStarted = true;
         isDragging = true;
         Notify(t.dragged, "OnDragStart", null);
+        return t;
+    }
+
+    // The started drag moved to a screen point over some frames and released there, over onto (or nothing).
+    public static void DragEnd(MouseOrTouch t, GameObject onto, Vector2 to)
+    {
+        Vector2 from = t.pos;
         for (int i = 1; i <= DragSteps; ++i)
         {
-            Begin(t, i == DragSteps ? onto : go);
+            Begin(t, i == DragSteps ? onto : t.dragged);
             t.lastPos = t.pos;
             t.pos = Vector2.Lerp(from, to, (float)i / DragSteps);
             t.delta = t.pos - t.lastPos;
@@ -102,7 +109,6 @@ public class UICamera : MonoBehaviour
         }
         Begin(t, onto);
         Release(t);
-        return true;
     }
 
     static bool CanHit(GameObject go)
@@ -115,7 +121,7 @@ public class UICamera : MonoBehaviour
         return col == null || col.enabled;
     }
 
-    static Vector2 ScreenPoint(GameObject go)
+    public static Vector2 ScreenPoint(GameObject go)
     {
         Camera cam = NGUITools.FindCameraForLayer(go.layer);
         if (cam == null && list.Count > 0)

@@ -100,32 +100,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStorageChestOpensItsWindowAndADraggedItemMovesFromTheBackpackToStorageAndBack()
+        public void TheStorageChestOpensItsWindowAndADraggedItemIsStoredThroughARestartThenDraggedBack()
         {
             using (GameRun game = GameRun.Continue())
             {
                 game.Run("tapon StorageChest", "wait 3");
                 Assert.True(GameRun.Active("UIPlayerStorageWindow"));
                 Assert.Equal(0f, Time.timeScale);
-                Item first = PlayerController.Instance.GetComponent<EquipmentManager>().GenerateItemsDesk(null, false)[0];
-                Drop(STORAGE + "interactorScrollView/interactorItemsGrid/StorageSlot(Clone)", "storeArea");
-                Assert.Contains(first, PlayerStorageDataManager.Instance.Backpack.Slots);
-                Assert.False(first.IsInsideEquipment());
-                Drop(STORAGE + "storageScrollView/storageItemsGrid/StorageSlot(Clone)", "carryArea");
-                Assert.DoesNotContain(first, PlayerStorageDataManager.Instance.Backpack.Slots);
-                Assert.Contains(first, Pack);
+                string first = PlayerController.Instance.GetComponent<EquipmentManager>().GenerateItemsDesk(null, false)[0].ItemData.Id;
+                game.Run("drag " + STORAGE + "interactorScrollView/interactorItemsGrid/StorageSlot(Clone) storeArea");
+                Assert.Contains(PlayerStorageDataManager.Instance.Backpack.Slots, item => item != null && item.ItemData.Id == first);
                 game.Run("click " + STORAGE + "ButtonClose", "wait 1");
                 Assert.False(GameRun.Active("UIPlayerStorageWindow"));
                 Assert.Equal(1f, Time.timeScale);
-            }
-        }
+                game.Run("click UIHudWindow/buttonHackCollider", "click UIDebugWindow/OnSaveClick", "click UIHudWindow/buttonHackCollider");
 
-        // The player's NGUI drag of a slot onto a drop area, which shows only once the drag starts (so the drag command can't name it).
-        private static void Drop(string slot, string area)
-        {
-            UIPlayerStorageWindow window = GameRun.Find<UIPlayerStorageWindow>("UIPlayerStorageWindow");
-            UICamera.Drag(GameObject.Find(slot), (GameObject)SceneBuilder.Get(window, area));
-            EngineLoop.RunFrames(2);
+                game.Restart();
+                game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3", "tapon StorageChest", "wait 3");
+                Assert.Contains(PlayerStorageDataManager.Instance.Backpack.Slots, item => item != null && item.ItemData.Id == first);
+                Assert.False(Packed(first));
+                game.Run("drag " + STORAGE + "storageScrollView/storageItemsGrid/StorageSlot(Clone) carryArea");
+                Assert.DoesNotContain(PlayerStorageDataManager.Instance.Backpack.Slots, item => item != null && item.ItemData.Id == first);
+                Assert.True(Packed(first));
+            }
         }
 
         [Fact]

@@ -138,9 +138,8 @@ namespace Game.Tests
         {
             using (GameRun game = GameRun.Continue())
             {
-                game.Run("click " + HUD + "buttonPauseCollider");
-                // The player's drag of the NGUI slider.
-                GameRun.Find<UISlider>(PAUSE + "masterVolumeSlider").value = 0.25f;
+                // The slider's bar spans 400 pixels about the screen's centre: a drag to a quarter of it.
+                game.Run("click " + HUD + "buttonPauseCollider", "drag " + PAUSE + "masterVolumeSlider 540 360");
                 Assert.Equal("25", GameRun.Find<UILabel>(PAUSE + "currentVolumeLabel").text);
                 Assert.Equal(0.25f, AudioListener.volume);
                 game.Run("click " + PAUSE + "resumeGameButton", "click " + HUD + "buttonHackCollider", "click " + DEBUG + "OnSaveClick");

@@ -115,18 +115,21 @@ namespace Game.Tests
                 Assert.True(GameRun.Active(QUANTITY + "buyButton"));
                 Assert.Equal("20", Label(QUANTITY + "totalQuantityLabel"));
                 Assert.Equal("1", Label(QUANTITY + "currentQuantityLabel"));
-                // The player's drag of the quantity slider, to all twenty arrows (100 mon), then to ten (50 mon).
-                GameRun.Find<UISlider>(QUANTITY + "quantitySlider").value = 1f;
+                // The quantity slider's bar spans 400 pixels about the screen's centre: dragged to its end, all twenty arrows
+                // (100 mon), then back to a quarter of it, five arrows at five times one's price.
+                game.Run("drag " + QUANTITY + "quantitySlider 840 360");
+                Assert.Equal("20", Label(QUANTITY + "currentQuantityLabel"));
                 Assert.Equal("100", Label(QUANTITY + "totalPriceMonLabel"));
                 Assert.False(GameRun.Find<UIButton>(QUANTITY + "buyButton").isEnabled);
-                GameRun.Find<UISlider>(QUANTITY + "quantitySlider").value = 0.5f;
-                Assert.Equal("50", Label(QUANTITY + "totalPriceMonLabel"));
+                game.Run("drag " + QUANTITY + "quantitySlider 535 360");
+                Assert.Equal("5", Label(QUANTITY + "currentQuantityLabel"));
+                Assert.Equal("25", Label(QUANTITY + "totalPriceMonLabel"));
                 Assert.True(GameRun.Find<UIButton>(QUANTITY + "buyButton").isEnabled);
                 game.Run("click " + QUANTITY + "buyButton", "frames 2");
                 Assert.False(GameRun.Active(QUANTITY + "buyButton"));
-                Assert.Equal(10, Mon);
-                Assert.Equal(109, Count(Pack, "M_Arrow"));
-                Assert.Equal(10, Count(SmithStock, "M_Arrow"));
+                Assert.Equal(35, Mon);
+                Assert.Equal(104, Count(Pack, "M_Arrow"));
+                Assert.Equal(15, Count(SmithStock, "M_Arrow"));
             }
         }
 
