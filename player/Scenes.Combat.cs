@@ -74,6 +74,7 @@ namespace Player
             FlankSpots(scene, player);
             TouchReceiver(scene, player);
             CombatHud(scene);
+            DebugEnemyButton(scene);
             string level = SceneManager.GetActiveScene().name;
             if (level == GameState.STATE.Level_001.ToString())
             {
@@ -109,6 +110,16 @@ namespace Player
             SceneBuilder.Set(hud, "strikeCounterTextNumbers", new[] { 3, 5, 10 });
             SceneBuilder.Set(hud, "strikeCounterTexts", new[] { "Good!", "Great!", "Masterful!" });
             SceneBuilder.Set(scene.Find<UIDefeatedWindow>(), "counterTarget", 10);
+        }
+
+        /// <summary>The debug window's enemy button: a samurai's prefab that the next tap on the ground spawns there.</summary>
+        private static void DebugEnemyButton(SceneBuilder scene)
+        {
+            UIDebugWindow debug = scene.Find<UIDebugWindow>();
+            UIButton button = SceneBuilder.Button(scene.Object("Samurai", debug.transform), debug, "OnEnemyButtonClick");
+            button.onClick[0].parameters[0].obj = button;
+            SceneBuilder.Set(debug, "enemyButtons", new[] { button });
+            SceneBuilder.Set(debug, "enemyPrefabs", new[] { Prefab(null, Enemy(scene, "Samurai", Vector3.zero)) });
         }
 
         /// <summary>The player's touch receiver (a hold on the player blocks): a trigger on the clickable layer, tagged Player.</summary>

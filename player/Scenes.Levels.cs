@@ -379,7 +379,8 @@ namespace Player
             SceneBuilder.Set(moneyEarned, "duration", 1f);
             HudPrefab(hud, "floatingTextPrefab", typeof(UIHudFloatingText));
             HudPrefab(hud, "combatSpritePrefab", typeof(UIHudCombatSprites));
-            HudPrefab(hud, "parryIconPrefab", typeof(UIParryIcon));
+            UIButton parryIcon = SceneBuilder.Button(HudPrefab(hud, "parryIconPrefab", typeof(UIParryIcon)), hud, "ParryIconOnClick");
+            parryIcon.onClick[0].parameters[0].obj = parryIcon.gameObject;
             HudPrefab(hud, "duelParryIconPrefab", typeof(UIParryIcon));
             // The dialogue bubble: a label for its text and a collider on its background for taps, on the UI layer.
             UIHudSimpleDialogueComponent bubble = HudPrefab(hud, "simpleDialoguePrefab", typeof(UIHudSimpleDialogueComponent)).GetComponent<UIHudSimpleDialogueComponent>();

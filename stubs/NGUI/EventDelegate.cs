@@ -1,4 +1,4 @@
-// Stand-in for NGUI: EventDelegate, the callback lists behind onClick, onChange and onFinished.
+// Stand-in for NGUI: EventDelegate, the callback lists behind onClick, onChange and onFinished, with the inspector's parameters.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -8,10 +8,20 @@ public class EventDelegate
 {
     public delegate void Callback();
 
+    // A value given to the method's parameter of the same place: an object of the scene.
+    [System.Serializable]
+    public class Parameter
+    {
+        public Object obj;
+    }
+
+    const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
     public bool oneShot;
 
     MonoBehaviour mTarget;
     string mMethodName;
+    Parameter[] mParameters;
     Callback mCallback;
 
     public EventDelegate() { }
@@ -31,6 +41,24 @@ public class EventDelegate
         get { return mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
     }
 
+    // One a parameter of the target's method, to be filled as the inspector does.
+    public Parameter[] parameters
+    {
+        get
+        {
+            if (mParameters == null)
+            {
+                MethodInfo mi = mTarget != null ? mTarget.GetType().GetMethod(mMethodName, Flags) : null;
+                mParameters = new Parameter[mi != null ? mi.GetParameters().Length : 0];
+                for (int i = 0; i < mParameters.Length; i++)
+                {
+                    mParameters[i] = new Parameter();
+                }
+            }
+            return mParameters;
+        }
+    }
+
     public void Set(Callback call)
     {
         mCallback = call;
@@ -43,6 +71,7 @@ public class EventDelegate
         mCallback = null;
         mTarget = target;
         mMethodName = methodName;
+        mParameters = null;
     }
 
     public bool Execute()
@@ -56,14 +85,16 @@ public class EventDelegate
         {
             return false;
         }
-        MethodInfo mi = mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+        object[] args = mParameters != null ? System.Array.ConvertAll(mParameters, p => (object)p.obj) : new object[0];
+        System.Type[] types = System.Array.ConvertAll(args, a => a != null ? a.GetType() : typeof(Object));
+        MethodInfo mi = mTarget.GetType().GetMethod(mMethodName, Flags, null, types, null);
         if (mi == null)
         {
             return false;
         }
         try
         {
-            mi.Invoke(mTarget, null);
+            mi.Invoke(mTarget, args);
         }
         catch (TargetInvocationException e)
         {
@@ -198,6 +229,7 @@ public class EventDelegate
         copy.mCallback = ev.mCallback;
         copy.mTarget = ev.mTarget;
         copy.mMethodName = ev.mMethodName;
+        copy.mParameters = ev.mParameters;
         copy.oneShot = oneShot;
         list.Add(copy);
     }

@@ -122,6 +122,15 @@ namespace Game.Tests
                 Assert.False(attacker.CharacterController.IsStunned());
                 Assert.True(attacker.IsOverParryNegativeEffect());
                 Assert.Equal(health, Hero.GetHealth(), 1);
+
+                // The HUD's parry icon over the attacker parries its blow too.
+                Assert.True(Until(game, () => Attacker(foe => foe.CanReceiveAnyParryFromAttack()) != null, 8f));
+                attacker = Attacker(foe => foe.CanReceiveAnyParryFromAttack());
+                health = Hero.GetHealth();
+                game.Run("click UIHudWindow/containerCombat/parryIconPrefab(Clone)");
+                Assert.True(Until(game, () => !attacker.IsSetToAnAttackState(), 2f));
+                Assert.True(attacker.IsOverParryNegativeEffect() || attacker.CharacterController.IsStunned());
+                Assert.Equal(health, Hero.GetHealth(), 1);
                 Assert.DoesNotContain("should not be NONE", game.Log.ToString());
             }
         }

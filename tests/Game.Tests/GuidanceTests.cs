@@ -174,7 +174,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDebugFpsButtonTogglesTheHudCounterAndSwitchPositionPutsThePlayerWhereTapped()
+        public void TheDebugFpsButtonTogglesTheHudCounterAndSwitchPositionAndEnemyButtonsActWhereTapped()
         {
             using (GameRun game = GameRun.Continue())
             {
@@ -197,6 +197,12 @@ namespace Game.Tests
                 game.Run("click " + DEBUG + "switchPlayerPosition", "click UIHudWindow/buttonHackCollider", "tap 900 650", "frames 2");
                 Assert.InRange((PlayerController.Instance.transform.position - ground).magnitude, 0f, 0.1f);
                 Assert.False(PlayerController.Instance.IsInAutoMove());
+
+                // An enemy button: the next tap on the ground spawns that enemy there (the camera still follows the moved player).
+                Vector3 beside = Camera.main.WorldToScreenPoint(ground + new Vector3(3f, 0f, 0f));
+                game.Run("click UIHudWindow/buttonHackCollider", "click " + DEBUG + "Samurai", "click UIHudWindow/buttonHackCollider", "tap " + (int)beside.x + " " + (int)beside.y, "frames 2");
+                Assert.InRange((GameObject.Find("Samurai(Clone)").transform.position - ground - new Vector3(3f, 0f, 0f)).magnitude, 0f, 2f);
+                Assert.NotNull(GameObject.Find("Samurai(Clone)").GetComponent<EnemyComponent>());
             }
         }
     }
