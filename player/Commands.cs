@@ -182,6 +182,11 @@ namespace Player
             {
                 text.Append(button.isEnabled ? " button" : " button(disabled)");
             }
+            ETCBase control = transform.GetComponent<ETCBase>();
+            if (control != null)
+            {
+                text.Append(string.Format(CultureInfo.InvariantCulture, " on-screen control at {0:0} {1:0}", control.Center().x, control.Center().y));
+            }
             text.Append('\n');
             for (int i = 0; i < transform.childCount; i++)
             {

@@ -103,7 +103,7 @@ namespace Player
             ItemsManager items = scene.Object("ItemsManager", null, typeof(ItemsManager)).GetComponent<ItemsManager>();
             ItemPrefabs(scene, items);
             scene.Object("TimeScaleManager", null, typeof(TimeScaleManager));
-            scene.Object("InputManager", null, typeof(InputManager));
+            GameObject input = scene.Object("InputManager", null, typeof(InputManager));
             scene.Object("HudManager", null, typeof(HudManager));
             scene.Object("PlayerSheetManager", null, typeof(PlayerSheetManager));
             scene.Object("PauseManager", null, typeof(PauseManager));
@@ -127,6 +127,22 @@ namespace Player
 
             GameObject touch = scene.Object("TouchMoveListener", null, typeof(TouchMoveListener), typeof(OneJoystickMoveListener));
             SceneBuilder.Set(touch.GetComponent<TouchMoveListener>(), "movementTargetPrefab", Prefab("TapTargetIndicator", null, typeof(Animator), typeof(TapTargetIndicator)));
+            Joystick(scene, input.GetComponent<InputManager>(), touch.GetComponent<OneJoystickMoveListener>());
+        }
+
+        /// <summary>The input manager's on-screen joystick, bottom left (centred on 140, 140), driving the joystick move listener:
+        /// its axes inverted, as the listener reads them like the keys (W, up, is -1).</summary>
+        private static void Joystick(SceneBuilder scene, InputManager input, OneJoystickMoveListener listener)
+        {
+            ETCJoystick joystick = scene.Object("LeftJoystick", input.transform, typeof(ETCJoystick)).GetComponent<ETCJoystick>();
+            joystick.anchor = ETCBase.RectAnchor.BottomLeft;
+            joystick.anchorOffet = new Vector2(40f, 40f);
+            joystick.size = new Vector2(200f, 200f);
+            joystick.axisX.invertedAxis = true;
+            joystick.axisY.invertedAxis = true;
+            joystick.onMove += listener.OnLeftJoystickMove;
+            joystick.onMoveEnd += listener.OnLeftJoystickMoveEnd;
+            SceneBuilder.Set(input, "joysticks", new[] { joystick.gameObject });
         }
 
         /// <summary>The music table: a clip file per music, and each level's theme, combat and duel musics.</summary>

@@ -43,7 +43,8 @@ public abstract class ETCBase : MonoBehaviour
         return false;
     }
 
-    protected Vector2 Center()
+    // The control's centre on the screen.
+    public Vector2 Center()
     {
         int cell = anchor == RectAnchor.UserDefined ? 4 : (int)anchor - 1;
         int column = cell % 3;
@@ -161,6 +162,7 @@ public class ETCAxis
 {
     public string name;
     public float axisValue;
+    public bool invertedAxis;
 
     public ETCAxis(string name)
     {
@@ -184,11 +186,11 @@ public class ETCJoystick : ETCBase
     protected override void OnHold()
     {
         Vector2 axis = Vector2.ClampMagnitude((fingerPosition - Center()) / (size.x / 2f), 1f);
-        axisX.axisValue = axis.x;
-        axisY.axisValue = axis.y;
+        axisX.axisValue = axisX.invertedAxis ? -axis.x : axis.x;
+        axisY.axisValue = axisY.invertedAxis ? -axis.y : axis.y;
         if (axis != Vector2.zero && onMove != null)
         {
-            onMove(axis);
+            onMove(new Vector2(axisX.axisValue, axisY.axisValue));
         }
     }
 

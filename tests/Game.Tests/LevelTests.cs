@@ -74,7 +74,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThirdPersonCameraTurnsTapsOffAndFollowsBehindWhileWDrives()
+        public void ThirdPersonCameraTurnsTapsOffAndFollowsBehindWhileWOrTheJoystickDrives()
         {
             using (GameRun game = GameRun.Continue())
             {
@@ -90,6 +90,13 @@ namespace Game.Tests
                 game.Run("key W 2", "wait 2");
                 Assert.InRange(PlayerPosition.z - Scenes.SPAWN_POSITION.z, 5f, 9f);
                 Assert.InRange((Camera.main.transform.position - PlayerComponent.Instance.NormalCamPosReference.position).magnitude, 0f, 0.3f);
+
+                // The third person view shows the on-screen joystick (bottom left, centred on 140, 140): held up, it drives ahead.
+                Assert.True(InputManager.Instance.VirtualJoysticksOn);
+                Vector3 ahead = Camera.main.transform.forward;
+                Vector3 before = PlayerPosition;
+                game.Run("hold 140 220 1");
+                Assert.InRange(Vector3.Dot(PlayerPosition - before, new Vector3(ahead.x, 0f, ahead.z).normalized), 1f, 5f);
             }
         }
 
