@@ -54,12 +54,22 @@ namespace Player
             return !EngineLoop.QuitRequested;
         }
 
+        /// <summary>An NGUI click on the named object or, where none is, a press of the immediate-mode GUI button of that text.</summary>
         public void Click(string name)
         {
-            GameObject target = Find(name);
+            GameObject target = GameObject.Find(name);
             if (target != null)
             {
                 EngineLoop.RunFrame(() => UICamera.Click(target));
+            }
+            else if (GUI.Drawn.Values.Any(drawn => drawn.Contains("button \"" + name + "\"")))
+            {
+                GUI.Pressed = name;
+                EngineLoop.RunFrames(1);
+            }
+            else
+            {
+                output.WriteLine("not found: " + name);
             }
         }
 
@@ -188,6 +198,13 @@ namespace Player
                 text.Append(string.Format(CultureInfo.InvariantCulture, " on-screen control at {0:0} {1:0}", control.Center().x, control.Center().y));
             }
             text.Append('\n');
+            foreach (MonoBehaviour script in transform.GetComponents<MonoBehaviour>())
+            {
+                if (GUI.Drawn.TryGetValue(script, out System.Collections.Generic.List<string> drawn))
+                {
+                    drawn.ForEach(line => text.Append(' ', depth * 2 + 2).Append("gui ").Append(line).Append('\n'));
+                }
+            }
             for (int i = 0; i < transform.childCount; i++)
             {
                 DumpObject(transform.GetChild(i), depth + 1, text);

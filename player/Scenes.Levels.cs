@@ -415,6 +415,7 @@ namespace Player
             {
                 SceneBuilder.Button(scene.Object(method, debug.transform), debug, method);
             }
+            scene.Object("TimeTeste", ui.transform, typeof(TimeTeste));
 
             UIPauseWindow pause = scene.Window<UIPauseWindow>(ui, UIEnumIdentifier.UIPauseWindow);
             SceneBuilder.Button(pause, "resumeGameButton", "ButtonCloseOnClick");

@@ -5,7 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 35, 36, 38 and 40: tutorials and gesture hints in Level_001, notifications, music and sounds, the debug window's FPS counters.</summary>
+    /// <summary>Jobs 35, 36, 38, 40 and 39: tutorials and gesture hints in Level_001, notifications, music and sounds, the debug window's FPS
+    /// counters and enemy button, and the time test's on-screen buttons beside it.</summary>
     public class GuidanceTests
     {
         private const string SIDE = "UITutorialWindow/sideTutorialContainer/";
@@ -203,6 +204,19 @@ namespace Game.Tests
                 game.Run("click UIHudWindow/buttonHackCollider", "click " + DEBUG + "Samurai", "click UIHudWindow/buttonHackCollider", "tap " + (int)beside.x + " " + (int)beside.y, "frames 2");
                 Assert.InRange((GameObject.Find("Samurai(Clone)").transform.position - ground - new Vector3(3f, 0f, 0f)).magnitude, 0f, 2f);
                 Assert.NotNull(GameObject.Find("Samurai(Clone)").GetComponent<EnemyComponent>());
+            }
+        }
+
+        [Fact]
+        public void TheTimeTestsButtonTakesASecondDateAndShowsTheSpanFromTheFirst()
+        {
+            using (GameRun game = GameRun.Continue())
+            {
+                Assert.Matches("gui label \"Main Time is \\d+-\\d+-\\d+-\\d+:\\d+:\\d+\"", Commands.Dump("TimeTeste"));
+                Assert.DoesNotContain("Output Log", Commands.Dump("TimeTeste"));
+                game.Run("click Generete new DateTime and compare with first");
+                Assert.Matches("gui label \"Second Time is \\d+-\\d+-\\d+-\\d+:\\d+:\\d+\"", Commands.Dump("TimeTeste"));
+                Assert.Matches("gui label \"Output Log: 0-0-0-\\d+:\\d+:\\d+\"", Commands.Dump("TimeTeste"));
             }
         }
     }

@@ -90,6 +90,7 @@ namespace UnityEngine
                 Resume(null);
                 RunInvokes();
                 SendAll("LateUpdate");
+                GUI.Frame(Scripts());
                 Resume(typeof(WaitForEndOfFrame));
                 ProcessDestroys();
                 AdvanceOperations();
