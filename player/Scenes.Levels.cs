@@ -309,7 +309,8 @@ namespace Player
             Action(layer, "AttackQuickDraw", 0.9f, "AttackQuickDraw", true, "Attack").AddEvent(0.3f, "onAnimationEvent", "EffectiveAttackStart")
                 .behaviours.Add(new AttackAnimatorState());
             Action(layer, "SpecialAttack", 1.2f, "SpecialAttack", true, "Attack").AddEvent(0.5f, "onAnimationEvent", "SpecialAttackHit");
-            Action(layer, "Dodge", 0.8f, "Dodge", false).AddEvent(0.1f, "onAnimationEvent", "EvasionTimeStart").AddEvent(0.6f, "onAnimationEvent", "EvasionTimeEnd");
+            Action(layer, "Dodge", 0.8f, "Dodge", false).AddEvent(0.1f, "onAnimationEvent", "EvasionTimeStart").AddEvent(0.6f, "onAnimationEvent", "EvasionTimeEnd")
+                .rootMotion = new Vector3(0f, 0f, 3f);
             Action(layer, "Parry", 0.8f, "Parry", true);
             Action(layer, "Hit", 0.6f, "GotHit", true);
             Action(layer, "BowLongShooting", 0.5f, "BowLongShooting", true).AddEvent(0.1f, "onAnimationEvent", "ShootArrow")

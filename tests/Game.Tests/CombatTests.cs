@@ -136,7 +136,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HoldingThePlayerBlocksWithKiADoubleTapDodgesForKiAndIsRefusedWithoutIt()
+        public void HoldingThePlayerBlocksWithKiADoubleTapDodgesAsideForKiAndIsRefusedWithoutIt()
         {
             using (GameRun game = GameRun.Travel("Level_001"))
             {
@@ -151,12 +151,14 @@ namespace Game.Tests
 
                 Until(game, () => !PlayerController.Instance.IsDefending(), 1f);
                 float ki = Hero.GetKi();
-                Vector3 side = Camera.main.WorldToScreenPoint(Hero.transform.position + new Vector3(3f, 0f, 0f));
+                Vector3 before = Hero.transform.position;
+                Vector3 side = Camera.main.WorldToScreenPoint(before + new Vector3(3f, 0f, 0f));
                 game.Run("doubletap " + (int)side.x + " " + (int)side.y, "frames 2");
                 Assert.True(PlayerController.Instance.IsDodging());
                 Assert.Equal(ki - Hero.DodgeKiCost, Hero.GetKi(), 1);
 
                 game.Run("wait 1");
+                Assert.InRange(Hero.transform.position.x - before.x, 2f, 3.5f);
                 Hero.SetKi(0f);
                 game.Run("doubletap " + (int)side.x + " " + (int)side.y, "frames 2");
                 Assert.False(PlayerController.Instance.IsDodging());

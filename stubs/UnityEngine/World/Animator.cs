@@ -377,6 +377,18 @@ namespace UnityEngine
             }
         }
 
+        // While applyRootMotion is on, the state's clip moves the character by the part of its root motion played.
+        private void RootMotion(AnimatorStateData s, float prev, float cur)
+        {
+            if (!applyRootMotion || s.rootMotion == Vector3.zero || this == null)
+            {
+                return;
+            }
+            float len = Mathf.Max(s.length, 1e-4f);
+            float played = s.loop ? cur - prev : Mathf.Clamp(cur, 0f, len) - Mathf.Clamp(prev, 0f, len);
+            transform.position += transform.rotation * (s.rootMotion * (played / len));
+        }
+
         private bool Holds(AnimatorConditionData c)
         {
             float v = GetFloat(c.parameter);
@@ -467,12 +479,14 @@ namespace UnityEngine
                 l.fresh = false;
                 l.time += dt * StateSpeed(l.state);
                 Events(l.state, prev, l.time);
+                RootMotion(l.state, prev, l.time);
                 if (l.next != null)
                 {
                     float prevNext = l.nextFresh ? l.nextTime - 1e-5f : l.nextTime;
                     l.nextFresh = false;
                     l.nextTime += dt * StateSpeed(l.next);
                     Events(l.next, prevNext, l.nextTime);
+                    RootMotion(l.next, prevNext, l.nextTime);
                     l.fade += dt;
                     if (l.fade >= l.fadeLength)
                     {

@@ -59,6 +59,8 @@ namespace UnityEngine
         public bool loop;
         public float speed = 1f;
         public string speedParameter;
+        // The clip's root motion: how far one play of it moves the character, in the character's space.
+        public Vector3 rootMotion;
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         public List<AnimationEventData> events = new List<AnimationEventData>();
 
