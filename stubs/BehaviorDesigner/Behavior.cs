@@ -59,25 +59,6 @@ namespace BehaviorDesigner.Runtime
             return variables;
         }
 
-        public SharedVariable GetVariable(string name)
-        {
-            return variables.Find(v => v.Name == name);
-        }
-
-        public void SetVariable(string name, SharedVariable item)
-        {
-            item.Name = name;
-            int index = variables.FindIndex(v => v.Name == name);
-            if (index >= 0)
-            {
-                variables[index] = item;
-            }
-            else
-            {
-                variables.Add(item);
-            }
-        }
-
         private void Awake()
         {
             graph = null;

@@ -160,20 +160,14 @@ public class ETCButton : ETCBase
 
 public class ETCAxis
 {
-    public string name;
     public float axisValue;
     public bool invertedAxis;
-
-    public ETCAxis(string name)
-    {
-        this.name = name;
-    }
 }
 
 public class ETCJoystick : ETCBase
 {
-    public ETCAxis axisX = new ETCAxis("Horizontal");
-    public ETCAxis axisY = new ETCAxis("Vertical");
+    public ETCAxis axisX = new ETCAxis();
+    public ETCAxis axisY = new ETCAxis();
 
     public event UnityAction<Vector2> onMove;
     public event UnityAction onMoveEnd;

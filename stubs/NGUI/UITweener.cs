@@ -138,16 +138,6 @@ public abstract class UITweener : MonoBehaviour
         EventDelegate.Set(onFinished, del);
     }
 
-    public void AddOnFinished(EventDelegate.Callback del)
-    {
-        EventDelegate.Add(onFinished, del);
-    }
-
-    public void AddOnFinished(EventDelegate del)
-    {
-        EventDelegate.Add(onFinished, del);
-    }
-
     public void Sample(float factor, bool isFinished)
     {
         float val = Mathf.Clamp01(factor);

@@ -5,53 +5,32 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        Consumable
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public class ProductDefinition
     {
         public string id { get; private set; }
 
-        public string storeSpecificId { get; private set; }
-
-        public ProductType type { get; private set; }
-
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
-        }
-
-        public ProductDefinition(string id, ProductType type) : this(id, id, type)
-        {
         }
     }
 
@@ -59,19 +38,13 @@ namespace UnityEngine.Purchasing
     {
         public string localizedPriceString { get; private set; }
 
-        public string localizedTitle { get; private set; }
-
-        public string localizedDescription { get; private set; }
-
         public string isoCurrencyCode { get; private set; }
 
         public decimal localizedPrice { get; private set; }
 
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        internal ProductMetadata(string priceString, string currencyCode, decimal localizedPrice)
         {
             localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
             isoCurrencyCode = currencyCode;
             this.localizedPrice = localizedPrice;
         }
@@ -85,14 +58,7 @@ namespace UnityEngine.Purchasing
 
         public bool availableToPurchase { get; private set; }
 
-        public string transactionID { get; internal set; }
-
         public string receipt { get; internal set; }
-
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
 
         internal Product(ProductDefinition definition, ProductMetadata metadata)
         {
@@ -111,24 +77,9 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public Product[] all
-        {
-            get { return products.ToArray(); }
-        }
-
-        public HashSet<Product> set
-        {
-            get { return new HashSet<Product>(products); }
-        }
-
         public Product WithID(string id)
         {
             return products.Find(p => p.definition.id == id);
-        }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            return products.Find(p => p.definition.storeSpecificId == id);
         }
     }
 
@@ -158,19 +109,10 @@ namespace UnityEngine.Purchasing
         ProductCollection products { get; }
 
         void InitiatePurchase(Product product);
-
-        void InitiatePurchase(string productId);
-
-        void ConfirmPendingPurchase(Product product);
-    }
-
-    public interface IStoreExtension
-    {
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
     }
 
     public interface IPurchasingModule
@@ -203,7 +145,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -218,7 +160,7 @@ namespace UnityEngine.Purchasing
             List<Product> products = new List<Product>();
             foreach (ProductDefinition definition in builder.products)
             {
-                products.Add(new Product(definition, new ProductMetadata("$0.01", "Fake title for " + definition.id, "Fake description", "USD", 0.01m)));
+                products.Add(new Product(definition, new ProductMetadata("$0.01", "USD", 0.01m)));
             }
             if (products.Count == 0)
             {
@@ -255,25 +197,10 @@ namespace UnityEngine.Purchasing
                 }
                 else
                 {
-                    product.transactionID = "standin-" + (++transactions);
-                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"ThisIsFakeReceiptData\"}";
+                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"standin-" + (++transactions) + "\",\"Payload\":\"ThisIsFakeReceiptData\"}";
                     Debug.Log("[IAP] purchase of " + product.definition.id + " paid");
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
                 }
-            }
-
-            public void InitiatePurchase(string productId)
-            {
-                InitiatePurchase(products.WithID(productId));
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
-            }
-
-            public T GetExtension<T>() where T : IStoreExtension
-            {
-                return default(T);
             }
         }
     }

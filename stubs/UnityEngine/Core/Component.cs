@@ -136,11 +136,6 @@ namespace UnityEngine
             return go.GetComponentInParent<T>();
         }
 
-        public Component[] GetComponentsInParent(Type t, bool includeInactive = false)
-        {
-            return go.GetComponentsInParent(t, includeInactive);
-        }
-
         public T[] GetComponentsInParent<T>()
         {
             return go.GetComponentsInParent<T>();
@@ -169,46 +164,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             go.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            go.BroadcastMessage(methodName);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            go.BroadcastMessage(methodName, parameter);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            go.BroadcastMessage(methodName, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            go.BroadcastMessage(methodName, parameter, options);
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            go.SendMessageUpwards(methodName);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            go.SendMessageUpwards(methodName, value);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            go.SendMessageUpwards(methodName, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            go.SendMessageUpwards(methodName, value, options);
         }
     }
 

@@ -242,11 +242,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInParent(typeof(T));
         }
 
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-        {
-            return Ancestors(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
-        }
-
         public T[] GetComponentsInParent<T>()
         {
             return GetComponentsInParent<T>(false);
@@ -275,46 +270,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             Messages.Deliver(new[] { this }, methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            Messages.Deliver(Descendants(false).ToArray(), methodName, parameter, options);
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            Messages.Deliver(Ancestors(false).ToArray(), methodName, value, options);
         }
 
         private static IEnumerable<GameObject> Active()
@@ -351,21 +306,6 @@ namespace UnityEngine
                 t = t.parent;
             }
             return !rooted || t == null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return Active().FirstOrDefault(g => g.tag == tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Active().Where(g => g.tag == tag).ToArray();
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

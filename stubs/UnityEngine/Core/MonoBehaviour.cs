@@ -88,31 +88,6 @@ namespace UnityEngine
         {
             EngineLoop.invokes.Add(new Invocation(this, methodName, time, -1f));
         }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineLoop.invokes.Add(new Invocation(this, methodName, time, repeatRate));
-        }
-
-        public void CancelInvoke()
-        {
-            EngineLoop.invokes.RemoveAll(i => i.owner == this);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineLoop.invokes.Any(i => i.owner == this);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.invokes.Any(i => i.owner == this && i.method == methodName);
-        }
     }
 
     internal sealed class Invocation

@@ -12,7 +12,6 @@ namespace UnityEngine
         private string objectName = "";
         private int instanceId;
         internal bool isDestroyed;
-        internal bool destroyPending;
 
         public Object()
         {

@@ -302,24 +302,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray())
-            {
-                c.SetParent(null, true);
-            }
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform != null)
-            {
-                List<Transform> list = parentTransform.children;
-                list.Remove(this);
-                list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), this);
-            }
-        }
-
         public IEnumerator GetEnumerator()
         {
             return children.ToArray().GetEnumerator();

@@ -17,19 +17,8 @@ namespace UnityEngine
 
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> setAxes = new Dictionary<string, float>();
         private static readonly Dictionary<string, AxisState> smoothAxes = new Dictionary<string, AxisState>();
         private static readonly Dictionary<string, KeyCode> keyNames = new Dictionary<string, KeyCode>();
-        private static readonly Dictionary<string, KeyCode[]> buttons = new Dictionary<string, KeyCode[]>
-        {
-            { "Fire1", new[] { KeyCode.LeftControl, KeyCode.Mouse0 } },
-            { "Fire2", new[] { KeyCode.LeftAlt, KeyCode.Mouse1 } },
-            { "Fire3", new[] { KeyCode.LeftShift, KeyCode.Mouse2 } },
-            { "Jump", new[] { KeyCode.Space } },
-            { "Submit", new[] { KeyCode.Return } },
-            { "Cancel", new[] { KeyCode.Escape } }
-        };
         private static Touch[] currentTouches = new Touch[0];
         private static int frame;
 
@@ -58,10 +47,8 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetKey(string name) { return held.Contains(KeyFromName(name)); }
         public static bool GetKeyDown(string name) { return down.Contains(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return up.Contains(KeyFromName(name)); }
 
         private static KeyCode KeyFromName(string name)
         {
@@ -72,35 +59,9 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-
-        public static bool GetButton(string buttonName) { return AnyOf(ButtonKeys(buttonName), held); }
-        public static bool GetButtonDown(string buttonName) { return AnyOf(ButtonKeys(buttonName), down); }
-        public static bool GetButtonUp(string buttonName) { return AnyOf(ButtonKeys(buttonName), up); }
-
-        private static KeyCode[] ButtonKeys(string buttonName)
-        {
-            KeyCode[] keys;
-            if (!buttons.TryGetValue(buttonName, out keys)) throw new ArgumentException("Input Button " + buttonName + " is not setup.");
-            return keys;
-        }
-
-        private static bool AnyOf(KeyCode[] keys, HashSet<KeyCode> set)
-        {
-            foreach (KeyCode key in keys)
-            {
-                if (set.Contains(key)) return true;
-            }
-            return false;
-        }
-
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
 
         public static float GetAxisRaw(string axisName)
         {
-            float value;
-            if (setAxes.TryGetValue(axisName, out value)) return value;
             if (axisName == "Horizontal") return KeyAxis(KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow);
             if (axisName == "Vertical") return KeyAxis(KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
             return 0f;
@@ -109,7 +70,7 @@ namespace UnityEngine
         public static float GetAxis(string axisName)
         {
             float raw = GetAxisRaw(axisName);
-            if (setAxes.ContainsKey(axisName) || (axisName != "Horizontal" && axisName != "Vertical")) return raw;
+            if (axisName != "Horizontal" && axisName != "Vertical") return raw;
             AxisState state;
             if (!smoothAxes.TryGetValue(axisName, out state))
             {
@@ -143,16 +104,10 @@ namespace UnityEngine
             {
                 down.Add(key);
             }
-            else if (!isDown && held.Remove(key))
+            else if (!isDown)
             {
-                up.Add(key);
+                held.Remove(key);
             }
-        }
-
-        public static void SetAxis(string name, float value)
-        {
-            if (value == 0f) setAxes.Remove(name);
-            else setAxes[name] = value;
         }
 
         public static void SetMouse(Vector3 position) { mousePosition = position; }
@@ -171,7 +126,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear();
-            up.Clear();
             List<Touch> kept = new List<Touch>();
             foreach (Touch touch in currentTouches)
             {
@@ -189,8 +143,6 @@ namespace UnityEngine
         {
             held.Clear();
             down.Clear();
-            up.Clear();
-            setAxes.Clear();
             smoothAxes.Clear();
             currentTouches = new Touch[0];
             mousePosition = Vector3.zero;

@@ -15,7 +15,6 @@ namespace UnityEngine
         public float farClipPlane = 1000f;
         public float depth;
         public int cullingMask = -1;
-        public Color backgroundColor = new Color(49f / 255f, 77f / 255f, 121f / 255f, 0f);
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
         public static Camera main

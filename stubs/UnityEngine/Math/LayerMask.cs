@@ -33,11 +33,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask mask; mask.m_Mask = intVal; return mask; }
 
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? layerNames[layer] ?? "" : "";
-        }
-
         public static int NameToLayer(string layerName)
         {
             return Array.IndexOf(layerNames, layerName);

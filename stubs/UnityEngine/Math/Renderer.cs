@@ -76,8 +76,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class LineRenderer : Renderer
@@ -85,18 +83,13 @@ namespace UnityEngine
         private Vector3[] positions = new Vector3[] { Vector3.zero, Vector3.forward };
 
         public bool useWorldSpace = true;
-        public float startWidth = 1f;
-        public float endWidth = 1f;
         public Color startColor = Color.white;
-        public Color endColor = Color.white;
 
         public int positionCount
         {
             get { return positions.Length; }
             set { System.Array.Resize(ref positions, value); }
         }
-
-        public void SetVertexCount(int count) { positionCount = count; }
 
         public void SetPosition(int index, Vector3 position)
         {

@@ -49,17 +49,6 @@ namespace UnityEngine
         public float length { get; internal set; }
         public float speed { get; internal set; }
         public bool loop { get; internal set; }
-
-        public bool IsName(string name)
-        {
-            int h = Animator.StringToHash(name);
-            return h == fullPathHash || h == shortNameHash;
-        }
-
-        public bool IsTag(string tag)
-        {
-            return Animator.StringToHash(tag) == tagHash;
-        }
     }
 
     public class Animator : Behaviour
@@ -192,18 +181,11 @@ namespace UnityEngine
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return (int)Get(id); }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
 
         public void SetTrigger(int id)
         {
             values[id] = 1f;
             triggers.Add(id);
-        }
-
-        public void ResetTrigger(int id)
-        {
-            values[id] = 0f;
-            triggers.Remove(id);
         }
 
         public void SetLayerWeight(int layerIndex, float weight)
@@ -212,11 +194,6 @@ namespace UnityEngine
             {
                 layers[layerIndex].weight = weight;
             }
-        }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            return layerIndex >= 0 && layerIndex < layers.Length ? layers[layerIndex].weight : 0f;
         }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
@@ -230,12 +207,6 @@ namespace UnityEngine
         {
             Layer l = layerIndex >= 0 && layerIndex < layers.Length ? layers[layerIndex] : null;
             return l == null || l.state == null ? default(AnimatorStateInfo) : Info(l, l.state, l.time);
-        }
-
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-        {
-            Layer l = layerIndex >= 0 && layerIndex < layers.Length ? layers[layerIndex] : null;
-            return l == null || l.next == null ? default(AnimatorStateInfo) : Info(l, l.next, l.nextTime);
         }
 
         public bool IsInTransition(int layerIndex)
