@@ -36,13 +36,18 @@ namespace Player
             UIManager ui = scene.UiRoot();
             scene.Window<UISplashWindow>(ui, UIEnumIdentifier.UISplashWindow);
             UIPreObbDownloaderWindow obbWindow = scene.Window<UIPreObbDownloaderWindow>(ui, UIEnumIdentifier.UIPreObbDownloaderWindow);
-            SceneBuilder.Button(scene.Object("ButtonYes", obbWindow.transform), obbWindow, "DownloadYesClicked");
-            SceneBuilder.Button(scene.Object("ButtonNo", obbWindow.transform), obbWindow, "DownloadNoClicked");
-            SceneBuilder.Button(scene.Object("ButtonRetry", obbWindow.transform), obbWindow, "InternetConnectionRetryClicked");
+            Transform wantToDownload = ((UIPanel)SceneBuilder.Get(obbWindow, "subpanelWantToDownload")).transform;
+            Transform noInternet = ((UIPanel)SceneBuilder.Get(obbWindow, "subpanelNoInternetConnection")).transform;
+            ((UILabel)SceneBuilder.Get(obbWindow, "labelPopupMessage")).transform.SetParent(((UIPanel)SceneBuilder.Get(obbWindow, "subpanelPopupMessage")).transform, false);
+            SceneBuilder.Button(scene.Object("ButtonYes", wantToDownload), obbWindow, "DownloadYesClicked");
+            SceneBuilder.Button(scene.Object("ButtonNo", wantToDownload), obbWindow, "DownloadNoClicked");
+            SceneBuilder.Button(scene.Object("ButtonRetry", noInternet), obbWindow, "InternetConnectionRetryClicked");
             scene.Object("SplashScreenManager", null, typeof(BushidoObbDownloader), typeof(SplashScreenManager));
-            // Runs here never reach the internet: the connection check looks up this machine.
+            // The build's choices, set at the start: GAME_EXPANSION_FILES=1 uses expansion files; GAME_CONNECTION_HOST is
+            // the host the connection check looks up, this machine unless set, so that runs never reach the internet.
+            SceneBuilder.Set(scene.Find<VersionController>(), "useExpansionFiles", System.Environment.GetEnvironmentVariable("GAME_EXPANSION_FILES") == "1");
             InternetConnectionManager connection = scene.Object("InternetConnectionManager", null, typeof(InternetConnectionManager)).GetComponent<InternetConnectionManager>();
-            SceneBuilder.Set(connection, "hostToCheck", "localhost");
+            SceneBuilder.Set(connection, "hostToCheck", System.Environment.GetEnvironmentVariable("GAME_CONNECTION_HOST") ?? "localhost");
             scene.Activate();
         }
 

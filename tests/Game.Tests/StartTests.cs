@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Player;
 using Ui;
@@ -11,6 +12,7 @@ namespace Game.Tests
     public class StartTests
     {
         private const string WINDOW = "UIPreObbDownloaderWindow/";
+        private const string POPUP = WINDOW + "subpanelPopupMessage/";
 
         [Fact]
         public void SplashTimesOutIntoTheMainMenuWithItsVersion()
@@ -29,9 +31,20 @@ namespace Game.Tests
             }
         }
 
-        private static GameRun StartWithExpansionFiles()
+        /// <summary>A start with the settings README names: expansion files used, the connection checked against host (this machine if null).</summary>
+        private static GameRun StartWithExpansionFiles(string host = null, Action beforeFirstFrame = null)
         {
-            return new GameRun(() => SceneBuilder.Set(VersionController.Instance, "useExpansionFiles", true));
+            Environment.SetEnvironmentVariable("GAME_EXPANSION_FILES", "1");
+            Environment.SetEnvironmentVariable("GAME_CONNECTION_HOST", host);
+            try
+            {
+                return new GameRun(beforeFirstFrame);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_EXPANSION_FILES", null);
+                Environment.SetEnvironmentVariable("GAME_CONNECTION_HOST", null);
+            }
         }
 
         [Fact]
@@ -39,18 +52,19 @@ namespace Game.Tests
         {
             using (GameRun game = StartWithExpansionFiles())
             {
-                game.Run("wait 5");
+                game.Run("wait 4.5");
                 Assert.Equal("SplashScreen", SceneManager.GetActiveScene().name);
                 Assert.Equal(1f, GameRun.Find<UIPreObbDownloaderWindow>("UIPreObbDownloaderWindow").Panel.alpha);
-                Assert.Equal("Checking internet connection...", GameRun.Find<UILabel>(WINDOW + "labelPopupMessage").text);
+                Assert.Equal("Checking internet connection...", GameRun.Find<UILabel>(POPUP + "labelPopupMessage").text);
 
-                game.Run("wait 2");
+                game.Run("wait 1");
                 Assert.True(GameRun.Active(WINDOW + "subpanelWantToDownload"));
                 Assert.False(GameRun.Active(WINDOW + "subpanelNoInternetConnection"));
                 Assert.False(GameRun.Active(WINDOW + "subpanelPopupMessage"));
+                Assert.False(GameRun.Active("ButtonRetry"));
 
-                game.Run("click " + WINDOW + "ButtonYes");
-                Assert.Equal("Downloading...", GameRun.Find<UILabel>(WINDOW + "labelPopupMessage").text);
+                game.Run("click " + WINDOW + "subpanelWantToDownload/ButtonYes");
+                Assert.Equal("Downloading...", GameRun.Find<UILabel>(POPUP + "labelPopupMessage").text);
                 game.Run("wait 1");
                 Assert.True(File.Exists(Path.Combine(game.DataPath, "obb", "main.1.obb")));
                 Assert.Equal("Menu", SceneManager.GetActiveScene().name);
@@ -59,19 +73,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithoutAConnectionOnlyRetryAnswersAndChecksAgain()
+        {
+            // An unspecified address: the check fails on this machine without a lookup.
+            using (GameRun game = StartWithExpansionFiles("0.0.0.0"))
+            {
+                game.Run("wait 10");
+                Assert.True(GameRun.Active(WINDOW + "subpanelNoInternetConnection"));
+                Assert.False(GameRun.Active(WINDOW + "subpanelWantToDownload"));
+                Assert.False(GameRun.Active("ButtonYes"));
+
+                game.Run("click " + WINDOW + "subpanelNoInternetConnection/ButtonRetry");
+                Assert.False(GameRun.Active(WINDOW + "subpanelNoInternetConnection"));
+                Assert.Equal("Checking internet connection...", GameRun.Find<UILabel>(POPUP + "labelPopupMessage").text);
+                game.Run("wait 6");
+                Assert.True(GameRun.Active(WINDOW + "subpanelNoInternetConnection"));
+                Assert.False(File.Exists(Path.Combine(game.DataPath, "obb", "main.1.obb")));
+                Assert.Equal("SplashScreen", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
         public void NoQuitsAndAFetchedFileSkipsTheDownloader()
         {
             using (GameRun game = StartWithExpansionFiles())
             {
-                game.Run("wait 10", "click " + WINDOW + "ButtonNo");
+                game.Run("wait 10", "click " + WINDOW + "subpanelWantToDownload/ButtonNo");
                 Assert.True(EngineLoop.QuitRequested);
                 Assert.False(File.Exists(Path.Combine(game.DataPath, "obb", "main.1.obb")));
             }
-            using (GameRun game = new GameRun(() =>
-            {
-                SceneBuilder.Set(VersionController.Instance, "useExpansionFiles", true);
-                File.WriteAllBytes(Path.Combine(GooglePlayDownloader.GetExpansionFilePath(), "main.1.obb"), new byte[0]);
-            }))
+            using (GameRun game = StartWithExpansionFiles(null, () => File.WriteAllBytes(Path.Combine(GooglePlayDownloader.GetExpansionFilePath(), "main.1.obb"), new byte[0])))
             {
                 game.Run("wait 5");
                 Assert.Equal("Menu", SceneManager.GetActiveScene().name);
