@@ -90,11 +90,22 @@ namespace Player
             SceneBuilder.Button(options, "privacyPolicyButton", "ButtonGoToPrivacyPolicyPageOnClick");
             SceneBuilder.Hide(options, "cutsceneContainer", "creditsContainer", "containerDataLossNotification", "privacyContainer",
                 "closeCutscenesWindowButton", "closeCreditsWindowButton", "closeprivacyPolicyButton");
-            Transform dataLossNotification = ((GameObject)SceneBuilder.Get(options, "containerDataLossNotification")).transform;
-            foreach (string button in new[] { "confirmNewGameButton", "cancelNewGameButton" })
+            // Each container with the buttons in it, first the general options that the cutscenes and credits panels hide.
+            string[][] containers =
             {
-                ((UIButton)SceneBuilder.Get(options, button)).transform.SetParent(dataLossNotification, false);
+                new[] { "generalOptionsContainer", "watchCutscenesButton", "openCreditsButton", "facebookConnectionButton", "newGameButton", "privacyPolicyButton" },
+                new[] { "socialMediaIconsContainer", "facebookIconButton", "twitterIconButton", "youtubeIconButton" },
+                new[] { "containerDataLossNotification", "confirmNewGameButton", "cancelNewGameButton" },
+            };
+            foreach (string[] container in containers)
+            {
+                Transform parent = ((GameObject)SceneBuilder.Get(options, container[0])).transform;
+                for (int i = 1; i < container.Length; i++)
+                {
+                    ((UIButton)SceneBuilder.Get(options, container[i])).transform.SetParent(parent, false);
+                }
             }
+            ((UILabel)SceneBuilder.Get(options, "facebookConnectionDynamicLabel")).transform.SetParent(((UIButton)SceneBuilder.Get(options, "facebookConnectionButton")).transform, false);
 
             MenuCutscenes(scene, ui, menu, options);
             Engagement(scene, ui);

@@ -33,7 +33,7 @@ namespace Game.Tests
                 Assert.Equal(0, PlayerPrefs.GetInt(FacebookIntegrationManager.PfKeyFirstFblogin, 1));
 
                 game.Run("click " + MENU + "optionsButton");
-                Assert.Equal("Disconnect from Facebook", GameRun.Find<UILabel>("UIOptionsWindow/facebookConnectionDynamicLabel").text);
+                Assert.Equal("Disconnect from Facebook", GameRun.Find<UILabel>("UIOptionsWindow/generalOptionsContainer/facebookConnectionButton/facebookConnectionDynamicLabel").text);
                 game.Run("click UIOptionsWindow/closeOptionsWindowsButton", "click " + MENU + "facebookLogoutButton");
                 Assert.False(FB.IsLoggedIn);
                 Assert.True(GameRun.Active(MENU + "facebookLoginButton"));

@@ -14,6 +14,8 @@ namespace Game.Tests
     {
         private const string MENU = "UIMainMenuWindow/";
         private const string OPTIONS = "UIOptionsWindow/";
+        private const string GENERAL = OPTIONS + "generalOptionsContainer/";
+        private const string SOCIAL = OPTIONS + "socialMediaIconsContainer/";
 
         [Fact]
         public void NewGameShowsTheLoadingScreenWhichLoadsTheOpeningCutscene()
@@ -126,25 +128,31 @@ namespace Game.Tests
                 UIOptionsWindow options = GameRun.Find<UIOptionsWindow>("UIOptionsWindow");
                 UILabel title = GameRun.Find<UILabel>(OPTIONS + "optionsDynamicLabel");
                 Assert.Equal(1f, options.Panel.alpha);
-                Assert.Equal("Connect with Facebook", GameRun.Find<UILabel>(OPTIONS + "facebookConnectionDynamicLabel").text);
+                Assert.Equal("Connect with Facebook", GameRun.Find<UILabel>(GENERAL + "facebookConnectionButton/facebookConnectionDynamicLabel").text);
 
-                game.Run("click " + OPTIONS + "watchCutscenesButton");
+                game.Run("click " + GENERAL + "watchCutscenesButton");
                 Assert.Equal("Cutscenes", title.text);
                 Assert.True(GameRun.Active(OPTIONS + "cutsceneContainer"));
                 Assert.False(GameRun.Active(OPTIONS + "generalOptionsContainer"));
+                Assert.False(GameRun.Active(OPTIONS + "socialMediaIconsContainer"));
+                game.Run("click " + GENERAL + "newGameButton", "click " + SOCIAL + "facebookIconButton");
+                Assert.False(GameRun.Active(OPTIONS + "containerDataLossNotification"));
+                Assert.DoesNotContain("https://www.facebook.com/", game.Log.ToString());
                 game.Run("click " + OPTIONS + "closeCutscenesWindowButton");
                 Assert.Equal("Options", title.text);
                 Assert.True(GameRun.Active(OPTIONS + "generalOptionsContainer"));
 
-                game.Run("click " + OPTIONS + "openCreditsButton", "wait 1");
+                game.Run("click " + GENERAL + "openCreditsButton", "wait 1");
                 Assert.Equal("Credits", title.text);
                 Assert.True(GameRun.Active(OPTIONS + "creditsContainer"));
+                Assert.False(GameRun.Active(GENERAL + "watchCutscenesButton"));
+                Assert.False(GameRun.Active(SOCIAL + "youtubeIconButton"));
                 Assert.InRange(GameRun.Find<Transform>("UICreditsWindow/containerContent").position.y, 0.5f, 1.5f);
                 game.Run("click " + OPTIONS + "closeCreditsWindowButton");
                 Assert.False(GameRun.Active("UICreditsWindow"));
 
-                game.Run("click " + OPTIONS + "facebookIconButton", "click " + OPTIONS + "twitterIconButton",
-                    "click " + OPTIONS + "youtubeIconButton", "click " + OPTIONS + "privacyPolicyButton");
+                game.Run("click " + SOCIAL + "facebookIconButton", "click " + SOCIAL + "twitterIconButton",
+                    "click " + SOCIAL + "youtubeIconButton", "click " + GENERAL + "privacyPolicyButton");
                 string log = game.Log.ToString();
                 foreach (string url in new[] { "https://www.facebook.com/", "https://twitter.com/", "https://www.youtube.com/", "game_privacy.html" })
                 {
@@ -164,13 +172,13 @@ namespace Game.Tests
             using (GameRun game = new GameRun())
             {
                 game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text);
-                game.Run("wait 5", "click " + MENU + "optionsButton", "click " + OPTIONS + "newGameButton");
+                game.Run("wait 5", "click " + MENU + "optionsButton", "click " + GENERAL + "newGameButton");
                 Assert.True(GameRun.Active(OPTIONS + "containerDataLossNotification"));
                 game.Run("click cancelNewGameButton");
                 Assert.False(GameRun.Active(OPTIONS + "containerDataLossNotification"));
                 Assert.True(File.Exists(game.SavePath));
 
-                game.Run("click " + OPTIONS + "newGameButton", "click confirmNewGameButton");
+                game.Run("click " + GENERAL + "newGameButton", "click confirmNewGameButton");
                 Assert.False(File.Exists(game.SavePath));
                 Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
                 Assert.Equal(GameState.STATE.Cutscene_1_Opening, GameState.state);
