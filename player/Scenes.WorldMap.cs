@@ -15,6 +15,13 @@ namespace Player
             GameState.STATE.Level_X1_Nightmare, GameState.STATE.Level_X2_Nightmare
         };
 
+        // The dialogue of the world map's own point, told when the map opens there.
+        private static readonly WorldMapManager.DialogLineStruct[] MAP_DIALOGUE =
+        {
+            new WorldMapManager.DialogLineStruct { ownerName = "Sensei", ownerSpriteName = "Sensei", text = "Choose your path." },
+            new WorldMapManager.DialogLineStruct { ownerName = "Hero", ownerSpriteName = "Hero", text = "Hai.", side = 1 }
+        };
+
         static partial void MapPoints(SceneBuilder scene, Transform worldMapManager)
         {
             List<MapPointDomain> points = new List<MapPointDomain>();
@@ -24,6 +31,10 @@ namespace Player
                 SceneBuilder.Set(point, "gameState", state);
                 SceneBuilder.Set(point, "needKeysToUnlock", state == GameState.STATE.Level_X1_Nightmare || state == GameState.STATE.Level_X2_Nightmare);
                 SceneBuilder.Set(point, "title", state.ToString());
+                if (state == GameState.STATE.Level_A_AkoCastle)
+                {
+                    SceneBuilder.Set(point, "dialogue", MAP_DIALOGUE);
+                }
                 points.Add(point);
             }
             for (int i = 0; MAP_POINTS[i] != GameState.STATE.Level_006; i++)

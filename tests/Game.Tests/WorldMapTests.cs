@@ -103,12 +103,6 @@ namespace Game.Tests
                 game.WriteSave(Resources.Load<TextAsset>("xml/DefaultStateData").text.Replace("<isDefaultStateData>True", "<isDefaultStateData>False"));
                 game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 4");
                 Assert.False(GameRun.Active("UIWorldMapWindow"));
-                // The map point's dialogue lines, an inspector value the data doesn't give.
-                WorldMapManager.Instance.MapPoints[GameState.STATE.Level_A_AkoCastle].Dialogue = new[]
-                {
-                    new WorldMapManager.DialogLineStruct { ownerName = "Sensei", ownerSpriteName = "Sensei", text = "Choose your path." },
-                    new WorldMapManager.DialogLineStruct { ownerName = "Hero", ownerSpriteName = "Hero", text = "Hai.", side = 1 }
-                };
                 game.Run("click UIHudWindow/worldMapButton", "frames 1");
                 Assert.True(GameRun.Active("UIWorldMapWindow"));
                 Assert.True(GameRun.Active(MAP + "Level_002/goSpriteClosed"));
