@@ -24,13 +24,17 @@ namespace Player
         // The opening storyboard: the time each board shows, the last one starting the fade; then the dialogue.
         private static readonly float[] OPENING_BOARD_TIMES = { 0f, 4f, 8f, 12f };
         private static readonly string[] OPENING_PHRASES = { "Opening dialogue, phrase 1.", "Opening dialogue, phrase 2.", "Opening dialogue, phrase 3." };
+        // The cutscene scene of the opening's kind that Level_005's end plays on the way to Level_006.
+        public const string LEVEL_005_CUTSCENE = "Cutscene_2";
+        private static readonly string[] LEVEL_005_PHRASES = { "Cutscene 2 dialogue, phrase 1.", "Cutscene 2 dialogue, phrase 2.", "Cutscene 2 dialogue, phrase 3." };
         private static readonly bool[] OPENING_SPEAKERS = { true, false, true };
 
         static partial void MenuCutscenes(SceneBuilder scene, UIManager ui, UIMainMenuWindow menu, UIOptionsWindow options);
 
         static partial void RegisterCutscenes()
         {
-            SceneManager.Register(GameState.STATE.Cutscene_1_Opening.ToString(), Opening);
+            SceneManager.Register(GameState.STATE.Cutscene_1_Opening.ToString(), () => Opening(OPENING_PHRASES, GameState.STATE.Level_0_Forest, true));
+            SceneManager.Register(LEVEL_005_CUTSCENE, () => Opening(LEVEL_005_PHRASES, GameState.STATE.Level_006, false));
             SceneManager.Register("Cutscene", Cutscene);
         }
 
@@ -44,16 +48,23 @@ namespace Player
             CutsceneButtons(scene, ((GameObject)SceneBuilder.Get(options, "cutsceneContainer")).transform, menu);
         }
 
-        /// <summary>The opening: boards shown in turn (a tap skips to the next), a fade, then the dark vision with the intro dialogue. It is
-        /// build index 3, the scene without the player where the save loads for the daily rewards.</summary>
-        private static void Opening()
+        /// <summary>The opening: boards shown in turn (a tap skips to the next), a fade, then the dark vision with the intro dialogue
+        /// of these phrases, then the next scene. The opening itself is build index 3, the scene without the player where the save
+        /// loads for the daily rewards.</summary>
+        private static void Opening(string[] phrases, GameState.STATE nextScene, bool loadsSave)
         {
             SceneBuilder scene = new SceneBuilder();
-            Managers(scene, true);
-            CachedPersistence(scene);
+            Managers(scene, loadsSave);
+            if (loadsSave)
+            {
+                CachedPersistence(scene);
+            }
             scene.Object("EasyTouch", null, typeof(EasyTouch));
             UIManager ui = scene.UiRoot();
-            DailyRewards(scene, ui);
+            if (loadsSave)
+            {
+                DailyRewards(scene, ui);
+            }
             IntroStoryBoard storyBoard = scene.Object("IntroStoryBoard", ui.transform, typeof(IntroStoryBoard)).GetComponent<IntroStoryBoard>();
             for (int i = 1; i < OPENING_BOARD_TIMES.Length; i++)
             {
@@ -70,9 +81,9 @@ namespace Player
             TalkFrameComponent talkFrame = scene.Object("TalkFrame", storyBoard.darkVision.transform, typeof(TalkFrameComponent)).GetComponent<TalkFrameComponent>();
             SceneBuilder.Set(talkFrame, "hasActionButtonsAnd3DCamera", false);
             IntroDialogueController dialogue = scene.Object("IntroDialogue", storyBoard.darkVision.transform, typeof(IntroDialogueController)).GetComponent<IntroDialogueController>();
-            dialogue.phrases.AddRange(OPENING_PHRASES);
+            dialogue.phrases.AddRange(phrases);
             dialogue.speakers.AddRange(OPENING_SPEAKERS);
-            SceneBuilder.Set(dialogue, "nextScene", GameState.STATE.Level_0_Forest);
+            SceneBuilder.Set(dialogue, "nextScene", nextScene);
             GameObject fade = scene.Object("FadeScreen", ui.transform, typeof(UISprite), typeof(TweenAlpha));
             fade.GetComponent<UISprite>().color = Color.black;
             TweenAlpha fadeTween = fade.GetComponent<TweenAlpha>();

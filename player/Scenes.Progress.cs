@@ -1,5 +1,6 @@
 // The progress part of a level: the levels' statistics table, the victory window, the guiding arrow, and in Level_001 the
-// checkpoints, a secret and the level end east of the spawn; in the nightmare levels the FX checkpoints that darken the screen.
+// checkpoints, a secret and the level end east of the spawn; in Level_004 and Level_005 level ends on to the next level, the
+// latter through a cutscene; in the nightmare levels the FX checkpoints that darken the screen.
 using Ui;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,6 +10,7 @@ namespace Player
     public static partial class Scenes
     {
         private const int VICTORY_LINES = 8;
+        private static readonly Vector3 LEVEL_END_POSITION = new Vector3(12f, 0f, 2f);
 
         static partial void LevelProgress(SceneBuilder scene, UIManager ui, GameObject player)
         {
@@ -22,6 +24,14 @@ namespace Player
             {
                 Level001Progress(scene);
             }
+            else if (level == GameState.STATE.Level_004.ToString())
+            {
+                LevelEnd(scene, LEVEL_END_POSITION, "goToGameState", GameState.STATE.Level_005);
+            }
+            else if (level == GameState.STATE.Level_005.ToString())
+            {
+                LevelEnd(scene, LEVEL_END_POSITION, "showCutscene", GameState.STATE.Level_006, LEVEL_005_CUTSCENE);
+            }
             else if (level == GameState.STATE.Level_X1_Nightmare.ToString() || level == GameState.STATE.Level_X2_Nightmare.ToString())
             {
                 NightmareCheckpoints(scene);
@@ -31,7 +41,7 @@ namespace Player
         /// <summary>The arrow's first checkpoint at the spawn, the checkpoint (facing on, as the player stands there after a defeat), the secret, the level end.</summary>
         private static void Level001Progress(SceneBuilder scene)
         {
-            Transform end = LevelEnd(scene, new Vector3(12f, 0f, 2f));
+            Transform end = LevelEnd(scene, LEVEL_END_POSITION, "goToWorldMap", GameState.STATE.Level_A_AkoCastle);
             Transform checkPoint = Trigger(scene, "CheckPoint_1", new Vector3(8f, 0f, -2f), new Vector3(5f, 2f, 1f), "ArrowCheckpoint").transform;
             checkPoint.rotation = Quaternion.LookRotation(Vector3.right);
             checkPoint.gameObject.AddComponent<CheckPoint>();
@@ -116,8 +126,9 @@ namespace Player
             SceneBuilder.Hide(victory, "xpAjustmentContainer");
         }
 
-        /// <summary>The level end: a composer run when the player walks in, completing the level with the victory window, then the world map.</summary>
-        private static Transform LevelEnd(SceneBuilder scene, Vector3 position)
+        /// <summary>The level end: a composer run when the player walks in, completing the level with the victory window, then the
+        /// ending that the field names (goToWorldMap, goToGameState or showCutscene) to the next level, through the cutscene scene if given.</summary>
+        private static Transform LevelEnd(SceneBuilder scene, Vector3 position, string ending, GameState.STATE next, string cutscene = "")
         {
             GameObject end = Trigger(scene, "LevelEnd", position, new Vector3(3f, 2f, 3f), "Ignore Raycast");
             SceneBuilder.Set(end.AddComponent<GameActionsComposer>(), "activateOnTriggerEnter", true);
@@ -125,7 +136,9 @@ namespace Player
             SceneBuilder.Set(complete, "completeLevel", true);
             SceneBuilder.Set(complete, "showVictoryWindow", true);
             SceneBuilder.Set(complete, "saveGame", true);
-            SceneBuilder.Set(complete, "goToWorldMap", true);
+            SceneBuilder.Set(complete, ending, true);
+            SceneBuilder.Set(complete, "nextGameState", next);
+            SceneBuilder.Set(complete, "cutsceneName", cutscene);
             return end.transform;
         }
 

@@ -5,7 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 11, 14 and 15 in Level_001, reached by fast travel from a god new game: the level end, checkpoints, statistics and XP.</summary>
+    /// <summary>Jobs 11, 14 and 15 in Level_001, reached by fast travel from a god new game: the level end, checkpoints, statistics and XP;
+    /// the level ends of Level_004 and Level_005.</summary>
     public class ProgressTests
     {
         private const string VICTORY = "UIVictoryWindow/";
@@ -61,6 +62,26 @@ namespace Game.Tests
                 Assert.Equal(2, PlayerComponent.Instance.GetLevel());
                 Assert.DoesNotContain("Exception", game.Log.ToString());
                 Assert.DoesNotContain("levelAbandoned", game.Log.ToString());
+            }
+        }
+
+        [Fact]
+        public void Level004sEndGoesOnToLevel005WhoseEndGoesThroughACutsceneToLevel006()
+        {
+            using (GameRun game = GameRun.Travel("Level_004"))
+            {
+                game.Run("tapon LevelEnd", "wait 4", "click " + VICTORY + "buttonContinue", "wait 5");
+                Assert.Equal("Level_005", SceneManager.GetActiveScene().name);
+                Assert.Equal(1, WorldMapManager.Instance.MapPoints[GameState.STATE.Level_004].Replay);
+
+                game.Run("tapon LevelEnd", "wait 4", "click " + VICTORY + "buttonContinue", "wait 3");
+                Assert.Equal("Cutscene_2", SceneManager.GetActiveScene().name);
+                game.Run("wait 1", "tap 640 360", "wait 1", "tap 640 360", "wait 1", "tap 640 360", "wait 2");
+                Assert.Equal("Cutscene 2 dialogue, phrase 1.", GameRun.Find<UILabel>("DarkVision/TalkFrame/label").text);
+                game.Run("tap 640 360", "wait 0.5", "tap 640 360", "wait 0.5", "tap 640 360", "wait 8");
+                Assert.Equal("Level_006", SceneManager.GetActiveScene().name);
+                Assert.Equal(1, WorldMapManager.Instance.MapPoints[GameState.STATE.Level_005].Replay);
+                Assert.DoesNotContain("Exception", game.Log.ToString());
             }
         }
 
