@@ -36,6 +36,18 @@ namespace Player
                 new object[] { "ownerEnum", ChattyNpc.ChattyNpcLineStruct.OwnerEnum.SMART_OBJECT, "text", "The lord awaits you in the keep.", "time", 2f }
             }));
 
+            // The elder's talk is extended: the HUD's dialogue panel holds the game while a tap advances it.
+            GameObject elder = Npc(scene, "Npc_Elder", new Vector3(1f, 0f, -13f));
+            SceneBuilder.Set(elder.GetComponent<CharacterComponent>(), "name", "Elder");
+            SceneBuilder.Set(elder.GetComponent<CharacterComponent>(), "dialogueSpriteName", "Elder");
+            ChattyNpc elderTalk = elder.AddComponent<ChattyNpc>();
+            elderTalk.IsExtended = true;
+            SceneBuilder.Set(elderTalk, "lines", Records(elderTalk, "lines", new[]
+            {
+                new object[] { "ownerEnum", ChattyNpc.ChattyNpcLineStruct.OwnerEnum.SMART_OBJECT, "text", "Sit, samurai. Hear how Ako fell.", "time", 3f },
+                new object[] { "ownerEnum", ChattyNpc.ChattyNpcLineStruct.OwnerEnum.INTERACTOR, "text", "I am listening, elder.", "time", 3f, "side", (byte)1 }
+            }));
+
             Chest(scene, "Chest", new Vector3(4f, 0f, -10f), false, "C_Rice_Bushel", "A_Tatami");
             GameObject locked = Chest(scene, "LockedChest", new Vector3(-3f, 0f, -10f), true, "C_Mon_Pouch");
             SceneBuilder.Set(locked.AddComponent<KeyToActivateLogic>(), "keyExpected", LOCK_KEY);

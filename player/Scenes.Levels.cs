@@ -375,13 +375,23 @@ namespace Player
             UIHudWindow hud = scene.Window<UIHudWindow>(ui, UIEnumIdentifier.UIHudWindow);
             SceneBuilder.Set(hud, "firstReadyItemSlot", FIRST_READY_SLOT);
             SceneBuilder.Set(hud, "ui3dItemIconPrefab", ItemIconPrefab(scene, hud.transform));
-            Part<UIHudExtendedDialogueComponent>(scene, hud, "extendedDialogue");
+            UIHudExtendedDialogueComponent extendedDialogue = Part<UIHudExtendedDialogueComponent>(scene, hud, "extendedDialogue");
+            SceneBuilder.Button(extendedDialogue.gameObject, extendedDialogue, "OnTap");
+            extendedDialogue.gameObject.SetActive(false);
             Part<UIGrid>(scene, hud, "uiActiveEffectsGrid");
             Part<UIBlockIcon>(scene, hud, "blockIcon");
             UICinematicBarComponent bars = Part<UICinematicBarComponent>(scene, hud, "uiCinematicsBarComponent");
-            Part<TweenPosition>(scene, bars, "topCinematicBar").enabled = false;
-            Part<TweenPosition>(scene, bars, "bottonCinematicBar").enabled = false;
+            // Each bar waits above (or below) the screen's 720 high root and slides 80 in.
+            foreach ((string field, float side) in new[] { ("topCinematicBar", 1f), ("bottonCinematicBar", -1f) })
+            {
+                TweenPosition bar = Part<TweenPosition>(scene, bars, field);
+                bar.from = bar.transform.localPosition = new Vector3(0f, 400f * side, 0f);
+                bar.to = new Vector3(0f, 320f * side, 0f);
+                bar.duration = 0.5f;
+                bar.enabled = false;
+            }
             SlidableButton(scene, hud, "readyItemsSlidableButton", 4);
+            ((UISlidableButton)SceneBuilder.Get(hud, "readyItemsSlidableButton")).transform.SetParent(((GameObject)SceneBuilder.Get(hud, "readyItemsContainer")).transform, false);
             SlidableButton(scene, hud, "kipowersSlidableButton", 4);
             ((UILabel)SceneBuilder.Get(hud, "levelLabel")).transform.SetParent(((GameObject)SceneBuilder.Get(hud, "levelUpContainer")).transform, false);
             SceneBuilder.Hide(hud, "levelUpContainer");
@@ -469,10 +479,15 @@ namespace Player
             return Prefab(null, prefab, components);
         }
 
-        /// <summary>A HUD slidable button with its options, each a widget with its sprites and tweens.</summary>
+        /// <summary>A HUD slidable button, pressed and slid onto one of its options, each a widget with its sprites and tweens;
+        /// a confirmed option cools down for the HUD's 1.5 s.</summary>
         private static void SlidableButton(SceneBuilder scene, UIHudWindow hud, string field, int options)
         {
             UISlidableButton button = Part<UISlidableButton>(scene, hud, field);
+            SceneBuilder.Set(button, "cooldownTime", 1.5f);
+            GameObject drag = scene.Object("ButtonDrag", button.transform, typeof(UIWidget), typeof(BoxCollider), typeof(UISociableDragAndDrop));
+            SceneBuilder.Set(drag.GetComponent<UISociableDragAndDrop>(), "goToDefaultPositionOnRelease", true);
+            SceneBuilder.Set(button, "dragAndDropInput", drag.GetComponent<UISociableDragAndDrop>());
             UISlidableButtonOption[] list = new UISlidableButtonOption[options];
             for (int i = 0; i < options; i++)
             {

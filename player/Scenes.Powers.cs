@@ -37,17 +37,9 @@ namespace Player
             Foe(archer);
         }
 
-        /// <summary>The HUD's Ki power button, pressed and slid onto an equipped power, War Shout's voice, the active effect icons' grid.</summary>
+        /// <summary>What the HUD's Ki power button needs: War Shout's voice, the active effect icons' grid.</summary>
         private static void KiPowerButton(SceneBuilder scene, UIHudWindow hud)
         {
-            UISlidableButton button = (UISlidableButton)SceneBuilder.Get(hud, "kipowersSlidableButton");
-            if (SceneBuilder.Get(button, "dragAndDropInput") == null)
-            {
-                GameObject drag = scene.Object("ButtonDrag", button.transform, typeof(UIWidget), typeof(BoxCollider), typeof(UISociableDragAndDrop));
-                SceneBuilder.Set(drag.GetComponent<UISociableDragAndDrop>(), "goToDefaultPositionOnRelease", true);
-                SceneBuilder.Set(button, "dragAndDropInput", drag.GetComponent<UISociableDragAndDrop>());
-            }
-            SceneBuilder.Set(button, "cooldownTime", 1.5f);
             KiPowers.WarShout shout = scene.Find<KiPowers.KiPowersManager>().GetComponentInChildren<KiPowers.WarShout>(true);
             if (shout.GetComponent<AudioSource>() == null)
             {

@@ -93,9 +93,11 @@ namespace Game.Tests
                 bool[] fresh = { true, true, true, true, false, false, true, false, false };
                 List<int> frames = new List<int>();
                 int[] earliest = { -1, -1, -1, -1, -1, -1, -1, -1, -1 };
+                float barLowest = bar.transform.localPosition.y;
                 for (int frame = 0; frame < 900 && frames.Count < steps.Length; frame++)
                 {
                     game.Run("frames 1");
+                    barLowest = Math.Min(barLowest, bar.transform.localPosition.y);
                     for (int i = 0; i < steps.Length; i++)
                     {
                         earliest[i] = earliest[i] < 0 && fresh[i] && shows[i]() ? frame : earliest[i];
@@ -117,6 +119,9 @@ namespace Game.Tests
                 Assert.False(GameRun.Active("ShrineCinematic"));
                 game.Run("wait 1");
                 Assert.Equal(0f, bar.tweenFactor);
+                // The top bar came in from above the screen and went back out.
+                Assert.Equal(320f, barLowest);
+                Assert.Equal(400f, bar.transform.localPosition.y);
             }
         }
 

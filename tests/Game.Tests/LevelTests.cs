@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DeltaDNA;
 using Player;
+using Ui;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -117,6 +118,43 @@ namespace Game.Tests
                 Dictionary<string, object> levelUp = (Dictionary<string, object>)DDNA.Instance.Events.Last(e => (string)e["eventName"] == "characterLevelUp")["eventParams"];
                 Assert.Equal("Level_A_AkoCastle", levelUp["currentLevel"]);
                 Assert.Equal(1000099, levelUp["money"]);
+            }
+        }
+
+        [Fact]
+        public void APotionMadeReadyOnTheSheetIsDrunkFromTheHudsReadyItemsButton()
+        {
+            using (GameRun game = GameRun.Continue())
+            {
+                string ready = HUD + "readyItemsContainer/readyItemsSlidableButton/";
+                Assert.False(GameRun.Active(HUD + "readyItemsContainer"));
+                game.Run("click " + HUD + "buttonPlayerSheetCollider", "frames 2", "drag UIPlayerSheetWindow/itemSlotGrid/B2 UIPlayerSheetWindow/Equipment/E7",
+                    "frames 2", "click UIPlayerSheetWindow/closeButton", "frames 2");
+                Assert.True(GameRun.Active(ready + "ButtonDrag"));
+                PlayerComponent.Instance.SetHealth(40f);
+                game.Run("drag " + ready + "ButtonDrag " + ready + "Option0", "frames 2");
+                Assert.InRange(PlayerComponent.Instance.GetHealth(), 90f, 91f);
+                Assert.Equal(4, PlayerController.Instance.GetComponent<EquipmentManager>().Slots[7].ItemData.Quantity);
+                Assert.True(GameRun.Find<UISlidableButton>(ready.TrimEnd('/')).IsOptionInCooldown(0));
+            }
+        }
+
+        [Fact]
+        public void TheEldersExtendedDialogueHoldsTheGameOnTheHudTillTapsTakeItThrough()
+        {
+            using (GameRun game = GameRun.Continue())
+            {
+                string dialogue = HUD + "extendedDialogue";
+                Assert.False(GameRun.Active(dialogue));
+                game.Run("tapon Npc_Elder", "wait 6");
+                Assert.Equal("Elder", GameRun.Find<UILabel>(dialogue + "/nameLabel").text);
+                Assert.Equal("Sit, samurai. Hear how Ako fell.", GameRun.Find<UILabel>(dialogue + "/textLabel").text);
+                Assert.Equal(GameManager.GameplayState.PLAYER_ON_INTERACTION, GameManager.GetGameplayState());
+                game.Run("wait 5", "click " + dialogue);
+                Assert.Equal("I am listening, elder.", GameRun.Find<UILabel>(dialogue + "/textLabel").text);
+                game.Run("click " + dialogue, "frames 2");
+                Assert.False(GameRun.Active(dialogue));
+                Assert.Equal(GameManager.GameplayState.GAMEPLAY, GameManager.GetGameplayState());
             }
         }
 
