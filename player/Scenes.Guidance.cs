@@ -1,5 +1,6 @@
 // The guidance part of a level: tutorial window with its tutorials and gesture hints, notification buttons, music and sound
-// sources, the debug window's FPS counters; in Level_001 a side tutorial trigger and the lock-and-strike gesture tutorial on a sentry.
+// sources, the debug window's FPS counters; in Level_001 a side tutorial trigger and the lock, strike and defence gesture tutorial on
+// a sentry, whose zone is a tutorial point opening a tutorial dialog and board.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -28,7 +29,7 @@ namespace Player
                 GameObject sentry = Enemy(scene, "Enemy_Sentry", GESTURE_TUTORIAL_POSITION + new Vector3(-6f, 0f, -8f));
                 sentry.transform.rotation = Quaternion.LookRotation(Vector3.back);
                 CharacterSounds(sentry.GetComponent<CharacterAudioController>());
-                GuideGestureTutorial(scene, sentry.GetComponent<EnemyComponent>());
+                GuideGestureTutorial(scene, sentry.GetComponent<EnemyComponent>(), player.transform);
             }
         }
 
@@ -223,8 +224,10 @@ namespace Player
             scene.Object("HUDFPS", null, typeof(GUIText), typeof(HUDFPS_Bushido));
         }
 
-        /// <summary>The gesture tutorial on a sentry looking away: walking in shows the lock hint until he is tapped, then the swipe hint until a swipe.</summary>
-        private static void GuideGestureTutorial(SceneBuilder scene, EnemyComponent foe)
+        /// <summary>The gesture tutorial on a sentry looking away: walking in shows the lock hint until he is tapped, then the swipe hint until a swipe,
+        /// then the defence: the parry hint once, the block hint until the player touches himself, the dodge hint until a double tap.
+        /// The zone is also the defence lesson's tutorial point.</summary>
+        private static void GuideGestureTutorial(SceneBuilder scene, EnemyComponent foe, Transform player)
         {
             GameObject zone = GuideZone(scene, "GestureTutorial", GESTURE_TUTORIAL_POSITION, typeof(GameActionsComposer));
             SceneBuilder.Set(zone.GetComponent<GameActionsComposer>(), "activateOnTriggerEnter", true);
@@ -236,6 +239,65 @@ namespace Player
             Type input = typeof(InputListenerGameAction).GetNestedType("PlayerInput", BindingFlags.NonPublic);
             GuideAction<InputListenerGameAction>(scene, steps, "WaitSwipeAttack", "inputs", Enum.Parse(input, "SwipeAttackInput"));
             GuideAction<CloseGestureGameAction>(scene, steps, "CloseSwipeGesture");
+            GuideAction<CanPlayerResponseAllInputsGameAction>(scene, steps, "DefenceOn", "canPlayerRespondeAllInputsOnCinematic", true);
+            GuideAction<ShowGestureGameAction>(scene, steps, "ShowParryGesture", "gestureType", TutorialManager.GesturesEnum.Parry, "targetTransform", foe.transform,
+                "waitGestureFinish", true);
+            GuideAction<ShowGestureGameAction>(scene, steps, "ShowBlockGesture", "gestureType", TutorialManager.GesturesEnum.Block, "targetTransform", player);
+            GuideAction<InputListenerGameAction>(scene, steps, "WaitBlock", "inputs", Enum.Parse(input, "BlockInput"));
+            GuideAction<ShowGestureGameAction>(scene, steps, "ShowDodgeGesture", "gestureType", TutorialManager.GesturesEnum.Dodge, "targetTransform", player);
+            GuideAction<InputListenerGameAction>(scene, steps, "WaitDodge", "inputs", Enum.Parse(input, "DodgeInput"));
+            GuideAction<CloseGestureGameAction>(scene, steps, "CloseDefenceGesture");
+            GuideAction<CanPlayerResponseAllInputsGameAction>(scene, steps, "DefenceOff");
+            GuideDefenceLesson(scene, zone);
+        }
+
+        /// <summary>The defence lesson's tutorial point on the zone, started as the player walks in: it opens the HUD's tutorial dialog with
+        /// the lesson's line and gives the tutorial board its content; the board shows once the dialog has faded in, and a tap hides it.</summary>
+        private static void GuideDefenceLesson(SceneBuilder scene, GameObject zone)
+        {
+            UIHudWindow hud = scene.Find<UIHudWindow>();
+            TutorialDialogComponent dialog = scene.Object("TutorialDialog", hud.transform, typeof(UIWidget), typeof(TweenAlpha), typeof(TutorialDialogComponent)).GetComponent<TutorialDialogComponent>();
+            dialog.GetComponent<UIWidget>().alpha = 0f;
+            TweenAlpha fade = dialog.GetComponent<TweenAlpha>();
+            fade.from = 0f;
+            fade.to = 1f;
+            fade.duration = 0.5f;
+            fade.enabled = false;
+
+            // The board waits hidden, its title and text found by name at its start; the dialog's fade-in shows it once, as the
+            // tween's NGUI delegate with its parameter would.
+            GameObject boardObject = scene.Object("TutorialBoard", hud.transform, typeof(UISprite), typeof(TutorialBoardController));
+            TutorialBoardController board = boardObject.GetComponent<TutorialBoardController>();
+            SceneBuilder.Button(boardObject, board, "clicked");
+            boardObject.GetComponent<UISprite>().enabled = false;
+            foreach (string label in new[] { "Title", "Text" })
+            {
+                scene.Object(label, boardObject.transform, typeof(UILabel)).GetComponent<UILabel>().enabled = false;
+            }
+            EventDelegate.Add(fade.onFinished, () => board.setShow(true), true);
+
+            // The point's start events, with the empty last element its inspector keeps.
+            TutorialPointComponent point = zone.AddComponent<TutorialPointComponent>();
+            point.startEvents = new List<ElementDataOnlyPublic>
+            {
+                GuideEvent(dialog, "open", "Lock on, strike, then defend yourself."),
+                GuideEvent(board, "setContent", "Defence", "Tap an attacking enemy to parry, touch yourself to block, double tap to dodge."),
+                new ElementDataOnlyPublic()
+            };
+            zone.AddComponent<TriggerEventComponent>().AddTriggerEvent(point, "onEventStarted", new[] { Tags.Player.ToString() }, false, true, TriggerEventComponent.triggerType.Enter);
+        }
+
+        // A tutorial point's method event: target's public method with its string arguments, as the point's inspector holds it.
+        private static ElementDataOnlyPublic GuideEvent(MonoBehaviour target, string method, params string[] arguments)
+        {
+            ElementDataOnlyPublic data = new ElementDataOnlyPublic { targetObject = target, className = target.GetType().Name, methodName = method };
+            data.CheckBehaviours();
+            List<ParametersData> parameters = data.getMethodByName(method).parameters;
+            for (int i = 0; i < arguments.Length; i++)
+            {
+                parameters[i].stringParameter = arguments[i];
+            }
+            return data;
         }
 
         private static void GuideAction<T>(SceneBuilder scene, Transform group, string name, params object[] values) where T : MonoBehaviour

@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 35, 36, 38, 40 and 39: tutorials and gesture hints in Level_001, notifications, music and sounds, the debug window's FPS
-    /// counters and enemy button, and the time test's on-screen buttons beside it.</summary>
+    /// <summary>Jobs 35, 36, 38, 40 and 39: tutorials, gesture hints, tutorial point, dialog and board in Level_001, notifications, music and
+    /// sounds, the debug window's FPS counters and enemy button, and the time test's on-screen buttons beside it.</summary>
     public class GuidanceTests
     {
         private const string SIDE = "UITutorialWindow/sideTutorialContainer/";
@@ -54,13 +54,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLockHintStaysUntilTheSentryIsTappedThenTheSwipeHintUntilASwipe()
+        public void TheLockHintStaysUntilTheSentryIsTappedThenTheSwipeHintUntilASwipeThenTheDefenceHintsUntilABlockAndADodge()
         {
             using (GameRun game = GameRun.Travel("Level_001"))
             {
                 game.Run("tapon GestureTutorial", "wait 2");
                 Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
                 Assert.True(GameRun.Active(GESTURES + "LockGestureComponent(Clone)"));
+                // The zone's tutorial point opened the dialog and gave the board its content; the dialog's fade-in showed the board.
+                Assert.Equal("[000000]Lock on, strike, then defend yourself.[-]", Label("UIHudWindow/TutorialDialog/label"));
+                Assert.Equal(1f, GameRun.Find<UIWidget>("UIHudWindow/TutorialDialog").alpha);
+                Assert.True(GameRun.Find<UISprite>("UIHudWindow/TutorialBoard").enabled);
+                Assert.Equal("Defence", Label("UIHudWindow/TutorialBoard/Title"));
+                game.Run("click UIHudWindow/TutorialBoard");
+                Assert.False(GameRun.Find<UISprite>("UIHudWindow/TutorialBoard").enabled);
+                Assert.False(GameRun.Find<UILabel>("UIHudWindow/TutorialBoard/Text").enabled);
                 game.Run("wait 4");
                 Assert.True(GameRun.Active(GESTURES + "LockGestureComponent(Clone)"));
                 Assert.False(PlayerComponent.Instance.InCombatMode);
@@ -71,7 +79,18 @@ namespace Game.Tests
                 Assert.True(GameRun.Active(GESTURES + "SwipeGestureComponent(Clone)"));
                 Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
 
-                game.Run("swipe 500 300 800 300", "wait 1.5");
+                game.Run("swipe 500 300 800 300", "wait 0.5");
+                Assert.True(GameRun.Active(GESTURES + "ParryGestureComponent(Clone)"));
+                Assert.False(GameRun.Active(GESTURES + "BlockGestureComponent(Clone)"));
+                Assert.Equal(0f, GameRun.Find<UIWidget>("UIHudWindow/TutorialDialog").alpha);
+                game.Run("wait 4");
+                Assert.True(GameRun.Active(GESTURES + "BlockGestureComponent(Clone)"));
+                game.Run("wait 4");
+                Assert.False(GameRun.Active(GESTURES + "DodgeGestureComponent(Clone)"));
+                game.Run("tapon Player", "wait 0.5");
+                Assert.True(GameRun.Active(GESTURES + "DodgeGestureComponent(Clone)"));
+                Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
+                game.Run("doubletap 900 200", "wait 1.5");
                 Assert.False(GameRun.Active("UITutorialWindow"));
                 Assert.Equal(GameManager.GameplayState.GAMEPLAY, GameManager.GetGameplayState());
             }
