@@ -1,4 +1,5 @@
-// The combat part of the levels: enemies as their prefab holds them, the player's flank spots, and the level's foes.
+// The combat part of the levels: enemies as their prefab holds them, the player's flank spots, and the level's foes: two in
+// Level_001, a guard on its patrol route in Level_006.
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime.Tasks.Basic.UnityGameObject;
@@ -11,6 +12,9 @@ namespace Player
 {
     public static partial class Scenes
     {
+        // Level_006's guard route, south-west of the spawn and over 10 m from it, out of a guard's sight.
+        public static readonly Vector3[] PATROL_POINTS = { new Vector3(-10f, 0f, -9f), new Vector3(-2f, 0f, -17f) };
+
         /// <summary>An enemy as its prefab: tag and layer Enemy, collider, agent, animator, katana, components and AI graph.</summary>
         internal static GameObject Enemy(SceneBuilder scene, string name, Vector3 position)
         {
@@ -21,6 +25,8 @@ namespace Player
             SceneBuilder.Set(component, "xpGivenWhenKilled", 50);
             SceneBuilder.Set(component, "minMonDropAmount", 5);
             SceneBuilder.Set(component, "maxMonDropAmount", 10);
+            SceneBuilder.Set(component, "minKiDropAmout", 10);
+            SceneBuilder.Set(component, "maxKiDropAmout", 20);
             SceneBuilder.Set(component, "addPlayerAsHostile", true);
             SceneBuilder.Set(component, "useUiParryIcon", true);
             ((Transform)SceneBuilder.Get(component, "headPivot")).localPosition = new Vector3(0f, 1.7f, 0f);
@@ -81,6 +87,27 @@ namespace Player
                 Foe(Enemy(scene, "Enemy_1", SPAWN_POSITION + new Vector3(0f, 0f, 12f)));
                 Foe(Enemy(scene, "Enemy_2", SPAWN_POSITION + new Vector3(5f, 0f, 14f)));
             }
+            else if (level == GameState.STATE.Level_006.ToString())
+            {
+                GameObject guard = Enemy(scene, "Enemy_Guard", PATROL_POINTS[0]);
+                SceneBuilder.Set(guard.GetComponent<EnemyComponent>(), "patrolRoute", GuardRoute(scene));
+            }
+        }
+
+        /// <summary>The guard's route in Level_006: back and forth between its points, a short wait at each.</summary>
+        private static PatrolRoute GuardRoute(SceneBuilder scene)
+        {
+            PatrolRoute route = scene.Object("PatrolRoute", null, typeof(PatrolRoute)).GetComponent<PatrolRoute>();
+            PatrolPoint[] points = new PatrolPoint[PATROL_POINTS.Length];
+            for (int i = 0; i < points.Length; i++)
+            {
+                points[i] = scene.Object("PatrolPoint" + i, route.transform, typeof(PatrolPoint)).GetComponent<PatrolPoint>();
+                points[i].transform.position = PATROL_POINTS[i];
+                SceneBuilder.Set(points[i], "waitTime", 1f);
+            }
+            SceneBuilder.Set(route, "patrolPoints", points);
+            SceneBuilder.Set(route, "iterationType", PatrolRoute.IterationTypeEnum.Ping_Pong);
+            return route;
         }
 
         // A foe of the level stands facing the player's spawn.

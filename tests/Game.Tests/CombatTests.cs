@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 20, 21, 26 and 12 in Level_001, two foes north of the spawn, reached by fast travel from a god new game.</summary>
+    /// <summary>Jobs 20, 21, 26 and 12 in Level_001, two foes north of the spawn, reached by fast travel from a god new game; Level_006's patrolling guard.</summary>
     public class CombatTests
     {
         private static EnemyComponent Foe(string name)
@@ -40,7 +40,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATapLocksTheFoeAndSwipesCutItDownWithDamageTextsAStrikeCountXpAndMon()
+        public void ATapLocksTheFoeAndSwipesCutItDownWithDamageTextsAStrikeCountXpMonAndKiOrbs()
         {
             using (GameRun game = GameRun.Travel("Level_001"))
             {
@@ -50,6 +50,7 @@ namespace Game.Tests
                 EnemyComponent foe = Foe("Enemy_1");
                 float xp = Hero.GetXp();
                 int mon = Hero.GetMon();
+                Hero.SetKi(0f);
                 Assert.True(Until(game, () => !foe.IsSetToAnAttackState(), 3f));
                 game.Run("swipe 500 300 800 300");
                 Assert.True(Until(game, () => foe.GetHealth() < foe.TotalHealth, 1.5f));
@@ -63,6 +64,11 @@ namespace Game.Tests
                 Assert.True(foe.IsDead());
                 Assert.True(Hero.GetXp() > xp);
                 Assert.True(Hero.GetMon() > mon);
+                // Its Ki drop, 10 to 19, comes as orbs that fly to the player nearby.
+                Assert.True(Until(game, () => UnityEngine.Object.FindObjectsOfType<KiOrbComponent>().Length > 0, 3f), "the foe drops Ki orbs");
+                float ki = Hero.GetKi();
+                Assert.True(Until(game, () => UnityEngine.Object.FindObjectsOfType<KiOrbComponent>().Length == 0, 3f), "the player picks them up");
+                Assert.True(Hero.GetKi() >= ki + 10f);
                 Assert.True(Hero.HasLockTargetOf(Foe("Enemy_2")), "the lock passes to the other foe");
                 Assert.DoesNotContain("Exception", game.Log.ToString());
             }
@@ -188,6 +194,31 @@ namespace Game.Tests
                 }, 8f);
                 Assert.True(Hero.GetHealth() < health, "an attack lands on the unguarded player");
                 Assert.False(together, "one by one");
+            }
+        }
+
+        [Fact]
+        public void TheGuardWalksItsRouteBackAndForthTillItSeesThePlayer()
+        {
+            using (GameRun game = GameRun.Travel("Level_006"))
+            {
+                EnemyComponent guard = Foe("Enemy_Guard");
+                float[] nearest = { float.MaxValue, float.MaxValue };
+                Until(game, () =>
+                {
+                    for (int i = 0; i < nearest.Length; i++)
+                    {
+                        nearest[i] = Math.Min(nearest[i], (guard.transform.position - Scenes.PATROL_POINTS[i]).magnitude);
+                    }
+                    return false;
+                }, 10f);
+                Assert.All(nearest, distance => Assert.InRange(distance, 0f, 0.5f));
+                Assert.False(guard.IsAwareOfAnEnemy());
+
+                // Onto the route's end, where the guard comes.
+                game.Run("tapon PatrolPoint1");
+                Assert.True(Until(game, () => guard.IsAwareOfAnEnemy(), 12f));
+                Assert.True(Until(game, () => (guard.transform.position - Hero.transform.position).magnitude < 2.5f, 6f), "it leaves its route for the player");
             }
         }
 
