@@ -105,7 +105,10 @@ namespace Player
                 tween.gameObject.AddComponent<UISprite>();
                 tween.enabled = false;
             }
-            ((UITexture)Get(manager, "nightmareTexture")).material = new Material(Shader.Find("Nightmare"));
+            // The nightmare effect waits hidden; FXCheckpointController shows it where its checkpoints darken the screen.
+            UITexture nightmare = (UITexture)Get(manager, "nightmareTexture");
+            nightmare.material = new Material(Shader.Find("Nightmare"));
+            nightmare.gameObject.SetActive(false);
             Hide(Window<UINotifyWindow>(manager, UIEnumIdentifier.UINotifyWindow), "forfeitPopUpContainer", "centerNotificationContainer",
                 "topNotificationContainer", "simplePushNotificationContainer", "rateContainer");
             return manager;

@@ -92,6 +92,8 @@ namespace Game.Tests
             {
                 game.Run("wait 1");
                 Assert.True(GameRun.Active("ArrowController/arrowModel"));
+                // No FX checkpoints here: the nightmare effect stays hidden.
+                Assert.False(UIManager.Instance.NightmareTexture.gameObject.activeInHierarchy);
                 Vector3 first = ArrowDirection();
                 Assert.InRange(Vector3.Dot(first, Toward("CheckPoint_1")), 0.99f, 1.01f);
                 Assert.Null(CheckPointsManager.Instance.GetCurrentCheckPoint());
