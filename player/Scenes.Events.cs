@@ -1,6 +1,9 @@
 // The events part of a level: in Level_002 the hidden shrine east of the spawn, whose collider events greet the player and open
-// its gate for good, and the shrine cinematic (a GameActionsComposer started by an event) with its camera moves and slow motion.
+// its gate for good, and the shrine cinematic (a GameActionsComposer started by an event) with its camera moves and slow motion;
+// the event chains of Akō Castle (the monk's errand), Level_001 (the west wall) and the dojo's arena, set up by those parts.
 using System;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
 using EventsSystem;
 using Ui;
 using UnityEngine;
@@ -13,6 +16,7 @@ namespace Player
         public static readonly Vector3 SHRINE_ZONE_POSITION = new Vector3(8f, 0f, -3f);
         public static readonly Vector3 SHRINE_CINEMATIC_ZONE_POSITION = new Vector3(13f, 0f, -3f);
         public static readonly Vector3 SHRINE_STEPS_POSITION = new Vector3(15f, 0f, -3f);
+        public const string LETTER = "Q_Letter";
 
         static partial void LevelEvents(SceneBuilder scene, UIManager ui, GameObject player)
         {
@@ -98,6 +102,104 @@ namespace Player
             return root.GetComponent<GameActionsComposer>();
         }
 
+        /// <summary>Akō Castle's errand: the rice bundle hides Lord Asano's sealed letter, whose receipt sets the monk leading the player
+        /// to the lord's chest (turning to him whenever he lags) and unlocks it there; the chest opened, the letter is left in it.
+        /// A lockpick that works on its lock is recorded for analytics.</summary>
+        private static void AkoCastleEvents(SceneBuilder scene, GameObject player, GameObject monk, GameObject chest, GameObject bundle)
+        {
+            GiveItem letter = bundle.AddComponent<GiveItem>();
+            SceneBuilder.Set(letter, "items", new[] { LETTER });
+            SceneBuilder.Set(letter, "giveTrigger", Enum.Parse(SceneBuilder.Get(letter, "giveTrigger").GetType(), "SmartObjectEndInteraction"));
+            SceneBuilder.Set(letter, "isQuest", true);
+            // The monk's route: beside the chest, one point on the way; a guide walks it once.
+            PatrolRoute route = scene.Object("MonkRoute", null, typeof(PatrolRoute)).GetComponent<PatrolRoute>();
+            PatrolPoint[] points = new PatrolPoint[2];
+            for (int i = 0; i < points.Length; i++)
+            {
+                points[i] = scene.Object("Point" + i, route.transform, typeof(PatrolPoint)).GetComponent<PatrolPoint>();
+            }
+            points[0].transform.position = new Vector3(-2f, 0f, -7.5f);
+            points[1].transform.position = new Vector3(-4.5f, 0f, -9f);
+            SceneBuilder.Set(route, "patrolPoints", points);
+            SceneBuilder.Set(route, "iterationType", PatrolRoute.IterationTypeEnum.One_Shot);
+            monk.AddComponent<BehaviorTree>().Branches.Add(new Task[] { new IsGuiding(), new GuideRoute() });
+
+            CharacterComponent guide = monk.GetComponent<CharacterComponent>();
+            Backpack backpack = player.GetComponent<Backpack>();
+            GameObject events = scene.Object("AkoCastleEvents", null);
+            ReceivedQuestItemEventTrigger received = Event(events.AddComponent<ReceivedQuestItemEventTrigger>(), EventIdEnum.Level_A_AkoCastle_LetterReceived, false);
+            SceneBuilder.Set(received, "questItemId", LETTER);
+            SceneBuilder.Set(received, "backpackToObserve", backpack);
+            ActiveRouteGuideEventHandler lead = Handler<ActiveRouteGuideEventHandler>(events, EventIdEnum.Level_A_AkoCastle_LetterReceived);
+            SceneBuilder.Set(lead, "characterComponent", guide);
+            SceneBuilder.Set(lead, "characterWillBeGuided", player.GetComponent<PlayerComponent>());
+            SceneBuilder.Set(lead, "routeToGuide", route);
+            SceneBuilder.Set(lead, "maxDistanceToGuide", 4f);
+            SceneBuilder.Set(Event(events.AddComponent<RouteGuideLostGuidedEventTrigger>(), EventIdEnum.Level_A_AkoCastle_MonkWaits, false), "characterToObserve", guide);
+            RotateToTransformEventHandler turn = Handler<RotateToTransformEventHandler>(events, EventIdEnum.Level_A_AkoCastle_MonkWaits);
+            SceneBuilder.Set(turn, "characterComponent", monk.GetComponent<AbstractCharacterController>());
+            SceneBuilder.Set(turn, "transformToLook", player.transform);
+            SceneBuilder.Set(Event(events.AddComponent<RouteGuideEndedGuideEventTrigger>(), EventIdEnum.Level_A_AkoCastle_MonkGuideEnded, false), "characterToObserve", guide);
+            SceneBuilder.Set(Handler<LootHolderEventHandler>(events, EventIdEnum.Level_A_AkoCastle_MonkGuideEnded), "lootHolderTarget", chest.GetComponent<SmartObjects.LootHolder>());
+
+            SmartObjectCallbackEventTrigger opened = Event(events.AddComponent<SmartObjectCallbackEventTrigger>(), EventIdEnum.Level_A_AkoCastle_LordsChestOpened, false);
+            SceneBuilder.Set(opened, "smartObject", chest.GetComponent<SmartObjects.SmartObject>());
+            SceneBuilder.Set(opened, "callbackType", Enum.Parse(SceneBuilder.Get(opened, "callbackType").GetType(), "On_End_Interaction"));
+            RemoveQuestItemEventHandler leave = Handler<RemoveQuestItemEventHandler>(events, EventIdEnum.Level_A_AkoCastle_LordsChestOpened);
+            SceneBuilder.Set(leave, "questItemId", LETTER);
+            SceneBuilder.Set(leave, "targetBackpack", backpack);
+            SceneBuilder.Set(Event(events.AddComponent<KeyLogicActivatedByEventTrigger>(), EventIdEnum.Level_A_AkoCastle_LordsChestPicked, false), "objectToObserve", chest.GetComponent<KeyToActivateLogic>());
+            RecordAnalyticsEventHandler record = Handler<RecordAnalyticsEventHandler>(events, EventIdEnum.Level_A_AkoCastle_LordsChestPicked);
+            SceneBuilder.Set(record, "analyticsEventName", "lordsChestPicked");
+            SceneBuilder.Set(record, "analyticsEventParameters", Records(record, "analyticsEventParameters", new[] { new object[] { "name", "level", "value", "Level_A_AkoCastle" } }));
+        }
+
+        /// <summary>Level_001's lesson: the gesture tutorial done slides the west wall open, and the wall open is told.</summary>
+        private static void WestWallEvents(SceneBuilder scene)
+        {
+            // The gesture tutorial's composer holds its steps.
+            GameActionsComposer lesson = scene.Find<WaitLockEnemyGameAction>().transform.root.GetComponent<GameActionsComposer>();
+            ObjectDisplacer wall = scene.Find<ObjectDisplacer>();
+            GameObject events = scene.Object("WestWallEvents", null);
+            ComposerEventTrigger done = Event(events.AddComponent<ComposerEventTrigger>(), EventIdEnum.Level_001_LessonDone, false);
+            SceneBuilder.Set(done, "theComposer", lesson);
+            SceneBuilder.Set(done, "callbackType", Enum.Parse(SceneBuilder.Get(done, "callbackType").GetType(), "On_Done"));
+            SceneBuilder.Set(Handler<ObjectDisplacerEventHandler>(events, EventIdEnum.Level_001_LessonDone), "targetObjectDisplacer", wall);
+            SceneBuilder.Set(Event(events.AddComponent<ObjectDisplacerEventTrigger>(), EventIdEnum.Level_001_WestWallOpened, false), "objectDisplacerToObserve", wall);
+            ShowNotificationHandler told = Handler<ShowNotificationHandler>(events, EventIdEnum.Level_001_WestWallOpened);
+            SceneBuilder.Set(told, "type", Enum.Parse(SceneBuilder.Get(told, "type").GetType(), "Top"));
+            SceneBuilder.Set(told, "text", "The west wall has slid open.");
+            SceneBuilder.Set(told, "time", 3f);
+        }
+
+        /// <summary>The dojo's arena: the first wave coming in puts the player on his spawn, the camera over it as at the start, his Ki
+        /// full; his Ki under 30 lets him leave a fight (the HUD's exit button) and makes him strike harder.</summary>
+        private static void ArenaEvents(SceneBuilder scene, GameObject player)
+        {
+            PlayerComponent samurai = player.GetComponent<PlayerComponent>();
+            GameObject events = scene.Object("ArenaEvents", null);
+            SpawnerCallbackEventTrigger start = Event(events.AddComponent<SpawnerCallbackEventTrigger>(), EventIdEnum.Ako_Dojo_WaveStart, false);
+            SceneBuilder.Set(start, "spawner", ((SpawnerComponent[])SceneBuilder.Get(scene.Find<ArenaModeController>(), "gangFightWaves"))[0]);
+            SceneBuilder.Set(start, "callbackType", Enum.Parse(SceneBuilder.Get(start, "callbackType").GetType(), "On_Activated"));
+            MoveObjectEventHandler back = Handler<MoveObjectEventHandler>(events, EventIdEnum.Ako_Dojo_WaveStart);
+            SceneBuilder.Set(back, "objectToMove", player.transform);
+            SceneBuilder.Set(back, "targetTransform", ((Transform[])SceneBuilder.Get(scene.Find<PlayerSpawnerComponent>(), "spawnPositions"))[0]);
+            TeleportCameraEventHandler view = Handler<TeleportCameraEventHandler>(events, EventIdEnum.Ako_Dojo_WaveStart);
+            ((Transform)SceneBuilder.Get(view, "transformToTeleport")).position = scene.Find<CameraController>().transform.position;
+            ChangeHealthableEventHandler heal = Handler<ChangeHealthableEventHandler>(events, EventIdEnum.Ako_Dojo_WaveStart);
+            SceneBuilder.Set(heal, "targetHealthable", samurai);
+            SceneBuilder.Set(heal, "ki", 100f);
+
+            KiMetricEventTrigger low = Event(events.AddComponent<KiMetricEventTrigger>(), EventIdEnum.Ako_Dojo_KiLow, false);
+            SceneBuilder.Set(low, "healthableToObserve", samurai);
+            SceneBuilder.Set(low, "kiMetric", 30f);
+            SceneBuilder.Set(Handler<CombatHudEventHandler>(events, EventIdEnum.Ako_Dojo_KiLow), "canShowExitCombatButton", true);
+            ChangeCharacterTechniqueEventHandler stronger = Handler<ChangeCharacterTechniqueEventHandler>(events, EventIdEnum.Ako_Dojo_KiLow);
+            SceneBuilder.Set(stronger, "character", samurai);
+            SceneBuilder.Set(stronger, "changeAttackPower", true);
+            SceneBuilder.Set(stronger, "attackPower", 90f);
+        }
+
         // A cinematic step: a child of the group with its GameAction and the step's component.
         private static T Step<T>(SceneBuilder scene, GameObject group, string name) where T : Component
         {
@@ -115,10 +217,10 @@ namespace Player
             return zone;
         }
 
-        private static void Event(ColliderEventTrigger trigger, EventIdEnum id, bool activate)
+        private static T Event<T>(T trigger, EventIdEnum id, bool activate) where T : MonoBehaviour
         {
             SceneBuilder.Set(trigger, "eventId", id);
-            SceneBuilder.Set(trigger, "activate", activate);
+            return SceneBuilder.Set(trigger, "activate", activate);
         }
 
         private static T Handler<T>(GameObject holder, EventIdEnum id) where T : MonoBehaviour

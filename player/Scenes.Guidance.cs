@@ -30,6 +30,7 @@ namespace Player
                 sentry.transform.rotation = Quaternion.LookRotation(Vector3.back);
                 CharacterSounds(sentry.GetComponent<CharacterAudioController>());
                 GuideGestureTutorial(scene, sentry.GetComponent<EnemyComponent>(), player.transform);
+                WestWallEvents(scene);
             }
         }
 

@@ -67,6 +67,7 @@ namespace Player
                 Pickup(scene.Object("Mon" + i, null), typeof(MonComponent), 25).transform.position = new Vector3(7f + 0.4f * (i % 2), 0.5f, 2f + 0.4f * (i / 2));
             }
             Pickup(scene.Object("KiOrb", null), typeof(KiOrbComponent), 20).transform.position = new Vector3(-3.7f, 0.5f, 2.7f);
+            AkoCastleEvents(scene, player, npc, locked, bundle);
         }
 
         /// <summary>What the hub's pickups and chests need of the shared prefabs: the dropped item's body, dialogue bubble, icon atlas.</summary>

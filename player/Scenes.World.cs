@@ -48,6 +48,7 @@ namespace Player
             else if (level == GameState.STATE.Ako_Dojo.ToString())
             {
                 Arena(scene, ui);
+                ArenaEvents(scene, player);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Player;
+using SmartObjects;
 using Ui;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,7 +10,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 9, 34 and 39 in Level_002: the shrine's collider events, saved and replayed; its cinematic; slow motion.</summary>
+    /// <summary>Jobs 9, 34 and 39 in Level_002: the shrine's collider events, saved and replayed; its cinematic; slow motion.
+    /// Job 9's chains of the other trigger and handler kinds: Akō Castle's errand, Level_001's west wall, the dojo's arena.</summary>
     public class EventTests
     {
         private const string HUD = "UIHudWindow/";
@@ -151,6 +153,103 @@ namespace Game.Tests
                 game.Run("wait 1");
                 Assert.Equal(GameManager.GameplayState.GAMEPLAY, GameManager.GetGameplayState());
                 Assert.Equal(1f, Time.timeScale);
+            }
+        }
+
+        [Fact]
+        public void TheLetterInTheRiceBundleSetsTheMonkLeadingToTheLordsChestWaitingForThePlayerAndTheOpenedChestKeepsIt()
+        {
+            using (GameRun game = GameRun.Travel("Level_A_AkoCastle"))
+            {
+                Backpack pack = PlayerController.Instance.GetComponent<Backpack>();
+                CharacterComponent monk = GameRun.Find<CharacterComponent>("Npc_Monk");
+                LootHolder chest = GameRun.Find<LootHolder>("LockedChest");
+                Vector3 post = monk.transform.position;
+                game.Run("tapon RiceBundle", "wait 2");
+                Assert.NotNull(pack.GetQuestItemById(Scenes.LETTER));
+                Assert.True(monk.IsGuiding);
+                Assert.Equal(post, monk.transform.position);
+                // The player comes near, then stays behind: the monk leads, stops 4 m off, turned to him, and waits.
+                game.Run("tapon Npc_Monk/approachingTransform", "wait 4.5");
+                Vector3 toPlayer = PlayerController.Instance.transform.position - monk.transform.position;
+                Assert.InRange(toPlayer.magnitude, 4f, 4.5f);
+                Assert.InRange(Vector3.Angle(monk.transform.forward, new Vector3(toPlayer.x, 0f, toPlayer.z)), 0f, 5f);
+                Vector3 waiting = monk.transform.position;
+                Assert.InRange((waiting - post).magnitude, 2f, 4f);
+                game.Run("wait 1");
+                Assert.Equal(waiting, monk.transform.position);
+                Assert.True((bool)SceneBuilder.Get(chest, "locked"));
+
+                game.Run("tapon LockedChest/approachingTransform", "wait 6");
+                Assert.False(monk.IsGuiding);
+                Assert.InRange((monk.transform.position - GameObject.Find("MonkRoute/Point1").transform.position).magnitude, 0f, 1f);
+                Assert.False((bool)SceneBuilder.Get(chest, "locked"));
+                Assert.NotNull(pack.GetQuestItemById(Scenes.LETTER));
+                game.Run("tapon LockedChest", "wait 4");
+                Assert.Single(Object.FindObjectsOfType<DumbCollectableItemComponent>());
+                Assert.Null(pack.GetQuestItemById(Scenes.LETTER));
+
+                // A lockpick that works on the lord's lock is recorded.
+                PlayerComponent.Instance.SkillPickLock = 150;
+                game.Run("click UIHudWindow/buttonPlayerSheetCollider", "frames 2", "click UIPlayerSheetWindow/itemSlotGrid/B3",
+                    "click UIItemDescriptionWindow/playersheetButtonsContainer/useButton", "frames 2");
+                Assert.Contains("[DDNA] event lordsChestPicked {\"level\":\"Level_A_AkoCastle\"}", game.Log.ToString());
+            }
+        }
+
+        [Fact]
+        public void TheGestureLessonDoneSlidesTheWestWallOpenWhichIsToldOnceOpen()
+        {
+            using (GameRun game = GameRun.Travel("Level_001"))
+            {
+                Transform wall = GameObject.Find("SlidingWall/Wall").transform;
+                Vector3 shut = wall.position;
+                game.Run("tapon GestureTutorial", "wait 2", "tapon Enemy_Sentry", "wait 1.5");
+                Assert.Equal(shut, wall.position);
+                game.Run("swipe 500 300 800 300", "wait 4.5", "tapon Player", "wait 0.5");
+                Assert.Equal(shut, wall.position);
+                game.Run("doubletap 900 200", "wait 0.5");
+                Assert.NotEqual(shut, wall.position);
+                Assert.False(GameRun.Active(TOP_NOTIFICATION));
+                game.Run("wait 1.5");
+                Assert.True(GameObject.Find("SlidingWall/WallOpen").transform.position == wall.position);
+                Assert.True(GameRun.Active(TOP_NOTIFICATION));
+                Assert.Equal("The west wall has slid open.", GameRun.Find<UILabel>("UINotifyWindow/topNotificationLabel").text);
+            }
+        }
+
+        [Fact]
+        public void LowKiLetsThePlayerLeaveAFightStrikingHarderAndTheFirstWavePutsHimOnHisSpawnWithFullKi()
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Run("wait 4.5", "click UIMainMenuWindow/ButtonArena", "wait 1", "click UIArenaMenuWindow/ButtonSurvival", "click " + HUD + "buttonHackCollider");
+                PlayerComponent player = PlayerComponent.Instance;
+                for (int i = 0; i < 7; i++)
+                {
+                    game.Run("click UIDebugWindow/SubtractKi");
+                }
+                Assert.InRange(player.GetHealth(), 30f, 31f);
+                Assert.Equal(60f, player.AttackPower);
+                game.Run("click UIDebugWindow/SubtractKi", "click " + HUD + "buttonHackCollider", "frames 1");
+                Assert.Equal(90f, player.AttackPower);
+                Assert.True(HudManager.Instance.CanShowExitCombatButton);
+
+                game.Run("key A 1");
+                Vector3 view = GameObject.Find("ArenaEvents/transformToTeleport").transform.position;
+                Assert.True((Camera.main.transform.position - view).magnitude > 1f);
+                SpawnerComponent wave = GameRun.Find<SpawnerComponent>("ArenaModeController/Wave1");
+                for (int frame = 0; frame < 120 && !wave.IsActivated(); frame++)
+                {
+                    Assert.True((player.transform.position - Scenes.SPAWN_POSITION).magnitude > 1f);
+                    game.Run("frames 1");
+                }
+                Assert.Equal(Scenes.SPAWN_POSITION, player.transform.position);
+                Assert.InRange((Camera.main.transform.position - view).magnitude, 0f, 0.05f);
+                Assert.Equal(100f, player.GetHealth());
+                game.Run("tapon Ronin(Clone)/chestFrontPivot", "wait 0.5");
+                Assert.True(player.InCombatMode);
+                Assert.True(GameRun.Active(HUD + "buttonExiteCombat"));
             }
         }
     }
