@@ -187,6 +187,11 @@ namespace Player
             {
                 text.Append(" sprite ").Append(sprite.spriteName);
             }
+            SpriteRenderer renderer = transform.GetComponent<SpriteRenderer>();
+            if (renderer != null)
+            {
+                text.Append(string.Format(CultureInfo.InvariantCulture, " alpha {0:0.##}", renderer.color.a));
+            }
             UIButton button = transform.GetComponent<UIButton>();
             if (button != null)
             {

@@ -1,5 +1,6 @@
 // The combat part of the levels: enemies as their prefab holds them, the player's flank spots, and the level's foes: two in
-// Level_001, a guard on its patrol route in Level_006.
+// Level_001 with the ronin's duel, a guard on its patrol route in Level_006.
+using System;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime.Tasks.Basic.UnityGameObject;
@@ -14,6 +15,7 @@ namespace Player
     {
         // Level_006's guard route, south-west of the spawn and over 10 m from it, out of a guard's sight.
         public static readonly Vector3[] PATROL_POINTS = { new Vector3(-10f, 0f, -9f), new Vector3(-2f, 0f, -17f) };
+        public static readonly Vector3 DUEL_ZONE_POSITION = new Vector3(9.5f, 0f, 7f);
 
         /// <summary>An enemy as its prefab: tag and layer Enemy, collider, agent, animator, katana, components and AI graph.</summary>
         internal static GameObject Enemy(SceneBuilder scene, string name, Vector3 position)
@@ -44,6 +46,7 @@ namespace Player
             PlayerComponent player = scene.Find<PlayerComponent>();
             SendMessage identify = new SendMessage { message = "OnPlayerIdentification", value = player == null ? null : player.gameObject };
             tree.Branches.Add(new Task[] { new IsDead(), new StopAI() });
+            tree.Branches.Add(new Task[] { new CanDetectEnemyOnCinematic(), new IsTargetBeingSeen(), identify });
             tree.Branches.Add(new Task[] { new IsGameplayOnCinematic(), new IdleTask() });
             tree.Branches.Add(new Task[] { new IsDuelModeActive(), new IdleTask() });
             tree.Branches.Add(new Task[] { new IsTargetBeingSeen(), identify, new HasMeleeWeapon(), new FlankTarget(), new CanAttack(), new Attack() });
@@ -84,8 +87,8 @@ namespace Player
             string level = SceneManager.GetActiveScene().name;
             if (level == GameState.STATE.Level_001.ToString())
             {
-                Foe(Enemy(scene, "Enemy_1", SPAWN_POSITION + new Vector3(0f, 0f, 12f)));
-                Foe(Enemy(scene, "Enemy_2", SPAWN_POSITION + new Vector3(5f, 0f, 14f)));
+                GameObject bystander = Foe(Enemy(scene, "Enemy_1", SPAWN_POSITION + new Vector3(0f, 0f, 12f)));
+                DuelCinematic(scene, player, bystander, Foe(Enemy(scene, "Enemy_2", SPAWN_POSITION + new Vector3(5f, 0f, 14f))));
             }
             else if (level == GameState.STATE.Level_006.ToString())
             {
@@ -111,10 +114,112 @@ namespace Player
         }
 
         // A foe of the level stands facing the player's spawn.
-        private static void Foe(GameObject enemy)
+        private static GameObject Foe(GameObject enemy)
         {
             Vector3 look = SPAWN_POSITION - enemy.transform.position;
             enemy.transform.rotation = Quaternion.LookRotation(new Vector3(look.x, 0f, look.z));
+            return enemy;
+        }
+
+        /// <summary>The ronin's challenge, east of the foes and out of their sight: walking in, the challenger comes to striking
+        /// distance and watches the player, the other ronin stands aside, the two lock on each other for a duel, and the challenger
+        /// teaches it while the player's Ki is spared: blows until the player blocks (which staggers him and nicks the player's
+        /// blade), one to parry, a dodge, a strike he parries; then the HUD's combat buttons come on and the AI fights it out.</summary>
+        private static void DuelCinematic(SceneBuilder scene, GameObject player, GameObject bystander, GameObject challenger)
+        {
+            GameObject zone = Zone(scene, "DuelCinematic", DUEL_ZONE_POSITION, null, typeof(GameActionsComposer));
+            SceneBuilder.Set(zone.GetComponent<GameActionsComposer>(), "activateOnTriggerEnter", true);
+            GameObject steps = scene.Object("Steps", zone.transform, typeof(GameAction), typeof(GroupGameAction));
+            Transform spot = scene.Object("DuelSpot", zone.transform).transform;
+            PlayerComponent hero = player.GetComponent<PlayerComponent>();
+            EnemyComponent foe = challenger.GetComponent<EnemyComponent>();
+
+            // The foes' AI turns idle as the cinematic starts: the challenger moves once it has.
+            SceneBuilder.Set(Step<TimerGameAction>(scene, steps, "Hush"), "time", 0.5f);
+            CalculateTransformGameAction striking = Step<CalculateTransformGameAction>(scene, steps, "StrikingDistance");
+            SceneBuilder.Set(striking, "targetTransform", spot);
+            SceneBuilder.Set(striking, "calculationMode", Enum.Parse(SceneBuilder.Get(striking, "calculationMode").GetType(), "PointBetweenTransforms"));
+            SceneBuilder.Set(striking, "transformA", challenger.transform);
+            SceneBuilder.Set(striking, "transformB", player.transform);
+            SceneBuilder.Set(striking, "maxDistance", 1.5f);
+            AutomoveCharacterGameAction comes = Step<AutomoveCharacterGameAction>(scene, steps, "ChallengerComes");
+            SceneBuilder.Set(comes, "characterToPerformMovement", challenger.GetComponent<AbstractCharacterController>());
+            SceneBuilder.Set(comes, "transformDestination", spot);
+            RotateToTransformGameAction face = Step<RotateToTransformGameAction>(scene, steps, "FaceChallenger");
+            SceneBuilder.Set(face, "characterToPerformRotation", player.GetComponent<PlayerController>());
+            SceneBuilder.Set(face, "transformToLook", challenger.transform);
+            CanDetectEnemyOnCinematicGameAction watches = Step<CanDetectEnemyOnCinematicGameAction>(scene, steps, "ChallengerWatches");
+            SceneBuilder.Set(watches, "characterComponent", foe);
+            SceneBuilder.Set(watches, "canDetectEnemyOnCinematic", true);
+            BecomeInteractionNpcGameAction aside = Step<BecomeInteractionNpcGameAction>(scene, steps, "BystanderStandsAside");
+            SceneBuilder.Set(aside, "characterThatWillBecomeFriendly", bystander.GetComponent<EnemyComponent>());
+            SceneBuilder.Set(aside, "characterToRemoveFromHostiles", hero);
+            BecomeEnemyGameAction challenge = Step<BecomeEnemyGameAction>(scene, steps, "Challenge");
+            SceneBuilder.Set(challenge, "characterThatWillBecomeEnemy", foe);
+            SceneBuilder.Set(challenge, "characterToAddAsHostile", hero);
+            SetLockTargetGameAction locks = Step<SetLockTargetGameAction>(scene, steps, "ChallengerLocks");
+            SceneBuilder.Set(locks, "character", foe);
+            SceneBuilder.Set(locks, "target", hero);
+            SceneBuilder.Set(Step<SetCombatTacticGameAction>(scene, steps, "DuelTactic"), "combatTactic", AIManager.TacticEnum.Duel);
+            ChangeHealthableGameAction guard = Step<ChangeHealthableGameAction>(scene, steps, "LessonSparesKi");
+            SceneBuilder.Set(guard, "targetHealthable", hero);
+            SceneBuilder.Set(guard, "keepCurrentKiValue", true);
+            SceneBuilder.Set(guard, "lockKiAtMinValue", true);
+            SceneBuilder.Set(guard, "useCurrentAsKiLockMinValue", true);
+            SceneBuilder.Set(Step<UseParryIconGameAction>(scene, steps, "NoParryIcon"), "characterComponent", foe);
+            AddAndRemoveAreaMaskGameAction noJump = Step<AddAndRemoveAreaMaskGameAction>(scene, steps, "ChallengerKeepsToTheGround");
+            SceneBuilder.Set(noJump, "target", challenger.GetComponent<NavMeshAgent>());
+            SceneBuilder.Set(noJump, "areaName", "Jump");
+
+            SceneBuilder.Set(Step<CanPlayerResponseBlockInputGameAction>(scene, steps, "MayBlock"), "canResponseBlockInputInCinematic", true);
+            GameObject blows = DuelLesson(scene, steps, "BlowsTillBlocked", "BlockInput");
+            AttackCharacterGameAction blow = Step<AttackCharacterGameAction>(scene, blows, "Blow");
+            SceneBuilder.Set(blow, "characterComponent", foe);
+            SceneBuilder.Set(blow, "attackDirection", MeleeWeapon.AttackDirection.Left);
+            SceneBuilder.Set(blow, "waitEndOfAttack", true);
+            SceneBuilder.Set(Step<TimerGameAction>(scene, blows, "Breath"), "time", 1f);
+            SetAnimatorParameterGameAction reels = Step<SetAnimatorParameterGameAction>(scene, steps, "ChallengerStaggers");
+            SceneBuilder.Set(reels, "targetAnimator", challenger.GetComponent<Animator>());
+            SceneBuilder.Set(reels, "animHash", "GotHit");
+            SceneBuilder.Set(reels, "setType", Enum.Parse(SceneBuilder.Get(reels, "setType").GetType(), "Trigger"));
+            SceneBuilder.Set(Step<TimerGameAction>(scene, steps, "Guard"), "time", 1f);
+            SceneBuilder.Set(Step<BreakWeaponGameAction>(scene, steps, "BladeNicked"), "character", hero);
+
+            SceneBuilder.Set(Step<CanPlayerResponseParryInputGameAction>(scene, steps, "MayParry"), "canResponseParryInputInCinematic", true);
+            AttackCharacterGameAction parried = Step<AttackCharacterGameAction>(scene, steps, "BlowToParry");
+            SceneBuilder.Set(parried, "characterComponent", foe);
+            SceneBuilder.Set(parried, "attackDirection", MeleeWeapon.AttackDirection.Right);
+            SceneBuilder.Set(parried, "waitEndOfAttack", true);
+
+            SceneBuilder.Set(Step<CanPlayerResponseDodgeInputGameAction>(scene, steps, "MayDodge"), "canPlayerResponseDodgeInput", true);
+            SceneBuilder.Set(Step<TimerGameAction>(scene, DuelLesson(scene, steps, "WaitDodge", "DodgeInput"), "Wait"), "time", 1f);
+
+            ParryAllAttacksGameAction parries = Step<ParryAllAttacksGameAction>(scene, steps, "ChallengerParriesAll");
+            SceneBuilder.Set(parries, "characterComponent", foe);
+            SceneBuilder.Set(parries, "parryAllAttacks", true);
+            SceneBuilder.Set(Step<CanDodgeOverParryGameAction>(scene, steps, "NoDodgeOverParry"), "enemyComponent", foe);
+            SceneBuilder.Set(Step<CanPlayerResponseAllInputsGameAction>(scene, steps, "AllInputs"), "canPlayerRespondeAllInputsOnCinematic", true);
+            SceneBuilder.Set(Step<TimerGameAction>(scene, DuelLesson(scene, steps, "WaitStrike", "SwipeAttackInput"), "Wait"), "time", 1f);
+            SceneBuilder.Set(Step<ParryAllAttacksGameAction>(scene, steps, "ChallengerParriesNoMore"), "characterComponent", foe);
+            Step<CanPlayerResponseAllInputsGameAction>(scene, steps, "NoMoreInputs");
+            ChangeHealthableGameAction over = Step<ChangeHealthableGameAction>(scene, steps, "LessonOver");
+            SceneBuilder.Set(over, "targetHealthable", hero);
+            SceneBuilder.Set(over, "keepCurrentKiValue", true);
+            CanShowHUDCombatButtonsGameAction hud = Step<CanShowHUDCombatButtonsGameAction>(scene, steps, "CombatHud");
+            foreach (string button in new[] { "canShowChangeWeaponButton", "canShowExitCombatButton", "canShowReadyItems", "canShowReadyKipower" })
+            {
+                SceneBuilder.Set(hud, button, true);
+            }
+        }
+
+        // A stage of the duel's lesson: a group whose steps repeat until the player gives the input.
+        private static GameObject DuelLesson(SceneBuilder scene, GameObject steps, string name, string input)
+        {
+            GameObject lesson = Step<GroupGameAction>(scene, steps, name).gameObject;
+            SceneBuilder.Set(lesson.GetComponent<GroupGameAction>(), "isLoopGroup", true);
+            SceneBuilder.Set(lesson.GetComponent<GroupGameAction>(), "useConditionals", false);
+            InputListenerForceStopGameAction listener = lesson.AddComponent<InputListenerForceStopGameAction>();
+            return SceneBuilder.Set(listener, "inputs", Enum.Parse(SceneBuilder.Get(listener, "inputs").GetType(), input)).gameObject;
         }
 
         /// <summary>Combat's signs: the attack warning above a foe, and the HUD's strike counter digits and texts, the defeat's countdown.</summary>

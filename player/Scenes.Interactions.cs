@@ -11,6 +11,7 @@ namespace Player
     public static partial class Scenes
     {
         public const string LOCK_KEY = "Lockpick";
+        public static readonly Vector3 COUNSEL_ZONE_POSITION = new Vector3(11f, 0f, -7f);
 
         /// <summary>Every level: Ki orb prefabs and what pickups need of the shared prefabs; the hub adds its smart objects and pickups.</summary>
         static partial void LevelInteractions(SceneBuilder scene, UIManager ui, GameObject player)
@@ -68,6 +69,41 @@ namespace Player
             }
             Pickup(scene.Object("KiOrb", null), typeof(KiOrbComponent), 20).transform.position = new Vector3(-3.7f, 0.5f, 2.7f);
             AkoCastleEvents(scene, player, npc, locked, bundle);
+            CounselCinematic(scene, player, npc);
+        }
+
+        /// <summary>The monk's counsel, south-east of the spawn: walking in takes the player to talk with the monk, who points the way
+        /// to Kaihin in a longer line, teaches swimming, opens Kaihin on the world map as the next point, shows how to walk, puts the
+        /// vendors' buttons away, and tells of Lord Asano in the opening cutscene (the game saved first).</summary>
+        private static void CounselCinematic(SceneBuilder scene, GameObject player, GameObject monk)
+        {
+            GameObject zone = Zone(scene, "CounselCinematic", COUNSEL_ZONE_POSITION, null, typeof(GameActionsComposer));
+            SceneBuilder.Set(zone.GetComponent<GameActionsComposer>(), "activateOnTriggerEnter", true);
+            GameObject steps = scene.Object("Steps", zone.transform, typeof(GameAction), typeof(GroupGameAction));
+            SmartObject smartObject = monk.GetComponent<SmartObject>();
+            MoveCharacterGameAction toMonk = Step<MoveCharacterGameAction>(scene, steps, "ToTheMonk");
+            SceneBuilder.Set(toMonk, "abstractCharacterController", player.GetComponent<PlayerController>());
+            SceneBuilder.Set(toMonk, "target", SceneBuilder.Get(smartObject, "approachingTransform"));
+            SmartObjectInteractGameAction talk = Step<SmartObjectInteractGameAction>(scene, steps, "TalkWithTheMonk");
+            SceneBuilder.Set(talk, "smartObjectsInteractor", player.GetComponent<SmartObjectsInteractor>());
+            SceneBuilder.Set(talk, "targetSmartObject", smartObject);
+            PlayExtendedDialogGameAction counsel = Step<PlayExtendedDialogGameAction>(scene, steps, "Counsel");
+            SceneBuilder.Set(counsel, "targetCharacter", monk.GetComponent<CharacterComponent>());
+            SceneBuilder.Set(counsel, "text", "The harbour of Kaihin waits for you. Learn to swim before you go.");
+            SceneBuilder.Set(counsel, "time", 3f);
+            SceneBuilder.Set(Step<UnlockSkillGameAction>(scene, steps, "LearnSwimming"), "id", SkillData.IdEnum.Swimming);
+            ShowNotificationGameAction learnt = Step<ShowNotificationGameAction>(scene, steps, "SkillLearnt");
+            SceneBuilder.Set(learnt, "type", Enum.Parse(SceneBuilder.Get(learnt, "type").GetType(), "Top"));
+            SceneBuilder.Set(learnt, "text", "Skill learnt: Swimming");
+            SceneBuilder.Set(learnt, "time", 2f);
+            SceneBuilder.Set(Step<MakeAvailableWorldMapPointGameAction>(scene, steps, "KaihinOpens"), "state", GameState.STATE.Level_B_Kaihin);
+            SceneBuilder.Set(Step<SetNextWorldMapPointGameAction>(scene, steps, "KaihinNext"), "nextState", GameState.STATE.Level_B_Kaihin);
+            SceneBuilder.Set(Step<ShowSideTutorialGameAction>(scene, steps, "HowToWalk"), "tutorialID", TutorialManager.TutorialID.Movement);
+            SceneBuilder.Set(Step<TimerGameAction>(scene, steps, "ReadWalk"), "time", 2f);
+            Step<ShowNextSideTutorialStepGameAction>(scene, steps, "HowToRun");
+            SceneBuilder.Set(Step<TimerGameAction>(scene, steps, "ReadRun"), "time", 2f);
+            Step<CanShowVendorsButtonsGameAction>(scene, steps, "VendorsAway");
+            SceneBuilder.Set(Step<ShowCutsceneGameAction>(scene, steps, "TaleOfAsano"), "cutsceneName", GameState.STATE.Cutscene_1_Opening.ToString());
         }
 
         /// <summary>What the hub's pickups and chests need of the shared prefabs: the dropped item's body, dialogue bubble, icon atlas.</summary>

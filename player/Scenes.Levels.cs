@@ -62,6 +62,7 @@ namespace Player
             SceneBuilder.Set(cameraController, "initialCameraSetting", CameraController.ExplorationCameraSetting.BirdView);
             SceneBuilder.Set(cameraController, "gangFightCamXZ_Distances", new[] { 5f, 6f, 7f });
             SceneBuilder.Set(cameraController, "gangFightCamHeights", new[] { 5f, 6f, 7f });
+            cameraController.FadeEffectSpriteRenderer.color = Color.clear;
 
             UIManager ui = scene.UiRoot();
             LevelWindows(scene, ui);

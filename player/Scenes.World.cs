@@ -19,6 +19,7 @@ namespace Player
         public static readonly Vector3 FOOTBRIDGE_POSITION = new Vector3(-7f, 0f, -8f);
         public static readonly Vector3 SLIDING_WALL_POSITION = new Vector3(-7f, 0f, 2f);
         public static readonly Vector3 ARENA_CENTER = new Vector3(-2f, 0f, -7f);
+        public static readonly Vector3 PASSAGE_ZONE_POSITION = new Vector3(-4.5f, 0f, -0.5f);
 
         static partial void LevelWorld(SceneBuilder scene, UIManager ui, GameObject player)
         {
@@ -40,6 +41,7 @@ namespace Player
                 SceneBuilder.Set(warning, "type", Enum.Parse(SceneBuilder.Get(warning, "type").GetType(), "Top"));
                 Footbridge(scene);
                 SlidingWall(scene);
+                PassageCinematic(scene);
             }
             else if (level == GameState.STATE.Level_X1_Nightmare.ToString())
             {
@@ -191,6 +193,51 @@ namespace Player
             SceneBuilder.Set(component, "oneShot", true);
             SceneBuilder.Set(component, "playByCollision", true);
             SceneBuilder.Set(component, "collisionLayerMask", (LayerMask)LayerMask.GetMask("Player"));
+        }
+
+        /// <summary>The passage cinematic beside the sliding wall: the camera let go fades to a view of the wall, which slides aside with
+        /// a grinding sound; the arrow turns to the level's end, the level's spawn moves by the wall, and the bird view takes the camera back.</summary>
+        private static void PassageCinematic(SceneBuilder scene)
+        {
+            GameObject zone = Zone(scene, "PassageCinematic", PASSAGE_ZONE_POSITION, null, typeof(GameActionsComposer));
+            SceneBuilder.Set(zone.GetComponent<GameActionsComposer>(), "activateOnTriggerEnter", true);
+            SceneBuilder.Set(zone.GetComponent<GameActionsComposer>(), "manualCameraAnimationModeChange", true);
+            GameObject steps = scene.Object("Steps", zone.transform, typeof(GameAction), typeof(GroupGameAction));
+            ObjectDisplacer displacer = scene.Find<ObjectDisplacer>();
+            Transform wall = displacer.transform.Find("Wall");
+            Transform view = scene.Object("WallView", zone.transform).transform;
+            view.position = wall.position + new Vector3(4f, 3f, -5f);
+            view.LookAt(wall.position);
+            PlayerSpawnerComponent spawner = scene.Find<PlayerSpawnerComponent>();
+            Transform byTheWall = scene.Object("SpawnPosition_Wall", spawner.transform).transform;
+            byTheWall.position = SLIDING_WALL_POSITION;
+            SceneBuilder.Set(spawner, "spawnPositions", new[] { ((Transform[])SceneBuilder.Get(spawner, "spawnPositions"))[0], byTheWall });
+
+            SceneBuilder.Set(Step<SetCameraAnimationModeGameAction>(scene, steps, "CameraLetGo"), "to", true);
+            PassageFade(scene, steps, "FadeOut", 0f, 1f);
+            MoveTransformGameAction toWall = Step<MoveTransformGameAction>(scene, steps, "CameraToWall");
+            SceneBuilder.Set(toWall, "transformToMove", scene.Find<CameraController>().transform);
+            SceneBuilder.Set(toWall, "target", view);
+            SceneBuilder.Set(toWall, "time", 0.2f);
+            PassageFade(scene, steps, "FadeIn", 1f, 0f);
+            PlaySoundEffectGameAction grind = Step<PlaySoundEffectGameAction>(scene, steps, "StoneGrinds");
+            SceneBuilder.Set(grind, "audioClipToPlay", Resources.Load<AudioClip>("Audio/World/wall_slide"));
+            SceneBuilder.Set(grind, "soundPositionReference", wall);
+            SceneBuilder.Set(Step<ObjectDisplacerGameAction>(scene, steps, "WallSlides"), "objectDisplacer", displacer);
+            SceneBuilder.Set(Step<TriggerArrowCheckpointGameAction>(scene, steps, "ArrowToLevelEnd"), "arrowCheckpointToTrigger", scene.Find<CheckPoint>().GetComponent<ArrowCheckpoint>());
+            SetSpawnPositionGameAction spawn = Step<SetSpawnPositionGameAction>(scene, steps, "SpawnByTheWall");
+            SceneBuilder.Set(spawn, "gameState", GameState.STATE.Level_001);
+            SceneBuilder.Set(spawn, "positionindex", 1);
+            SceneBuilder.Set(spawn, "silentSave", true);
+            SceneBuilder.Set(Step<ChangeCameraSettingGameAction>(scene, steps, "BirdViewBack"), "resetCameraSpeeds", true);
+        }
+
+        private static void PassageFade(SceneBuilder scene, GameObject steps, string name, float from, float to)
+        {
+            FadeCameraGameAction fade = Step<FadeCameraGameAction>(scene, steps, name);
+            SceneBuilder.Set(fade, "initialAlpha", from);
+            SceneBuilder.Set(fade, "finalAlpha", to);
+            SceneBuilder.Set(fade, "effectDuration", 0.5f);
         }
 
         /// <summary>The nightmare's rock puzzle: four plates raise or lower the Y rocks and push or pull the Z rocks.</summary>
