@@ -72,9 +72,9 @@ namespace Player
             CounselCinematic(scene, player, npc);
         }
 
-        /// <summary>The monk's counsel, south-east of the spawn: walking in takes the player to talk with the monk, who points the way
-        /// to Kaihin in a longer line, teaches swimming, opens Kaihin on the world map as the next point, shows how to walk, puts the
-        /// vendors' buttons away, and tells of Lord Asano in the opening cutscene (the game saved first).</summary>
+        /// <summary>The monk's counsel, south-east of the spawn: walking in takes the player to talk with the monk, who, the vendors'
+        /// buttons put away, points the way to Kaihin in a longer line, teaches swimming, opens Kaihin on the world map as the next
+        /// point, shows how to walk, and tells of Lord Asano in the opening cutscene (the game saved first).</summary>
         private static void CounselCinematic(SceneBuilder scene, GameObject player, GameObject monk)
         {
             GameObject zone = Zone(scene, "CounselCinematic", COUNSEL_ZONE_POSITION, null, typeof(GameActionsComposer));
@@ -87,6 +87,7 @@ namespace Player
             SmartObjectInteractGameAction talk = Step<SmartObjectInteractGameAction>(scene, steps, "TalkWithTheMonk");
             SceneBuilder.Set(talk, "smartObjectsInteractor", player.GetComponent<SmartObjectsInteractor>());
             SceneBuilder.Set(talk, "targetSmartObject", smartObject);
+            Step<CanShowVendorsButtonsGameAction>(scene, steps, "VendorsAway");
             PlayExtendedDialogGameAction counsel = Step<PlayExtendedDialogGameAction>(scene, steps, "Counsel");
             SceneBuilder.Set(counsel, "targetCharacter", monk.GetComponent<CharacterComponent>());
             SceneBuilder.Set(counsel, "text", "The harbour of Kaihin waits for you. Learn to swim before you go.");
@@ -102,7 +103,6 @@ namespace Player
             SceneBuilder.Set(Step<TimerGameAction>(scene, steps, "ReadWalk"), "time", 2f);
             Step<ShowNextSideTutorialStepGameAction>(scene, steps, "HowToRun");
             SceneBuilder.Set(Step<TimerGameAction>(scene, steps, "ReadRun"), "time", 2f);
-            Step<CanShowVendorsButtonsGameAction>(scene, steps, "VendorsAway");
             SceneBuilder.Set(Step<ShowCutsceneGameAction>(scene, steps, "TaleOfAsano"), "cutsceneName", GameState.STATE.Cutscene_1_Opening.ToString());
         }
 

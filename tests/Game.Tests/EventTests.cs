@@ -298,7 +298,7 @@ namespace Game.Tests
                 Assert.True(Until(game, () => challenger.CanReceivePerfectParry(), 3f));
                 game.Run("tapon Enemy_2/headPivot");
                 Assert.True(Until(game, () => challenger.CharacterController.IsStunned(), 2f), "a parried blow stuns the challenger");
-                game.Run("wait 0.5", "doubletap 900 360", "frames 2");
+                game.Run("wait 1", "doubletap 900 360", "frames 2");
                 Assert.True(PlayerController.Instance.IsDodging());
                 game.Run("wait 1", "swipe 500 300 800 300");
                 Assert.True(Until(game, () => hero.IsOverParryNegativeEffect(), 2f), "the challenger parries the strike");
@@ -352,13 +352,13 @@ namespace Game.Tests
                 game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3", "tapon CounselCinematic");
                 Assert.True(Until(game, () => Bubble() == "Welcome home to Ako, samurai.", 5f), "the player talks with the monk");
                 Assert.True(Until(game, () => GameRun.Find<UILabel>(HUD + "extendedDialogue/textLabel")?.text == "The harbour of Kaihin waits for you. Learn to swim before you go.", 6f));
+                Assert.False(GameRun.Active(HUD + "worldMapButton"), "the vendors' buttons put away");
                 Assert.True(Until(game, () => GameRun.Find<UILabel>(SIDE_PAGE)?.text == "1/2", 4f), "the side tutorial shows how to walk");
                 Assert.Equal("Skill learnt: Swimming", ((UILabel)SceneBuilder.Get(GameRun.Find<UINotifyWindow>("UINotifyWindow"), "topNotificationLabel")).text);
                 Assert.Contains(SkillData.IdEnum.Swimming, PlayerComponent.Instance.UnlockedSkillsIds);
                 Assert.Contains("[WorldMapManager] Map point Level_B_Kaihin is now Open", game.Log.ToString());
                 Assert.Equal(GameState.STATE.Level_B_Kaihin, WorldMapManager.Instance.GetNext());
                 Assert.True(Until(game, () => GameRun.Find<UILabel>(SIDE_PAGE).text == "2/2", 3f), "then how to run");
-                Assert.True(Until(game, () => !GameRun.Active(HUD + "worldMapButton"), 3f), "the vendors' buttons put away");
                 Assert.True(Until(game, () => SceneManager.GetActiveScene().name == "Cutscene_1_Opening", 2f));
                 string saved = game.SaveXml();
                 Assert.Contains("<UnlockedSkills>Swimming</UnlockedSkills>", saved);
