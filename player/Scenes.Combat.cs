@@ -93,23 +93,23 @@ namespace Player
             else if (level == GameState.STATE.Level_006.ToString())
             {
                 GameObject guard = Enemy(scene, "Enemy_Guard", PATROL_POINTS[0]);
-                SceneBuilder.Set(guard.GetComponent<EnemyComponent>(), "patrolRoute", GuardRoute(scene));
+                SceneBuilder.Set(guard.GetComponent<EnemyComponent>(), "patrolRoute", Route(scene, "PatrolRoute", PatrolRoute.IterationTypeEnum.Ping_Pong, 1f, PATROL_POINTS));
             }
         }
 
-        /// <summary>The guard's route in Level_006: back and forth between its points, a short wait at each.</summary>
-        private static PatrolRoute GuardRoute(SceneBuilder scene)
+        /// <summary>A patrol route of points at the given positions, each waited at for waitTime, walked as iteration says.</summary>
+        private static PatrolRoute Route(SceneBuilder scene, string name, PatrolRoute.IterationTypeEnum iteration, float waitTime, params Vector3[] positions)
         {
-            PatrolRoute route = scene.Object("PatrolRoute", null, typeof(PatrolRoute)).GetComponent<PatrolRoute>();
-            PatrolPoint[] points = new PatrolPoint[PATROL_POINTS.Length];
+            PatrolRoute route = scene.Object(name, null, typeof(PatrolRoute)).GetComponent<PatrolRoute>();
+            PatrolPoint[] points = new PatrolPoint[positions.Length];
             for (int i = 0; i < points.Length; i++)
             {
-                points[i] = scene.Object("PatrolPoint" + i, route.transform, typeof(PatrolPoint)).GetComponent<PatrolPoint>();
-                points[i].transform.position = PATROL_POINTS[i];
-                SceneBuilder.Set(points[i], "waitTime", 1f);
+                points[i] = scene.Object("Point" + i, route.transform, typeof(PatrolPoint)).GetComponent<PatrolPoint>();
+                points[i].transform.position = positions[i];
+                SceneBuilder.Set(points[i], "waitTime", waitTime);
             }
             SceneBuilder.Set(route, "patrolPoints", points);
-            SceneBuilder.Set(route, "iterationType", PatrolRoute.IterationTypeEnum.Ping_Pong);
+            SceneBuilder.Set(route, "iterationType", iteration);
             return route;
         }
 

@@ -112,16 +112,7 @@ namespace Player
             SceneBuilder.Set(letter, "giveTrigger", Enum.Parse(SceneBuilder.Get(letter, "giveTrigger").GetType(), "SmartObjectEndInteraction"));
             SceneBuilder.Set(letter, "isQuest", true);
             // The monk's route: beside the chest, one point on the way; a guide walks it once.
-            PatrolRoute route = scene.Object("MonkRoute", null, typeof(PatrolRoute)).GetComponent<PatrolRoute>();
-            PatrolPoint[] points = new PatrolPoint[2];
-            for (int i = 0; i < points.Length; i++)
-            {
-                points[i] = scene.Object("Point" + i, route.transform, typeof(PatrolPoint)).GetComponent<PatrolPoint>();
-            }
-            points[0].transform.position = new Vector3(-2f, 0f, -7.5f);
-            points[1].transform.position = new Vector3(-4.5f, 0f, -9f);
-            SceneBuilder.Set(route, "patrolPoints", points);
-            SceneBuilder.Set(route, "iterationType", PatrolRoute.IterationTypeEnum.One_Shot);
+            PatrolRoute route = Route(scene, "MonkRoute", PatrolRoute.IterationTypeEnum.One_Shot, 0f, new Vector3(-2f, 0f, -7.5f), new Vector3(-4.5f, 0f, -9f));
             monk.AddComponent<BehaviorTree>().Branches.Add(new Task[] { new IsGuiding(), new GuideRoute() });
 
             CharacterComponent guide = monk.GetComponent<CharacterComponent>();

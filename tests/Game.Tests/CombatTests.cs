@@ -216,7 +216,7 @@ namespace Game.Tests
                 Assert.False(guard.IsAwareOfAnEnemy());
 
                 // Onto the route's end, where the guard comes.
-                game.Run("tapon PatrolPoint1");
+                game.Run("tapon PatrolRoute/Point1");
                 Assert.True(Until(game, () => guard.IsAwareOfAnEnemy(), 12f));
                 Assert.True(Until(game, () => (guard.transform.position - Hero.transform.position).magnitude < 2.5f, 6f), "it leaves its route for the player");
             }
