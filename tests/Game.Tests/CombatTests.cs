@@ -20,23 +20,13 @@ namespace Game.Tests
             get { return PlayerComponent.Instance; }
         }
 
-        // Runs frames until the condition holds, for at most the given simulated seconds.
-        private static bool Until(GameRun game, Func<bool> condition, float seconds)
-        {
-            for (int frame = 0; frame < seconds * 60f && !condition(); frame++)
-            {
-                game.Run("frames 1");
-            }
-            return condition();
-        }
-
         // Locks Enemy_1 with a tap and walks towards it, into the foes' sight, until it stands at striking distance.
         private static void Engage(GameRun game)
         {
             Vector3 near = Camera.main.WorldToScreenPoint(Scenes.SPAWN_POSITION + new Vector3(0f, 0f, 4f));
             game.Run("tapon Enemy_1", "wait 0.5", "tap " + (int)near.x + " " + (int)near.y);
             Assert.True(Hero.HasLockTargetOf(Foe("Enemy_1")));
-            Assert.True(Until(game, () => (Foe("Enemy_1").transform.position - Hero.transform.position).magnitude < 2f, 6f));
+            Assert.True(game.Until(() => (Foe("Enemy_1").transform.position - Hero.transform.position).magnitude < 2f, 6f));
         }
 
         [Fact]
@@ -51,23 +41,23 @@ namespace Game.Tests
                 float xp = Hero.GetXp();
                 int mon = Hero.GetMon();
                 Hero.SetKi(0f);
-                Assert.True(Until(game, () => !foe.IsSetToAnAttackState(), 3f));
+                Assert.True(game.Until(() => !foe.IsSetToAnAttackState(), 3f));
                 game.Run("swipe 500 300 800 300");
-                Assert.True(Until(game, () => foe.GetHealth() < foe.TotalHealth, 1.5f));
+                Assert.True(game.Until(() => foe.GetHealth() < foe.TotalHealth, 1.5f));
                 Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<UIHudFloatingText>());
                 Assert.Equal("number_1", GameRun.Find<UISprite>("UIHudWindow/firstCaracter").spriteName);
                 for (int swipe = 0; swipe < 6 && !foe.IsDead(); swipe++)
                 {
-                    Until(game, () => !PlayerController.Instance.IsAttacking() && !foe.IsSetToAnAttackState(), 2f);
+                    game.Until(() => !PlayerController.Instance.IsAttacking() && !foe.IsSetToAnAttackState(), 2f);
                     game.Run("swipe 500 300 800 300", "wait 0.8");
                 }
                 Assert.True(foe.IsDead());
                 Assert.True(Hero.GetXp() > xp);
                 Assert.True(Hero.GetMon() > mon);
                 // Its Ki drop, 10 to 19, comes as orbs that fly to the player nearby.
-                Assert.True(Until(game, () => UnityEngine.Object.FindObjectsOfType<KiOrbComponent>().Length > 0, 3f), "the foe drops Ki orbs");
+                Assert.True(game.Until(() => UnityEngine.Object.FindObjectsOfType<KiOrbComponent>().Length > 0, 3f), "the foe drops Ki orbs");
                 float ki = Hero.GetKi();
-                Assert.True(Until(game, () => UnityEngine.Object.FindObjectsOfType<KiOrbComponent>().Length == 0, 3f), "the player picks them up");
+                Assert.True(game.Until(() => UnityEngine.Object.FindObjectsOfType<KiOrbComponent>().Length == 0, 3f), "the player picks them up");
                 Assert.True(Hero.GetKi() >= ki + 10f);
                 Assert.True(Hero.HasLockTargetOf(Foe("Enemy_2")), "the lock passes to the other foe");
                 Assert.DoesNotContain("Exception", game.Log.ToString());
@@ -81,7 +71,7 @@ namespace Game.Tests
             {
                 Vector3 near = Camera.main.WorldToScreenPoint(Scenes.SPAWN_POSITION + new Vector3(0f, 0f, 4f));
                 game.Run("tap " + (int)near.x + " " + (int)near.y);
-                Assert.True(Until(game, () => Foe("Enemy_1").IsOnFlank() && Foe("Enemy_2").IsOnFlank(), 5f));
+                Assert.True(game.Until(() => Foe("Enemy_1").IsOnFlank() && Foe("Enemy_2").IsOnFlank(), 5f));
                 game.Run("tapon Enemy_1", "wait 0.5");
                 Assert.False(GameRun.Active("UIHudWindow/buttonPlayerSheetCollider"));
                 foreach (EnemyComponent foe in new[] { Foe("Enemy_1"), Foe("Enemy_2") })
@@ -89,13 +79,13 @@ namespace Game.Tests
                     foe.SetHealth(1f);
                     for (int swipe = 0; swipe < 4 && !foe.IsDead(); swipe++)
                     {
-                        Until(game, () => !PlayerController.Instance.IsAttacking() && !foe.IsSetToAnAttackState(), 2f);
+                        game.Until(() => !PlayerController.Instance.IsAttacking() && !foe.IsSetToAnAttackState(), 2f);
                         game.Run("swipe 500 300 800 300", "wait 0.8");
                     }
                     Assert.True(foe.IsDead());
                 }
                 Assert.False(Hero.InCombatMode, "no other foe within reach takes the lock");
-                Assert.True(Until(game, () => GameRun.Active("UIHudWindow/buttonPlayerSheetCollider"), 2f));
+                Assert.True(game.Until(() => GameRun.Active("UIHudWindow/buttonPlayerSheetCollider"), 2f));
             }
         }
 
@@ -112,29 +102,29 @@ namespace Game.Tests
             {
                 Engage(game);
                 float health = Hero.GetHealth();
-                Assert.True(Until(game, () => Attacker(foe => foe.CanReceivePerfectParry()) != null, 8f));
+                Assert.True(game.Until(() => Attacker(foe => foe.CanReceivePerfectParry()) != null, 8f));
                 EnemyComponent attacker = Attacker(foe => foe.CanReceivePerfectParry());
                 game.Run("tapon " + attacker.name + "/headPivot");
-                Assert.True(Until(game, () => !attacker.IsSetToAnAttackState(), 2f));
+                Assert.True(game.Until(() => !attacker.IsSetToAnAttackState(), 2f));
                 Assert.True(attacker.CharacterController.IsStunned());
                 Assert.Equal(health, Hero.GetHealth(), 1);
                 Assert.True(Hero.GetKi() < Hero.TotalKi, "a parry costs Ki");
 
-                Assert.True(Until(game, () => Attacker(foe => foe.CanReceiveAnyParryFromAttack() && !foe.CanReceivePerfectParry()) != null, 8f));
+                Assert.True(game.Until(() => Attacker(foe => foe.CanReceiveAnyParryFromAttack() && !foe.CanReceivePerfectParry()) != null, 8f));
                 attacker = Attacker(foe => foe.CanReceiveAnyParryFromAttack());
                 health = Hero.GetHealth();
                 game.Run("tapon " + attacker.name + "/headPivot");
-                Assert.True(Until(game, () => !attacker.IsSetToAnAttackState(), 2f));
+                Assert.True(game.Until(() => !attacker.IsSetToAnAttackState(), 2f));
                 Assert.False(attacker.CharacterController.IsStunned());
                 Assert.True(attacker.IsOverParryNegativeEffect());
                 Assert.Equal(health, Hero.GetHealth(), 1);
 
                 // The HUD's parry icon over the attacker parries its blow too.
-                Assert.True(Until(game, () => Attacker(foe => foe.CanReceiveAnyParryFromAttack()) != null, 8f));
+                Assert.True(game.Until(() => Attacker(foe => foe.CanReceiveAnyParryFromAttack()) != null, 8f));
                 attacker = Attacker(foe => foe.CanReceiveAnyParryFromAttack());
                 health = Hero.GetHealth();
                 game.Run("click UIHudWindow/containerCombat/parryIconPrefab(Clone)");
-                Assert.True(Until(game, () => !attacker.IsSetToAnAttackState(), 2f));
+                Assert.True(game.Until(() => !attacker.IsSetToAnAttackState(), 2f));
                 Assert.True(attacker.IsOverParryNegativeEffect() || attacker.CharacterController.IsStunned());
                 Assert.Equal(health, Hero.GetHealth(), 1);
                 Assert.DoesNotContain("should not be NONE", game.Log.ToString());
@@ -148,14 +138,14 @@ namespace Game.Tests
             {
                 Engage(game);
                 Vector3 hero = Camera.main.WorldToScreenPoint(Hero.transform.position + Vector3.up);
-                Assert.True(Until(game, () => Attacker(foe => foe.IsSetToAnAttackState()) != null, 8f));
+                Assert.True(game.Until(() => Attacker(foe => foe.IsSetToAnAttackState()) != null, 8f));
                 EnemyComponent attacker = Attacker(foe => foe.IsSetToAnAttackState());
                 float health = Hero.GetHealth();
                 game.Run("hold " + (int)hero.x + " " + (int)hero.y + " 1.5");
                 Assert.Equal(health, Hero.GetHealth(), 1);
                 Assert.True(Hero.GetKi() < Hero.TotalKi, "a block costs Ki");
 
-                Until(game, () => !PlayerController.Instance.IsDefending(), 1f);
+                game.Until(() => !PlayerController.Instance.IsDefending(), 1f);
                 float ki = Hero.GetKi();
                 Vector3 before = Hero.transform.position;
                 Vector3 side = Camera.main.WorldToScreenPoint(before + new Vector3(3f, 0f, 0f));
@@ -182,12 +172,12 @@ namespace Game.Tests
                 Assert.False(Foe("Enemy_2").IsAwareOfAnEnemy());
                 Vector3 near = Camera.main.WorldToScreenPoint(Scenes.SPAWN_POSITION + new Vector3(0f, 0f, 4f));
                 game.Run("tap " + (int)near.x + " " + (int)near.y);
-                Assert.True(Until(game, () => Foe("Enemy_1").IsAwareOfAnEnemy() && Foe("Enemy_2").IsAwareOfAnEnemy(), 3f));
-                Assert.True(Until(game, () => Foe("Enemy_1").IsOnFlank() && Foe("Enemy_2").IsOnFlank(), 2f));
+                Assert.True(game.Until(() => Foe("Enemy_1").IsAwareOfAnEnemy() && Foe("Enemy_2").IsAwareOfAnEnemy(), 3f));
+                Assert.True(game.Until(() => Foe("Enemy_1").IsOnFlank() && Foe("Enemy_2").IsOnFlank(), 2f));
                 Assert.NotEqual(Foe("Enemy_1").CurrentFlankSpot, Foe("Enemy_2").CurrentFlankSpot);
                 float health = Hero.GetHealth();
                 bool together = false;
-                Until(game, () =>
+                game.Until(() =>
                 {
                     together |= Foe("Enemy_1").CharacterController.IsAttacking() && Foe("Enemy_2").CharacterController.IsAttacking();
                     return Hero.GetHealth() < health;
@@ -204,7 +194,7 @@ namespace Game.Tests
             {
                 EnemyComponent guard = Foe("Enemy_Guard");
                 float[] nearest = { float.MaxValue, float.MaxValue };
-                Until(game, () =>
+                game.Until(() =>
                 {
                     for (int i = 0; i < nearest.Length; i++)
                     {
@@ -217,8 +207,8 @@ namespace Game.Tests
 
                 // Onto the route's end, where the guard comes.
                 game.Run("tapon PatrolRoute/Point1");
-                Assert.True(Until(game, () => guard.IsAwareOfAnEnemy(), 12f));
-                Assert.True(Until(game, () => (guard.transform.position - Hero.transform.position).magnitude < 2.5f, 6f), "it leaves its route for the player");
+                Assert.True(game.Until(() => guard.IsAwareOfAnEnemy(), 12f));
+                Assert.True(game.Until(() => (guard.transform.position - Hero.transform.position).magnitude < 2.5f, 6f), "it leaves its route for the player");
             }
         }
 
@@ -229,8 +219,8 @@ namespace Game.Tests
             {
                 Engage(game);
                 Hero.SetHealth(1f);
-                Assert.True(Until(game, () => Hero.IsDead(), 8f));
-                Assert.True(Until(game, () => GameRun.Active("UIDefeatedWindow") && GameRun.Find<UIDefeatedWindow>("UIDefeatedWindow").Panel.alpha == 1f, 5f));
+                Assert.True(game.Until(() => Hero.IsDead(), 8f));
+                Assert.True(game.Until(() => GameRun.Active("UIDefeatedWindow") && GameRun.Find<UIDefeatedWindow>("UIDefeatedWindow").Panel.alpha == 1f, 5f));
                 game.Run("wait 0.5");
                 Assert.Equal("10", GameRun.Find<UILabel>("UIDefeatedWindow/labelCounter").text);
                 game.Run("wait 2");
@@ -255,8 +245,8 @@ namespace Game.Tests
                 Assert.NotNull(CheckPointsManager.Instance.GetCurrentCheckPoint());
                 Engage(game);
                 Hero.SetHealth(1f);
-                Assert.True(Until(game, () => Hero.IsDead(), 8f));
-                Assert.True(Until(game, () => GameRun.Active("UIDefeatedWindow") && GameRun.Find<UIDefeatedWindow>("UIDefeatedWindow").Panel.alpha == 1f, 5f));
+                Assert.True(game.Until(() => Hero.IsDead(), 8f));
+                Assert.True(game.Until(() => GameRun.Active("UIDefeatedWindow") && GameRun.Find<UIDefeatedWindow>("UIDefeatedWindow").Panel.alpha == 1f, 5f));
                 int charms = int.Parse(GameRun.Find<UILabel>("UIDefeatedWindow/labelCharm").text);
                 Assert.True(charms > 0);
                 game.Run("click UIDefeatedWindow/buttonContinue", "wait 4");

@@ -255,16 +255,6 @@ namespace Game.Tests
             }
         }
 
-        // Runs frames until the condition holds, for at most the given simulated seconds.
-        private static bool Until(GameRun game, Func<bool> condition, float seconds)
-        {
-            for (int frame = 0; frame < seconds * 60f && !condition(); frame++)
-            {
-                game.Run("frames 1");
-            }
-            return condition();
-        }
-
         [Fact]
         public void TheChallengerTeachesTheDuelBlockParryDodgeAndStrikeThenTheAiFightsItOneOnOne()
         {
@@ -279,13 +269,13 @@ namespace Game.Tests
                 // Round the foes' sight into the challenge's zone.
                 game.Run("tapon CheckPoint_1", "wait 3", "tapon DuelCinematic");
                 Assert.False(challenger.IsAwareOfAnEnemy());
-                Assert.True(Until(game, () => challenger.IsSetToAnAttackState(), 6f), "the challenger strikes");
+                Assert.True(game.Until(() => challenger.IsSetToAnAttackState(), 6f), "the challenger strikes");
                 Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
                 Vector3 between = challenger.transform.position - hero.transform.position;
                 Assert.InRange(between.magnitude, 1f, 2f);
                 Assert.False(bystander.IsCharacterHostile(hero));
                 Assert.Equal(0, challenger.GetComponent<UnityEngine.AI.NavMeshAgent>().areaMask & 1 << UnityEngine.AI.NavMesh.GetAreaFromName("Jump"));
-                Assert.True(Until(game, () => !challenger.IsSetToAnAttackState(), 2f));
+                Assert.True(game.Until(() => !challenger.IsSetToAnAttackState(), 2f));
                 Assert.InRange(Vector3.Angle(hero.transform.forward, challenger.transform.position - hero.transform.position), 0f, 5f);
                 Assert.True(challenger.IsAwareOfAnEnemy() && hero.HasLockTargetOf(challenger) && challenger.HasLockTargetOf(hero));
                 Assert.Same(challenger, AIManager.Instance.GetEnemyOnDuel());
@@ -293,21 +283,21 @@ namespace Game.Tests
                 Assert.False(GameRun.Active(HUD + "containerCombat/parryIconPrefab(Clone)"), "no parry icon in the lesson");
 
                 game.Run("tapon Player/waist");
-                Assert.True(Until(game, () => challenger.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash("Hit"), 2f), "the block staggers him");
-                Assert.True(Until(game, () => blade.CurrentDurability < durability / 2f + 1f, 3f), "the blocked blows nick the blade");
-                Assert.True(Until(game, () => challenger.CanReceivePerfectParry(), 3f));
+                Assert.True(game.Until(() => challenger.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash("Hit"), 2f), "the block staggers him");
+                Assert.True(game.Until(() => blade.CurrentDurability < durability / 2f + 1f, 3f), "the blocked blows nick the blade");
+                Assert.True(game.Until(() => challenger.CanReceivePerfectParry(), 3f));
                 game.Run("tapon Enemy_2/headPivot");
-                Assert.True(Until(game, () => challenger.CharacterController.IsStunned(), 2f), "a parried blow stuns the challenger");
+                Assert.True(game.Until(() => challenger.CharacterController.IsStunned(), 2f), "a parried blow stuns the challenger");
                 game.Run("wait 1", "doubletap 900 360", "frames 2");
                 Assert.True(PlayerController.Instance.IsDodging());
                 game.Run("wait 1", "swipe 500 300 800 300");
-                Assert.True(Until(game, () => hero.IsOverParryNegativeEffect(), 2f), "the challenger parries the strike");
+                Assert.True(game.Until(() => hero.IsOverParryNegativeEffect(), 2f), "the challenger parries the strike");
                 Assert.Equal(challenger.TotalHealth, challenger.GetHealth());
-                Assert.True(Until(game, () => GameManager.GetGameplayState() == GameManager.GameplayState.GAMEPLAY, 3f));
+                Assert.True(game.Until(() => GameManager.GetGameplayState() == GameManager.GameplayState.GAMEPLAY, 3f));
                 Assert.True(GameRun.Active(HUD + "buttonExiteCombat"));
 
                 // The duel: the challenger's blows land now, the other ronin stays out of it.
-                Assert.True(Until(game, () => hero.GetHealth() < health, 8f));
+                Assert.True(game.Until(() => hero.GetHealth() < health, 8f));
                 Assert.False(bystander.IsAwareOfAnEnemy());
                 Assert.False(challenger.ParryAllAttacksOnCinematic);
                 Assert.DoesNotContain("Exception", game.Log.ToString());
@@ -325,11 +315,11 @@ namespace Game.Tests
                 Vector3 closed = wall.position;
                 Assert.Equal(0f, fade.color.a);
                 game.Run("tapon PassageCinematic");
-                Assert.True(Until(game, () => fade.color.a == 1f, 3f), "faded out");
+                Assert.True(game.Until(() => fade.color.a == 1f, 3f), "faded out");
                 Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
-                Assert.True(Until(game, () => fade.color.a == 0f, 2f), "faded in");
+                Assert.True(game.Until(() => fade.color.a == 0f, 2f), "faded in");
                 Assert.InRange((GameObject.Find("PassageCinematic/WallView").transform.position - camera.position).magnitude, 0f, 0.01f);
-                Assert.True(Until(game, () => GameManager.GetGameplayState() == GameManager.GameplayState.GAMEPLAY, 3f));
+                Assert.True(game.Until(() => GameManager.GetGameplayState() == GameManager.GameplayState.GAMEPLAY, 3f));
                 Assert.InRange((GameObject.Find("SlidingWall/WallOpen").transform.position - wall.position).magnitude, 0f, 0.01f);
                 Assert.Equal(closed, GameObject.Find("IndependentSFXPlayers/SFXPlayer0").transform.position);
                 Assert.Equal(GameObject.Find("CheckPoint_1").GetComponent<ArrowCheckpoint>(), SceneBuilder.Get(ArrowController.Instance, "currentArrowCheckpoint"));
@@ -350,16 +340,16 @@ namespace Game.Tests
                 int kaihin = save.IndexOf("<gameState>Level_B_Kaihin</gameState>");
                 game.WriteSave(save.Substring(0, kaihin) + save.Substring(kaihin).Replace("<mapPointState>Open</mapPointState>", "<mapPointState>Closed</mapPointState>"));
                 game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue", "wait 3", "tapon CounselCinematic");
-                Assert.True(Until(game, () => Bubble() == "Welcome home to Ako, samurai.", 5f), "the player talks with the monk");
-                Assert.True(Until(game, () => GameRun.Find<UILabel>(HUD + "extendedDialogue/textLabel")?.text == "The harbour of Kaihin waits for you. Learn to swim before you go.", 6f));
+                Assert.True(game.Until(() => Bubble() == "Welcome home to Ako, samurai.", 5f), "the player talks with the monk");
+                Assert.True(game.Until(() => GameRun.Find<UILabel>(HUD + "extendedDialogue/textLabel")?.text == "The harbour of Kaihin waits for you. Learn to swim before you go.", 6f));
                 Assert.False(GameRun.Active(HUD + "worldMapButton"), "the vendors' buttons put away");
-                Assert.True(Until(game, () => GameRun.Find<UILabel>(SIDE_PAGE)?.text == "1/2", 4f), "the side tutorial shows how to walk");
+                Assert.True(game.Until(() => GameRun.Find<UILabel>(SIDE_PAGE)?.text == "1/2", 4f), "the side tutorial shows how to walk");
                 Assert.Equal("Skill learnt: Swimming", ((UILabel)SceneBuilder.Get(GameRun.Find<UINotifyWindow>("UINotifyWindow"), "topNotificationLabel")).text);
                 Assert.Contains(SkillData.IdEnum.Swimming, PlayerComponent.Instance.UnlockedSkillsIds);
                 Assert.Contains("[WorldMapManager] Map point Level_B_Kaihin is now Open", game.Log.ToString());
                 Assert.Equal(GameState.STATE.Level_B_Kaihin, WorldMapManager.Instance.GetNext());
-                Assert.True(Until(game, () => GameRun.Find<UILabel>(SIDE_PAGE).text == "2/2", 3f), "then how to run");
-                Assert.True(Until(game, () => SceneManager.GetActiveScene().name == "Cutscene_1_Opening", 2f));
+                Assert.True(game.Until(() => GameRun.Find<UILabel>(SIDE_PAGE).text == "2/2", 3f), "then how to run");
+                Assert.True(game.Until(() => SceneManager.GetActiveScene().name == "Cutscene_1_Opening", 2f));
                 string saved = game.SaveXml();
                 Assert.Contains("<UnlockedSkills>Swimming</UnlockedSkills>", saved);
                 Assert.Matches("<gameState>Level_B_Kaihin</gameState>\\s*<mapPointState>Open</mapPointState>", saved);

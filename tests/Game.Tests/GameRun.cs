@@ -70,6 +70,16 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Runs frames until the condition holds, for at most the given simulated seconds; whether it holds.</summary>
+        public bool Until(Func<bool> condition, float seconds)
+        {
+            for (int frame = 0; frame < seconds * 60f && !condition(); frame++)
+            {
+                Run("frames 1");
+            }
+            return condition();
+        }
+
         public static T Find<T>(string name) where T : Component
         {
             GameObject gameObject = GameObject.Find(name);

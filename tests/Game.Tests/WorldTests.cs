@@ -13,16 +13,6 @@ namespace Game.Tests
             get { return PlayerController.Instance.transform.position; }
         }
 
-        // Runs frames until the condition holds, at most the given seconds.
-        private static void WaitUntil(GameRun game, System.Func<bool> condition, float seconds)
-        {
-            for (int frame = 0; frame < seconds * 60f && !condition(); frame++)
-            {
-                game.Run("frames 1");
-            }
-            Assert.True(condition());
-        }
-
         [Fact]
         public void ThePressurePlateOpensTheGateAfterItsDelay()
         {
@@ -31,7 +21,7 @@ namespace Game.Tests
                 GateComponent gate = GameRun.Find<GateComponent>("Gate");
                 PressurePlateComponent plate = GameRun.Find<PressurePlateComponent>("PressurePlate");
                 game.Run("tapon PressurePlate");
-                WaitUntil(game, () => plate.IsActivate, 5f);
+                Assert.True(game.Until(() => plate.IsActivate, 5f));
                 Assert.True(GameRun.Find<Animation>("PressurePlate").IsPlaying("Take 001"));
                 game.Run("wait 0.9");
                 Assert.False(gate.isOpen());
@@ -50,7 +40,7 @@ namespace Game.Tests
                 Rigidbody plank = GameRun.Find<Rigidbody>("FallingPlatform/Plank0");
                 float top = plank.transform.position.y;
                 game.Run("tapon FallingPlatform");
-                WaitUntil(game, () => plank.GetComponent<PlatformVibrationComponent>() != null, 5f);
+                Assert.True(game.Until(() => plank.GetComponent<PlatformVibrationComponent>() != null, 5f));
                 game.Run("wait 1.4");
                 Assert.True(plank.isKinematic);
                 Assert.InRange(plank.transform.position.y, top - 0.05f, top + 0.05f);
@@ -79,7 +69,7 @@ namespace Game.Tests
             {
                 BoxCollider area = GameRun.Find<BoxCollider>("RestrictedArea");
                 game.Run("tapon RestrictedArea");
-                WaitUntil(game, () => GameManager.GetGameplayState() == GameManager.GameplayState.CINEMATIC, 5f);
+                Assert.True(game.Until(() => GameManager.GetGameplayState() == GameManager.GameplayState.CINEMATIC, 5f));
                 Assert.InRange((PlayerPosition - area.bounds.ClosestPoint(PlayerPosition)).magnitude, 0f, 0.5f);
                 game.Run("wait 3");
                 Assert.Equal(GameManager.GameplayState.GAMEPLAY, GameManager.GetGameplayState());
