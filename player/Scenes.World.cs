@@ -223,7 +223,11 @@ namespace Player
             PlaySoundEffectGameAction grind = Step<PlaySoundEffectGameAction>(scene, steps, "StoneGrinds");
             SceneBuilder.Set(grind, "audioClipToPlay", Resources.Load<AudioClip>("Audio/World/wall_slide"));
             SceneBuilder.Set(grind, "soundPositionReference", wall);
-            SceneBuilder.Set(Step<ObjectDisplacerGameAction>(scene, steps, "WallSlides"), "objectDisplacer", displacer);
+            // The step slides the wall with a displacer of its own, so that it hears its own slide only, not the lesson's nor the player's.
+            ObjectDisplacerGameAction slides = Step<ObjectDisplacerGameAction>(scene, steps, "WallSlides");
+            ObjectDisplacer own = slides.gameObject.AddComponent<ObjectDisplacer>();
+            SceneBuilder.Set(own, "movements", Records(own, "movements", new[] { new object[] { "transformToMove", wall, "target", displacer.transform.Find("WallOpen"), "speed", 2f } }));
+            SceneBuilder.Set(slides, "objectDisplacer", own);
             SceneBuilder.Set(Step<TriggerArrowCheckpointGameAction>(scene, steps, "ArrowToLevelEnd"), "arrowCheckpointToTrigger", scene.Find<CheckPoint>().GetComponent<ArrowCheckpoint>());
             SetSpawnPositionGameAction spawn = Step<SetSpawnPositionGameAction>(scene, steps, "SpawnByTheWall");
             SceneBuilder.Set(spawn, "gameState", GameState.STATE.Level_001);

@@ -332,6 +332,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLessonDoneFirstSlidesTheWallAndLeavesThePassageCinematicToItsZone()
+        {
+            using (GameRun game = GameRun.Travel("Level_001"))
+            {
+                Transform camera = Camera.main.transform;
+                game.Run("tapon GestureTutorial", "wait 2", "tapon Enemy_Sentry", "wait 1.5", "swipe 500 300 800 300", "wait 4.5", "tapon Player", "wait 0.5",
+                    "doubletap 900 200", "wait 2");
+                Assert.Equal("The west wall has slid open.", GameRun.Find<UILabel>("UINotifyWindow/topNotificationLabel").text);
+                Assert.Equal(GameManager.GameplayState.GAMEPLAY, GameManager.GetGameplayState());
+                game.Run("tapon PressurePlate", "wait 2", "tapon PassageCinematic");
+                Assert.True(game.Until(() => GameManager.GetGameplayState() == GameManager.GameplayState.CINEMATIC, 2f));
+                Assert.True(game.Until(() => (GameObject.Find("PassageCinematic/WallView").transform.position - camera.position).magnitude < 0.01f, 2f), "the view of the wall");
+                Assert.True(game.Until(() => GameManager.GetGameplayState() == GameManager.GameplayState.GAMEPLAY, 3f));
+                Assert.True(game.Until(() => (camera.position - PlayerController.Instance.transform.position).magnitude > 9f, 4f), "the bird view follows the player");
+            }
+        }
+
+        [Fact]
         public void TheMonksCounselTalksTeachesSwimmingOpensKaihinShowsHowToWalkThenTellsTheOpening()
         {
             using (GameRun game = new GameRun())
