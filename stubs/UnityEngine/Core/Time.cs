@@ -34,7 +34,20 @@ namespace UnityEngine
             get { return (float)unscaledNow; }
         }
 
-        public static float timeScale { get; set; } = 1f;
+        private static float scale = 1f;
+
+        // A negative scale is ignored, as Unity does: the last valid one stays.
+        public static float timeScale
+        {
+            get { return scale; }
+            set
+            {
+                if (value >= 0f)
+                {
+                    scale = value;
+                }
+            }
+        }
 
         public static float fixedDeltaTime { get; set; } = 1f / 60f;
 
