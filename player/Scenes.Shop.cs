@@ -240,8 +240,7 @@ namespace Player
         {
             if (scene.Find<InternetConnectionManager>() == null)
             {
-                InternetConnectionManager connection = scene.Object("InternetConnectionManager", null, typeof(InternetConnectionManager)).GetComponent<InternetConnectionManager>();
-                SceneBuilder.Set(connection, "hostToCheck", "localhost");
+                ConnectionCheck(scene);
             }
             UINewVersionAvailableWindow version = scene.Window<UINewVersionAvailableWindow>(ui, UIEnumIdentifier.UINewVersionAvailableWindow);
             SceneBuilder.Button(scene.Object("ButtonOk", version.transform), version, "OnOkClicked");

@@ -43,11 +43,9 @@ namespace Player
             SceneBuilder.Button(scene.Object("ButtonNo", wantToDownload), obbWindow, "DownloadNoClicked");
             SceneBuilder.Button(scene.Object("ButtonRetry", noInternet), obbWindow, "InternetConnectionRetryClicked");
             scene.Object("SplashScreenManager", null, typeof(BushidoObbDownloader), typeof(SplashScreenManager));
-            // The build's choices, set at the start: GAME_EXPANSION_FILES=1 uses expansion files; GAME_CONNECTION_HOST is
-            // the host the connection check looks up, this machine unless set, so that runs never reach the internet.
+            // The build's choice, set at the start: GAME_EXPANSION_FILES=1 uses expansion files.
             SceneBuilder.Set(scene.Find<VersionController>(), "useExpansionFiles", System.Environment.GetEnvironmentVariable("GAME_EXPANSION_FILES") == "1");
-            InternetConnectionManager connection = scene.Object("InternetConnectionManager", null, typeof(InternetConnectionManager)).GetComponent<InternetConnectionManager>();
-            SceneBuilder.Set(connection, "hostToCheck", System.Environment.GetEnvironmentVariable("GAME_CONNECTION_HOST") ?? "localhost");
+            ConnectionCheck(scene);
             scene.Activate();
         }
 
@@ -148,6 +146,14 @@ namespace Player
                 scene.Object("GameManager", null, typeof(GameManager));
             }
             MapPoints(scene, scene.Object("WorldMapManager", null, typeof(WorldMapManager)).transform);
+        }
+
+        /// <summary>The connection check, looking up the build's choice of host: GAME_CONNECTION_HOST, this machine unless set, so that
+        /// runs never reach the internet.</summary>
+        internal static void ConnectionCheck(SceneBuilder scene)
+        {
+            InternetConnectionManager connection = scene.Object("InternetConnectionManager", null, typeof(InternetConnectionManager)).GetComponent<InternetConnectionManager>();
+            SceneBuilder.Set(connection, "hostToCheck", System.Environment.GetEnvironmentVariable("GAME_CONNECTION_HOST") ?? "localhost");
         }
 
         /// <summary>CachedPersistenceController, which stands in for the player where there is none: the save's level, mon and items
