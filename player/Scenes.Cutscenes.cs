@@ -54,9 +54,9 @@ namespace Player
         private static void Opening(string[] phrases, GameState.STATE nextScene, bool loadsSave)
         {
             SceneBuilder scene = new SceneBuilder();
-            Managers(scene, loadsSave);
             if (loadsSave)
             {
+                scene.Object("GameManager", null, typeof(GameManager));
                 CachedPersistence(scene);
             }
             scene.Object("EasyTouch", null, typeof(EasyTouch));
@@ -97,7 +97,6 @@ namespace Player
         private static void Cutscene()
         {
             SceneBuilder scene = new SceneBuilder();
-            Managers(scene, false);
             UIManager ui = scene.UiRoot();
             CutsceneWindow(scene, ui);
             scene.Object("CutsceneManagers", null, typeof(LoadingSceneManager), typeof(CutsceneManager));

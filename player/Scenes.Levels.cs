@@ -49,7 +49,7 @@ namespace Player
         {
             SceneBuilder scene = new SceneBuilder();
             prefabs = null;
-            Managers(scene, true);
+            scene.Object("GameManager", null, typeof(GameManager));
             GameObject camera = scene.Object("Main Camera", null, typeof(Camera), typeof(AudioListener), typeof(CameraController));
             camera.tag = "MainCamera";
             // Bird view keeps the camera's scene rotation: looking down at the spawn from the bird view offset.

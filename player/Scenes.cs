@@ -32,7 +32,6 @@ namespace Player
         {
             SceneBuilder scene = new SceneBuilder();
             KeptManagers(scene);
-            Managers(scene, false);
             UIManager ui = scene.UiRoot();
             scene.Window<UISplashWindow>(ui, UIEnumIdentifier.UISplashWindow);
             UIPreObbDownloaderWindow obbWindow = scene.Window<UIPreObbDownloaderWindow>(ui, UIEnumIdentifier.UIPreObbDownloaderWindow);
@@ -53,7 +52,7 @@ namespace Player
         private static void Menu()
         {
             SceneBuilder scene = new SceneBuilder();
-            Managers(scene, true);
+            scene.Object("GameManager", null, typeof(GameManager));
             CachedPersistence(scene);
             UIManager ui = scene.UiRoot();
             UIMainMenuWindow menu = scene.Window<UIMainMenuWindow>(ui, UIEnumIdentifier.UIMainMenuWindow);
@@ -115,7 +114,6 @@ namespace Player
         private static void LoadingScreen()
         {
             SceneBuilder scene = new SceneBuilder();
-            Managers(scene, false);
             UIManager ui = scene.UiRoot();
             scene.Window<UILoadingWindow>(ui, UIEnumIdentifier.UILoadingWindow);
             scene.Object("LoadingManagers", null, typeof(LoadingSceneManager), typeof(LoadingWindowManager));
@@ -124,28 +122,18 @@ namespace Player
 
         /// <summary>The managers the game makes once, in its first scene, and keeps through every load (they listen to the save, to static
         /// events and to OnLevelWasLoaded): the save with its default and god data, version, DeltaDNA bridge, the in-app store, analytics,
-        /// sign-in, engagements and notifications.</summary>
+        /// sign-in, engagements, notifications, and the world map with its points.</summary>
         private static void KeptManagers(SceneBuilder scene)
         {
             foreach (Type manager in new[] { typeof(PersistenceManager), typeof(VersionController), typeof(DeltaDnaBridge), typeof(BushidoIapManager),
-                typeof(AnalyticsManager), typeof(FacebookIntegrationManager), typeof(EngagementManager), typeof(NotifyManager) })
+                typeof(AnalyticsManager), typeof(FacebookIntegrationManager), typeof(EngagementManager), typeof(NotifyManager), typeof(WorldMapManager) })
             {
                 UnityEngine.Object.DontDestroyOnLoad(scene.Object(manager.Name, null, manager));
             }
             PersistenceManager persistence = scene.Find<PersistenceManager>();
             SceneBuilder.Set(persistence, "defaultStateDataXml", Resources.Load<TextAsset>("xml/DefaultStateData"));
             SceneBuilder.Set(persistence, "godStateDataXml", Resources.Load<TextAsset>("xml/GodStateData"));
-        }
-
-        /// <summary>The managers each scene holds beside the kept ones: the world map with its points, and GameManager where the scene
-        /// loads the save at its start.</summary>
-        internal static void Managers(SceneBuilder scene, bool loadsSave)
-        {
-            if (loadsSave)
-            {
-                scene.Object("GameManager", null, typeof(GameManager));
-            }
-            MapPoints(scene, scene.Object("WorldMapManager", null, typeof(WorldMapManager)).transform);
+            MapPoints(scene, scene.Find<WorldMapManager>().transform);
         }
 
         /// <summary>The connection check, looking up the build's choice of host: GAME_CONNECTION_HOST, this machine unless set, so that

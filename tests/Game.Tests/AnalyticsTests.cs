@@ -61,6 +61,7 @@ namespace Game.Tests
                 Assert.Equal(3500, PlayerComponent.Instance.GetMon());
                 Assert.Equal("W_Katana", Params("bushidoTransaction").Single()["purchasedItemId"]);
                 Assert.Equal(new[] { "SplashScreen", "Menu", "LoadingScreen", "Level_A_AkoCastle" }, Params("sceneLoaded").Select(e => e["currentLevel"]));
+                Assert.Equal("Level_001", Params("sceneLoaded").Last()["nextLevel"].ToString());
 
                 game.Run("quit");
                 Assert.True(EngineLoop.QuitRequested);

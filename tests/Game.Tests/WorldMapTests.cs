@@ -111,7 +111,12 @@ namespace Game.Tests
                 Assert.Equal("Hero", Label("UIWorldMapWindow/Dialogue/nameLabel"));
                 game.Run("click UIWorldMapWindow/Dialogue");
                 Assert.False(GameRun.Active("UIWorldMapWindow/Dialogue"));
-                Assert.Empty(WorldMapManager.Instance.MapPoints[GameState.STATE.Level_A_AkoCastle].Dialogue);
+
+                // Once told, it is not told again in the session: the castle reloaded, its HUD button opens the map without it.
+                game.Run("click " + MAP + "Level_A_AkoCastle", "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4",
+                    "click UIHudWindow/worldMapButton", "frames 1");
+                Assert.True(GameRun.Active("UIWorldMapWindow"));
+                Assert.False(GameRun.Active("UIWorldMapWindow/Dialogue"));
             }
         }
     }

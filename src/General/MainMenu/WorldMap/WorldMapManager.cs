@@ -63,7 +63,8 @@ public class WorldMapManager : MonoBehaviour
         }
     }
 
-    private void Start()
+    // Kept through every load: each level's HUD world map button opens the map.
+    private void OnLevelWasLoaded(int level)
     {
         if (instance == this && HudManager.Instance != null)
         {
