@@ -38,6 +38,7 @@ namespace Player
             ((System.Collections.Generic.List<string>)SceneBuilder.Get(inventory, "equipmentItems")).Add("W_Katana");
             enemy.AddComponent<SmartObjects.SmartObjectsInteractor>();
             SceneBuilder.Set(enemy.AddComponent<TapReceiver>(), "characterComponent", component);
+            CharacterSounds(enemy.GetComponent<CharacterAudioController>());
 
             CharacterBaseController controller = enemy.AddComponent<CharacterBaseController>();
             SceneBuilder.Set(controller, "normalMoveSpeed", 3f);

@@ -28,7 +28,6 @@ namespace Player
                 SceneBuilder.Set(trigger.GetComponent<TutorialTriggerComponent>(), "tutorialId", TutorialManager.TutorialID.Combat);
                 GameObject sentry = Enemy(scene, "Enemy_Sentry", GESTURE_TUTORIAL_POSITION + new Vector3(-6f, 0f, -8f));
                 sentry.transform.rotation = Quaternion.LookRotation(Vector3.back);
-                CharacterSounds(sentry.GetComponent<CharacterAudioController>());
                 GuideGestureTutorial(scene, sentry.GetComponent<EnemyComponent>(), player.transform);
                 WestWallEvents(scene);
             }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Xml;
 using KiPowers;
 using Ui;
 using UnityEngine;
@@ -71,8 +72,11 @@ namespace Player
                     SceneBuilder.Set(item, "generaUse", true);
                     break;
                 case ItemData.PrefabIdEnum.Item_Armor:
-                    SceneBuilder.Set(item, "doEffectOnEquip", true);
-                    SceneBuilder.Set(item, "undoEffectOnUnequip", true);
+                    // Armour does its effect and wears on the character wearing it: a level's player; an emulated inventory only holds it.
+                    if (scene.Find<PlayerComponent>() != null)
+                    {
+                        prefab.AddComponent<Armor>();
+                    }
                     break;
                 case ItemData.PrefabIdEnum.Item_ExtraSlots:
                     prefab.AddComponent<ExtraSlots>();
@@ -242,6 +246,7 @@ namespace Player
             SceneBuilder.Set(sheet, "skillSlot", skills.ToArray());
 
             ItemDescriptionWindow(scene, ui);
+            ItemAtlas(scene, ui);
 
             UIKiPowersDescriptionWindow kiPower = scene.Window<UIKiPowersDescriptionWindow>(ui, UIEnumIdentifier.UIKiPowersDescriptionWindow);
             SceneBuilder.Button(kiPower, "buttonAssignPoints", "ButtonAssignPointsOnClick");
@@ -326,6 +331,21 @@ namespace Player
                 Transform parent = ((GameObject)SceneBuilder.Get(window, container)).transform;
                 SceneBuilder.Set(window, bars, scene.Object(bars, parent, typeof(UIIntensityBars)).GetComponent<UIIntensityBars>());
             }
+        }
+
+        /// <summary>UIManager's item atlas, where the sheet, the HUD's ready items and the shops find each item's icon: the icons of the
+        /// items' XML and the empty slot's.</summary>
+        private static void ItemAtlas(SceneBuilder scene, UIManager ui)
+        {
+            UIAtlas atlas = scene.Object("ItemAtlas", ui.transform, typeof(UIAtlas)).GetComponent<UIAtlas>();
+            atlas.spriteList.Add(new UISpriteData { name = "GUI_inventory_none" });
+            XmlDocument items = new XmlDocument();
+            items.LoadXml(Resources.Load<TextAsset>("xml/Items").text);
+            foreach (XmlNode icon in items.GetElementsByTagName("SpriteIconName"))
+            {
+                atlas.spriteList.Add(new UISpriteData { name = icon.InnerText });
+            }
+            SceneBuilder.Set(ui, "itemAtlas", new[] { atlas });
         }
 
         private static GameObject[] Objects(SceneBuilder scene, Transform parent, string name, int count)

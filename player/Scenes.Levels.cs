@@ -258,6 +258,7 @@ namespace Player
         {
             GameObject player = CharacterBody(scene, "Player", "Player", PlayerAnimator());
             PlayerComponent component = player.AddComponent<PlayerComponent>();
+            SceneBuilder.Set(component, "name", "Hero");
             player.AddComponent<InventoryInitializer>();
             player.AddComponent<Trader>();
             SceneBuilder.Set(player.AddComponent<ItemsCollector>(), "sqrDistanceToCollect", 2.25f);
@@ -405,10 +406,13 @@ namespace Player
             UIMoneyEarnedComponent moneyEarned = HudPrefab(hud, "moneyEarnedPrefab", typeof(UILabel), typeof(UIMoneyEarnedComponent)).GetComponent<UIMoneyEarnedComponent>();
             SceneBuilder.Set(moneyEarned, "label", moneyEarned.GetComponent<UILabel>());
             SceneBuilder.Set(moneyEarned, "duration", 1f);
+            SceneBuilder.Set(moneyEarned, "startSpeed", 100f);
+            SceneBuilder.Set(moneyEarned, "offSetY", 0.05f);
             HudPrefab(hud, "floatingTextPrefab", typeof(UIHudFloatingText));
             HudPrefab(hud, "combatSpritePrefab", typeof(UIHudCombatSprites));
             UIButton parryIcon = SceneBuilder.Button(HudPrefab(hud, "parryIconPrefab", typeof(UIParryIcon)), hud, "ParryIconOnClick");
             parryIcon.onClick[0].parameters[0].obj = parryIcon.gameObject;
+            SceneBuilder.Hide(parryIcon.GetComponent<UIParryIcon>(), "perfectUiGameObject", "confirmedUiGameObject");
             HudPrefab(hud, "duelParryIconPrefab", typeof(UIParryIcon));
             // The dialogue bubble: a label for its text and a collider on its background for taps, on the UI layer.
             UIHudSimpleDialogueComponent bubble = HudPrefab(hud, "simpleDialoguePrefab", typeof(UIHudSimpleDialogueComponent)).GetComponent<UIHudSimpleDialogueComponent>();

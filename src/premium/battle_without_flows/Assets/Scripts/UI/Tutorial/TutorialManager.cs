@@ -244,7 +244,7 @@ public class TutorialManager : MonoBehaviour
         window.ParentToGesturesHolder(gesture.transform);
         gesture.transform.localScale = Vector3.one;
         gesture.gameObject.SetActive(true);
-        gesture.OnFinishedPlay += GestureFinishedPlay;
+        gesture.OnFinishedPlay += () => GestureFinishedPlay(gesture);
         gesture.OutsideOnFadeOutFinished += () => GestureFadeOutFinished(gesture);
         currentGesture = gesture;
         gestureTarget = target;
@@ -263,9 +263,9 @@ public class TutorialManager : MonoBehaviour
         CloseWindowIfIdle();
     }
 
-    private void GestureFinishedPlay()
+    private void GestureFinishedPlay(TutorialGesture gesture)
     {
-        if (OnGestureFinished != null)
+        if (gesture == currentGesture && OnGestureFinished != null)
             OnGestureFinished();
     }
 
