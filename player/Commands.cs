@@ -117,6 +117,11 @@ namespace Player
                 return;
             }
             Vector3 point = Camera.main.WorldToScreenPoint(target.transform.position);
+            if (point.z <= 0f || point.x < 0f || point.x > Screen.width || point.y < 0f || point.y > Screen.height)
+            {
+                output.WriteLine("off the screen: " + name);
+                return;
+            }
             output.WriteLine("tap at " + point.x.ToString("0", CultureInfo.InvariantCulture) + " " + point.y.ToString("0", CultureInfo.InvariantCulture));
             Tap(new Vector2(point.x, point.y));
         }

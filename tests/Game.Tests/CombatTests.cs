@@ -20,11 +20,11 @@ namespace Game.Tests
             get { return PlayerComponent.Instance; }
         }
 
-        // Locks Enemy_1 with a tap and walks towards it, into the foes' sight, until it stands at striking distance.
+        // Walks towards the foes, into their sight, locks Enemy_1 with a tap once the camera shows it, and waits till it stands at striking distance.
         private static void Engage(GameRun game)
         {
             Vector3 near = Camera.main.WorldToScreenPoint(Scenes.SPAWN_POSITION + new Vector3(0f, 0f, 4f));
-            game.Run("tapon Enemy_1", "wait 0.5", "tap " + (int)near.x + " " + (int)near.y);
+            game.Run("tap " + (int)near.x + " " + (int)near.y, "wait 1", "tapon Enemy_1");
             Assert.True(Hero.HasLockTargetOf(Foe("Enemy_1")));
             Assert.True(game.Until(() => (Foe("Enemy_1").transform.position - Hero.transform.position).magnitude < 2f, 6f));
         }
@@ -72,7 +72,7 @@ namespace Game.Tests
                 Vector3 near = Camera.main.WorldToScreenPoint(Scenes.SPAWN_POSITION + new Vector3(0f, 0f, 4f));
                 game.Run("tap " + (int)near.x + " " + (int)near.y);
                 Assert.True(game.Until(() => Foe("Enemy_1").IsOnFlank() && Foe("Enemy_2").IsOnFlank(), 5f));
-                game.Run("tapon Enemy_1", "wait 0.5");
+                game.Run("wait 1", "tapon Enemy_1", "wait 0.5");
                 Assert.False(GameRun.Active("UIHudWindow/buttonPlayerSheetCollider"));
                 foreach (EnemyComponent foe in new[] { Foe("Enemy_1"), Foe("Enemy_2") })
                 {

@@ -267,7 +267,7 @@ namespace Game.Tests
                 float durability = blade.CurrentDurability;
                 float health = hero.GetHealth();
                 // Round the foes' sight into the challenge's zone.
-                game.Run("tapon CheckPoint_1", "wait 3", "tapon DuelCinematic");
+                game.Run("tapon CheckPoint_1", "wait 3", "tap 808 188", "wait 1", "tapon DuelCinematic");
                 Assert.False(challenger.IsAwareOfAnEnemy());
                 Assert.True(game.Until(() => challenger.IsSetToAnAttackState(), 6f), "the challenger strikes");
                 Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());

@@ -174,7 +174,7 @@ namespace Game.Tests
                 for (int i = 0; i < 10 && Vector3.Distance(foe.transform.position, PlayerController.Instance.transform.position) > 3f; i++)
                 {
                     Vector3 player = PlayerController.Instance.transform.position;
-                    game.Run("tap " + Screen(foe.transform.position + (player - foe.transform.position).normalized * 2f), "wait 0.5");
+                    game.Run("tap " + Screen((foe.transform.position + player) / 2f), "wait 0.5");
                 }
                 float health = foe.GetHealth();
                 game.Run("drag " + KI_BUTTON + "ButtonDrag " + KI_BUTTON + "Option0", "wait 0.6");

@@ -70,11 +70,12 @@ namespace Game.Tests
         {
             using (GameRun game = GameRun.Travel("Level_004"))
             {
-                game.Run("tapon LevelEnd", "wait 4", "click " + VICTORY + "buttonContinue", "wait 5");
+                // Each level end lies below the screen from the spawn: a walk towards it brings it into view.
+                game.Run("tap 400 20", "wait 2", "tapon LevelEnd", "wait 4", "click " + VICTORY + "buttonContinue", "wait 5");
                 Assert.Equal("Level_005", SceneManager.GetActiveScene().name);
                 Assert.Equal(1, WorldMapManager.Instance.MapPoints[GameState.STATE.Level_004].Replay);
 
-                game.Run("tapon LevelEnd", "wait 4", "click " + VICTORY + "buttonContinue", "wait 3");
+                game.Run("tap 400 20", "wait 2", "tapon LevelEnd", "wait 4", "click " + VICTORY + "buttonContinue", "wait 3");
                 Assert.Equal("Cutscene_2", SceneManager.GetActiveScene().name);
                 game.Run("wait 1", "tap 640 360", "wait 1", "tap 640 360", "wait 1", "tap 640 360", "wait 2");
                 Assert.Equal("Cutscene 2 dialogue, phrase 1.", GameRun.Find<UILabel>("DarkVision/TalkFrame/label").text);
