@@ -223,10 +223,10 @@ namespace Player
             PlaySoundEffectGameAction grind = Step<PlaySoundEffectGameAction>(scene, steps, "StoneGrinds");
             SceneBuilder.Set(grind, "audioClipToPlay", Resources.Load<AudioClip>("Audio/World/wall_slide"));
             SceneBuilder.Set(grind, "soundPositionReference", wall);
-            // The step slides the wall with a displacer of its own, so that it hears its own slide only, not the lesson's nor the player's.
+            // The step slides the wall with a displacer of its own, moving it as the wall's does, so that it hears its own slide only, not the lesson's nor the player's.
             ObjectDisplacerGameAction slides = Step<ObjectDisplacerGameAction>(scene, steps, "WallSlides");
             ObjectDisplacer own = slides.gameObject.AddComponent<ObjectDisplacer>();
-            SceneBuilder.Set(own, "movements", Records(own, "movements", new[] { new object[] { "transformToMove", wall, "target", displacer.transform.Find("WallOpen"), "speed", 2f } }));
+            SceneBuilder.Set(own, "movements", SceneBuilder.Get(displacer, "movements"));
             SceneBuilder.Set(slides, "objectDisplacer", own);
             SceneBuilder.Set(Step<TriggerArrowCheckpointGameAction>(scene, steps, "ArrowToLevelEnd"), "arrowCheckpointToTrigger", scene.Find<CheckPoint>().GetComponent<ArrowCheckpoint>());
             SetSpawnPositionGameAction spawn = Step<SetSpawnPositionGameAction>(scene, steps, "SpawnByTheWall");
