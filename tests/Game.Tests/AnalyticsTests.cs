@@ -16,8 +16,7 @@ namespace Game.Tests
 
         private static List<string> CodeFlow()
         {
-            return DDNA.Instance.Events.Where(e => (string)e["eventName"] == "trackInitialCodeFlow")
-                .Select(e => ((Dictionary<string, object>)e["eventParams"])["trackInitialCodeFlowId"].ToString()).ToList();
+            return GameRun.Params("trackInitialCodeFlow").Select(e => e["trackInitialCodeFlowId"].ToString()).ToList();
         }
 
         [Fact]
@@ -40,11 +39,6 @@ namespace Game.Tests
             }
         }
 
-        private static List<Dictionary<string, object>> Params(string eventName)
-        {
-            return DDNA.Instance.Events.Where(e => (string)e["eventName"] == eventName).Select(e => (Dictionary<string, object>)e["eventParams"]).ToList();
-        }
-
         [Fact]
         public void AContinuedGameRecordsItsSaveEachSceneOnceOnePurchaseOnceAndTheQuit()
         {
@@ -52,20 +46,20 @@ namespace Game.Tests
             {
                 game.WriteSave(Resources.Load<TextAsset>("xml/GodStateData").text.Replace("<level>1</level>", "<level>2</level>").Replace("<mon>999999</mon>", "<mon>4000</mon>"));
                 game.Run("wait 5", "click UIMainMenuWindow/goButtonContinue");
-                Dictionary<string, object> continued = Params("continue").Single();
+                Dictionary<string, object> continued = GameRun.Params("continue").Single();
                 Assert.Equal(2, continued["userLevel"]);
                 Assert.Equal(4000, continued["money"]);
 
                 game.Run("wait 3", "tapon Shopkeeper_Smith", "wait 3", "click UIShopWindow/showcaseContainer/Showcase0",
                     "click UIShopWindow/catalogContainer/actionButton", "frames 2");
                 Assert.Equal(3500, PlayerComponent.Instance.GetMon());
-                Assert.Equal("W_Katana", Params("bushidoTransaction").Single()["purchasedItemId"]);
-                Assert.Equal(new[] { "SplashScreen", "Menu", "LoadingScreen", "Level_A_AkoCastle" }, Params("sceneLoaded").Select(e => e["currentLevel"]));
-                Assert.Equal("Level_001", Params("sceneLoaded").Last()["nextLevel"].ToString());
+                Assert.Equal("W_Katana", GameRun.Params("bushidoTransaction").Single()["purchasedItemId"]);
+                Assert.Equal(new[] { "SplashScreen", "Menu", "LoadingScreen", "Level_A_AkoCastle" }, GameRun.Params("sceneLoaded").Select(e => e["currentLevel"]));
+                Assert.Equal("Level_001", GameRun.Params("sceneLoaded").Last()["nextLevel"].ToString());
 
                 game.Run("quit");
                 Assert.True(EngineLoop.QuitRequested);
-                Assert.Single(Params("gameEnded"));
+                Assert.Single(GameRun.Params("gameEnded"));
             }
         }
     }

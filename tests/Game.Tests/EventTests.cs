@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Player;
 using SmartObjects;
 using Ui;
@@ -368,8 +369,7 @@ namespace Game.Tests
                 Assert.Equal(GameState.STATE.Level_B_Kaihin, WorldMapManager.Instance.GetNext());
                 Assert.True(game.Until(() => GameRun.Find<UILabel>(SIDE_PAGE).text == "2/2", 3f), "then how to run");
                 Assert.True(game.Until(() => SceneManager.GetActiveScene().name == "Cutscene_1_Opening", 2f));
-                Dictionary<string, object> loaded = (Dictionary<string, object>)DeltaDNA.DDNA.Instance.Events.FindLast(e => (string)e["eventName"] == "sceneLoaded")["eventParams"];
-                Assert.Equal("Level_B_Kaihin", loaded["nextLevel"].ToString());
+                Assert.Equal("Level_B_Kaihin", GameRun.Params("sceneLoaded").Last()["nextLevel"].ToString());
                 string saved = game.SaveXml();
                 Assert.Contains("<UnlockedSkills>Swimming</UnlockedSkills>", saved);
                 Assert.Matches("<gameState>Level_B_Kaihin</gameState>\\s*<mapPointState>Open</mapPointState>", saved);

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using DeltaDNA;
 using System.IO;
 using System.Text;
 using Facebook.Unity;
@@ -78,6 +81,12 @@ namespace Game.Tests
                 Run("frames 1");
             }
             return condition();
+        }
+
+        /// <summary>The parameters of each DeltaDNA event of that name recorded so far, in order.</summary>
+        public static List<Dictionary<string, object>> Params(string eventName)
+        {
+            return DDNA.Instance.Events.Where(e => (string)e["eventName"] == eventName).Select(e => (Dictionary<string, object>)e["eventParams"]).ToList();
         }
 
         public static T Find<T>(string name) where T : Component

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DeltaDNA;
 using Player;
 using Ui;
 using UnityEngine;
@@ -115,7 +114,7 @@ namespace Game.Tests
                 game.Run("wait 2");
                 Assert.Equal("1,000,099", GameRun.Find<UILabel>(HUD + "labelMoney").text);
                 Assert.Equal("10", GameRun.Find<UILabel>(HUD + "labelCharm").text);
-                Dictionary<string, object> levelUp = (Dictionary<string, object>)DDNA.Instance.Events.Last(e => (string)e["eventName"] == "characterLevelUp")["eventParams"];
+                Dictionary<string, object> levelUp = GameRun.Params("characterLevelUp").Last();
                 Assert.Equal("Level_A_AkoCastle", levelUp["currentLevel"]);
                 Assert.Equal(1000099, levelUp["money"]);
             }

@@ -53,7 +53,7 @@ namespace Game.Tests
                 Assert.Equal("LoadingScreen", SceneManager.GetActiveScene().name);
                 Assert.Equal(GameState.STATE.Level_A_AkoCastle, GameState.state);
                 Assert.True(File.Exists(game.SavePath));
-                Dictionary<string, object> continued = (Dictionary<string, object>)DDNA.Instance.Events.Last(e => (string)e["eventName"] == "continue")["eventParams"];
+                Dictionary<string, object> continued = GameRun.Params("continue").Last();
                 Assert.Equal("Level_A_AkoCastle", continued["currentLevel"]);
                 Assert.Equal("Level_001", continued["nextLevel"]);
             }
