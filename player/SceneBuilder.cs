@@ -97,6 +97,8 @@ namespace Player
             GameObject camera = Object("Camera", root.transform, typeof(Camera), typeof(UICamera));
             camera.GetComponent<Camera>().orthographic = true;
             camera.GetComponent<Camera>().orthographicSize = root.GetComponent<UIRoot>().manualHeight / 2f;
+            // It renders the UI's layers (Default, where these objects are left, and UI), so NGUI finds the main camera for the world's.
+            camera.GetComponent<Camera>().cullingMask = LayerMask.GetMask("Default", "UI");
             UIManager manager = root.GetComponent<UIManager>();
             Set(manager, "uiCamera", camera.GetComponent<Camera>());
             foreach (string fade in new[] { "fadeInImageTweenAlpha", "fadeOutImageTweenAlpha" })

@@ -61,6 +61,7 @@ namespace Game.Tests
                 game.Run("tapon GestureTutorial", "wait 2");
                 Assert.Equal(GameManager.GameplayState.CINEMATIC, GameManager.GetGameplayState());
                 Assert.True(GameRun.Active(GESTURES + "LockGestureComponent(Clone)"));
+                AssertHandOnSentry("LockGestureComponent(Clone)");
                 // The zone's tutorial point opened the dialog and gave the board its content; the dialog's fade-in showed the board.
                 Assert.Equal("[000000]Lock on, strike, then defend yourself.[-]", Label("UIHudWindow/TutorialDialog/label"));
                 Assert.Equal(1f, GameRun.Find<UIWidget>("UIHudWindow/TutorialDialog").alpha);
@@ -81,6 +82,7 @@ namespace Game.Tests
 
                 game.Run("swipe 500 300 800 300", "wait 0.5");
                 Assert.True(GameRun.Active(GESTURES + "ParryGestureComponent(Clone)"));
+                AssertHandOnSentry("ParryGestureComponent(Clone)");
                 Assert.False(GameRun.Active(GESTURES + "BlockGestureComponent(Clone)"));
                 Assert.Equal(0f, GameRun.Find<UIWidget>("UIHudWindow/TutorialDialog").alpha);
                 game.Run("wait 4");
@@ -94,6 +96,14 @@ namespace Game.Tests
                 Assert.False(GameRun.Active("UITutorialWindow"));
                 Assert.Equal(GameManager.GameplayState.GAMEPLAY, GameManager.GetGameplayState());
             }
+        }
+
+        // A hint's hand goes to the sentry's place on the screen; the UI's origin is the screen's centre, a UI unit a pixel.
+        private static void AssertHandOnSentry(string gesture)
+        {
+            Vector3 sentry = Camera.main.WorldToScreenPoint(GameObject.Find("Enemy_Sentry").transform.position) - new Vector3(640f, 360f, 0f);
+            Vector3 hand = GameRun.Find<Transform>(GESTURES + gesture + "/handMoveInEndPosition").localPosition;
+            Assert.InRange(((Vector2)(hand - sentry)).magnitude, 0f, 1f);
         }
 
         [Fact]
