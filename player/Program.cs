@@ -38,6 +38,8 @@ namespace Player
             Scenes.RegisterAll();
             SceneManager.LoadScene(Scenes.FIRST_SCENE);
             EngineLoop.RunFrames(1);
+            // The player starts with focus, which Unity tells the active scripts.
+            EngineLoop.SendToAll("OnApplicationFocus", true);
         }
     }
 }

@@ -141,7 +141,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendToAll(string message, object arg)
+        public static void SendToAll(string message, object arg)
         {
             foreach (MonoBehaviour m in Scripts())
             {
