@@ -216,6 +216,7 @@ namespace Game.Tests
                 game.Run("click " + HUD + "buttonPauseCollider", "click " + PAUSE + "ButtonMainMenu", "click " + FORFEIT + "ButtonYes", "wait 3");
                 Assert.Equal("Menu", SceneManager.GetActiveScene().name);
                 Assert.Contains("<mon>999999</mon>", game.SaveXml());
+                Assert.Equal("Level_A_AkoCastle", GameRun.Params("levelAbandoned").Single()["currentLevel"]);
             }
         }
 

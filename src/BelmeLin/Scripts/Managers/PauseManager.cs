@@ -121,13 +121,13 @@ public class PauseManager : MonoBehaviour
         
         if(forfeitData.isEmpty)
 		{
+			if(AnalyticsManager.Instance != null) {
+				AnalyticsManager.Instance.PlayerAbandonedLevel(AnalyticsManager.AbandonedLevelReasonEnum.MainMenu);
+			}
             LoadingWindowManager.StartLoadingWindow(GameState.STATE.Menu);
             ClosePauseWindow();
             ForfeitManager.Instance.CloseForfeitWindow();
             ForfeitManager.Instance.OnForfeitPopUpResponse -= OnForfeitMainMenuResponseRecive;
-			if(AnalyticsManager.Instance != null) {
-				AnalyticsManager.Instance.PlayerAbandonedLevel(AnalyticsManager.AbandonedLevelReasonEnum.MainMenu);
-			}
         }
         else
         {
@@ -142,12 +142,12 @@ public class PauseManager : MonoBehaviour
 		{
             ClosePauseWindow();
             PersistenceManager.Instance.LoadStateData();
-            LoadingWindowManager.StartLoadingWindow(GameState.STATE.Menu);
-            ForfeitManager.Instance.CloseForfeitWindow();
-            ForfeitManager.Instance.OnForfeitPopUpResponse -= OnForfeitMainMenuResponseRecive;
 			if(AnalyticsManager.Instance != null) {
 				AnalyticsManager.Instance.PlayerAbandonedLevel(AnalyticsManager.AbandonedLevelReasonEnum.MainMenu);
 			}
+            LoadingWindowManager.StartLoadingWindow(GameState.STATE.Menu);
+            ForfeitManager.Instance.CloseForfeitWindow();
+            ForfeitManager.Instance.OnForfeitPopUpResponse -= OnForfeitMainMenuResponseRecive;
         }
         else
         {
