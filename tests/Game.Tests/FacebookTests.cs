@@ -49,6 +49,7 @@ namespace Game.Tests
                 File.WriteAllText(Path.Combine(game.DataPath, FB.ProfileFile), PROFILE);
                 game.Run("wait 5", "click facebookSignInWindow/ButtonYes", "click " + MENU + "ButtonGodNewGame", "wait 4");
                 Assert.Equal(999999 + 1500, PlayerComponent.Instance.GetMon());
+                Assert.Equal("1,001,499", GameRun.Find<UILabel>("UIWorldMapWindow/monLabel").text);
 
                 game.Run("click UIWorldMapWindow/Map/Level_002", "click UIWorldMapLevelDetailWindow/buttonFastTravel", "wait 4");
                 Assert.Equal("Level_002", SceneManager.GetActiveScene().name);

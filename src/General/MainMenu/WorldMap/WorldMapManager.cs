@@ -52,14 +52,21 @@ public class WorldMapManager : MonoBehaviour
                 mapPoint.MapPointStatePropertie = mapPoint.NeedKeysToUnlock ? MapPointDomain.MapPointState.Locked : MapPointDomain.MapPointState.Closed;
                 mapPoints.Add(mapPoint.GameState, mapPoint);
             }
-
-            PersistenceManager.Instance.OnStateDataLoaded += StateDataLoaded;
-            PersistenceManager.Instance.OnStateDataLoadFinish += StateDataLoadFinish;
-            PersistenceManager.Instance.OnWillSaveStateData += WillSaveStateData;
         }
         else
         {
             Debug.LogWarning("[WorldMapManager] WorldMapManager has multiple instances and it should have only one.", this);
+        }
+    }
+
+    // Listens to the save from Start, as the kept Facebook manager made before it does, so a load's reward is paid before the map reads the money.
+    private void Start()
+    {
+        if (instance == this)
+        {
+            PersistenceManager.Instance.OnStateDataLoaded += StateDataLoaded;
+            PersistenceManager.Instance.OnStateDataLoadFinish += StateDataLoadFinish;
+            PersistenceManager.Instance.OnWillSaveStateData += WillSaveStateData;
         }
     }
 
