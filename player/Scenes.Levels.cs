@@ -422,7 +422,6 @@ namespace Player
             bubbleBackground.AddComponent<BoxCollider>();
             bubbleBackground.layer = LayerMask.NameToLayer("UI");
             HudPrefab(hud, "smartObjectIconPrefab", typeof(UIWidget), typeof(UIFollowTargetCustom), typeof(UISmartObjectIcon));
-            HudPrefab(hud, "ui3dItemIconPrefab", typeof(UIWidget), typeof(UIFollowTargetCustom), typeof(UI3dItemIcon));
             HudPrefab(hud, "uiActiveEffectPrefab", typeof(UIWidget), typeof(UIActiveEffect));
 
             UIDebugWindow debug = scene.Window<UIDebugWindow>(ui, UIEnumIdentifier.UIDebugWindow);

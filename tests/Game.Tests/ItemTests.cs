@@ -12,6 +12,7 @@ namespace Game.Tests
         private const string PACK = SHEET + "itemSlotGrid/B";
         private const string EQUIPPED = SHEET + "Equipment/E";
         private const string BUTTONS = "UIItemDescriptionWindow/playersheetButtonsContainer/";
+        private const string ICON = "UIHudWindow/container3dItemIcons/Ui3dItemIcon(Clone)";
 
         /// <summary>Akō Castle over the god save (katana, bow, coif, kusari, pack on; arrows, charms, potions, lockpicks), sheet open.</summary>
         private static GameRun SheetOpen(string save = null)
@@ -117,7 +118,10 @@ namespace Game.Tests
                 Assert.Same(lockpick, dropped.TheRealItem);
                 Assert.InRange(Vector3.Distance(dropped.transform.position, PlayerController.Instance.transform.position), 0.01f, 2.01f);
                 Assert.False(GameRun.Active("UIItemDescriptionWindow"));
-                game.Run("click " + SHEET + "closeButton", "frames 2", "click UIHudWindow/container3dItemIcons/Ui3dItemIcon(Clone)", "wait 2");
+                game.Run("click " + SHEET + "closeButton", "frames 2");
+                Vector3 place = Camera.main.WorldToScreenPoint(dropped.transform.position) - new Vector3(640f, 360f, 0f);
+                Assert.InRange(((Vector2)(GameRun.Find<Transform>(ICON).localPosition - place)).magnitude, 0f, 1f);
+                game.Run("click " + ICON, "wait 2");
                 Assert.Contains(lockpick, Pack);
                 Assert.Same(PlayerController.Instance.gameObject, lockpick.Owner);
                 Assert.Empty(Object.FindObjectsOfType<DumbCollectableItemComponent>());
