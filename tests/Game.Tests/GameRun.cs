@@ -95,6 +95,14 @@ namespace Game.Tests
             return gameObject == null ? null : gameObject.GetComponent<T>();
         }
 
+        /// <summary>Asserts that a UI object stands at a world position's point on the screen: the UI's origin is the screen's centre,
+        /// a UI unit a pixel.</summary>
+        public static void AssertOnScreenAt(string uiObject, Vector3 world)
+        {
+            Vector3 point = Camera.main.WorldToScreenPoint(world) - new Vector3(640f, 360f, 0f);
+            Assert.InRange(((Vector2)(Find<Transform>(uiObject).localPosition - point)).magnitude, 0f, 1f);
+        }
+
         public static bool Active(string name)
         {
             return GameObject.Find(name) != null;

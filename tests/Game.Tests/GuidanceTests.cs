@@ -98,12 +98,10 @@ namespace Game.Tests
             }
         }
 
-        // A hint's hand goes to the sentry's place on the screen; the UI's origin is the screen's centre, a UI unit a pixel.
+        // A hint's hand goes to the sentry's place on the screen.
         private static void AssertHandOnSentry(string gesture)
         {
-            Vector3 sentry = Camera.main.WorldToScreenPoint(GameObject.Find("Enemy_Sentry").transform.position) - new Vector3(640f, 360f, 0f);
-            Vector3 hand = GameRun.Find<Transform>(GESTURES + gesture + "/handMoveInEndPosition").localPosition;
-            Assert.InRange(((Vector2)(hand - sentry)).magnitude, 0f, 1f);
+            GameRun.AssertOnScreenAt(GESTURES + gesture + "/handMoveInEndPosition", GameObject.Find("Enemy_Sentry").transform.position);
         }
 
         [Fact]

@@ -119,8 +119,7 @@ namespace Game.Tests
                 Assert.InRange(Vector3.Distance(dropped.transform.position, PlayerController.Instance.transform.position), 0.01f, 2.01f);
                 Assert.False(GameRun.Active("UIItemDescriptionWindow"));
                 game.Run("click " + SHEET + "closeButton", "frames 2");
-                Vector3 place = Camera.main.WorldToScreenPoint(dropped.transform.position) - new Vector3(640f, 360f, 0f);
-                Assert.InRange(((Vector2)(GameRun.Find<Transform>(ICON).localPosition - place)).magnitude, 0f, 1f);
+                GameRun.AssertOnScreenAt(ICON, dropped.transform.position);
                 game.Run("click " + ICON, "wait 2");
                 Assert.Contains(lockpick, Pack);
                 Assert.Same(PlayerController.Instance.gameObject, lockpick.Owner);
