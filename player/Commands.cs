@@ -130,8 +130,11 @@ namespace Player
         /// what the drag shows) or onto a screen point "X Y".</summary>
         public void Drag(string name, string[] onto)
         {
-            Vector2? point = onto.Length == 2 ? new Vector2(Number(onto[0]), Number(onto[1])) : (Vector2?)null;
-            string surfaceName = point.HasValue ? null : onto[0];
+            Vector2? point = onto.Length == 2
+                && float.TryParse(onto[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float x)
+                && float.TryParse(onto[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float y)
+                ? new Vector2(x, y) : (Vector2?)null;
+            string surfaceName = point.HasValue ? null : string.Join(" ", onto);
             GameObject item = Find(name);
             UICamera.MouseOrTouch touch = item != null ? UICamera.DragStart(item) : null;
             if (touch != null)
