@@ -76,6 +76,7 @@ namespace EventsSystem
             };
             
             UIHudSimpleDialogueComponent uiSimpleDialog = HudManager.Instance.PlaySimpleDialog(dialogLines, canSkip);
+            timeCounter = 0;
 
             while(timeCounter < time && !uiSimpleDialog.DialoguesCompleted)
             {
