@@ -23,6 +23,7 @@ namespace EventsSystem
                 if(activate)
                     ActivateEvent();
                 TriggerEvent();
+                enabled = false;
             }
         }
 #endregion
