@@ -20,10 +20,12 @@ namespace Ui
         private float scrollSpeed;
 
         bool updateOn;
+        Vector3 scrollStartPosition;
 
 		void Awake() 
 		{
             scrollEndPosition += Panel.transform.position;
+            scrollStartPosition = containerContent.transform.position;
 		}
 		
         public override void Initialize()
@@ -38,6 +40,7 @@ namespace Ui
             Activate();
             Panel.alpha = 1;
             EnableInteraction();
+            containerContent.transform.position = scrollStartPosition;
             updateOn = true;
         }
 
