@@ -166,7 +166,7 @@ public class UIPlayerStorageDragAndDropItem : UIDragDropItem
         }
         window.OnDragReleaseItem(this.Type);
         
-        surfaceScript = surface.GetComponent<UIPlayerStorageDragAndDropItem>();
+        surfaceScript = surface != null ? surface.GetComponent<UIPlayerStorageDragAndDropItem>() : null;
 
         if (surfaceScript != null)
         {

@@ -108,7 +108,9 @@ namespace Game.Tests
                 Assert.True(GameRun.Active("UIPlayerStorageWindow"));
                 Assert.Equal(0f, Time.timeScale);
                 string first = PlayerController.Instance.GetComponent<EquipmentManager>().GenerateItemsDesk(null, false)[0].ItemData.Id;
-                game.Run("drag " + STORAGE + "interactorScrollView/interactorItemsGrid/StorageSlot(Clone) storeArea");
+                // Let go over nothing, the item goes back to its slot, from where it can be stored.
+                game.Run("drag " + STORAGE + "interactorScrollView/interactorItemsGrid/StorageSlot(Clone) 20 700",
+                    "drag " + STORAGE + "interactorScrollView/interactorItemsGrid/StorageSlot(Clone) storeArea");
                 Assert.Contains(PlayerStorageDataManager.Instance.Backpack.Slots, item => item != null && item.ItemData.Id == first);
                 game.Run("click " + STORAGE + "ButtonClose", "wait 1");
                 Assert.False(GameRun.Active("UIPlayerStorageWindow"));
