@@ -117,6 +117,11 @@ namespace Game.Tests
                 Dictionary<string, object> levelUp = GameRun.Params("characterLevelUp").Last();
                 Assert.Equal("Level_A_AkoCastle", levelUp["currentLevel"]);
                 Assert.Equal(1000099, levelUp["money"]);
+
+                // 100 XP past level 2's 100, the sheet's bar has come that far of the 183 to level 3's 283.
+                PlayerComponent.Instance.GainXp(100f);
+                game.Run("click " + HUD + "buttonPlayerSheetCollider", "frames 2");
+                Assert.Equal(100f / 183f, GameRun.Find<UIProgressBar>("UIPlayerSheetWindow/nextLevelProgressBar").value, 3);
             }
         }
 

@@ -306,7 +306,7 @@ namespace Ui
 
             totalXpLabel.text = Mathf.FloorToInt(totalXp).ToString("#,###0");
             nextLevelXpLabel.text = Mathf.CeilToInt(nextLevelXp - totalXp).ToString("#,###0");
-            nextLevelProgressBar.value = (totalXp - currentLevelXp) / nextLevelXp;
+            nextLevelProgressBar.value = (totalXp - currentLevelXp) / (nextLevelXp - currentLevelXp);
         }
 
         public void UpdateKiPowersUnassignedPoints(int quantity)
