@@ -40,28 +40,34 @@ public class EnemyAreaComponent : MonoBehaviour {
 	private float sizeUpperY  = 0.099f;
 	[SerializeField]
 	private bool showArea  = true;
+	private Texture2D upperTexture;
+	private Texture2D mainTexture;
+	private Texture2D lowerTexture;
+
+	private static Texture2D getTexture(ref Texture2D cached, Color color){
+		if (cached == null){
+			cached = new Texture2D(1, 1);
+			cached.SetPixel(0, 0, color);
+			cached.Apply();
+		}
+		return cached;
+	}
 /// <summary>
 /// Raises the GU event.
 /// </summary>
 	void OnGUI () {
 		if (Debug.isDebugBuild && showArea){
-		    Texture2D texture = new Texture2D(1, 1); 
-		    texture.SetPixel(0, 0, new Color(0.2f, 0.5f, 0.2f, 0.2f));
-		    texture.Apply();
+		    Texture2D texture = getTexture(ref upperTexture, new Color(0.2f, 0.5f, 0.2f, 0.2f));
 	        GUI.skin.box.normal.background = texture; 
 	        GUI.Box(this.getUpperRect(), GUIContent.none);
 
 			
-			texture = new Texture2D(1, 1); 
-		    texture.SetPixel(0, 0, new Color(0.3f, 0.2f, 0.3f, 0.2f));
-		    texture.Apply();
+			texture = getTexture(ref mainTexture, new Color(0.3f, 0.2f, 0.3f, 0.2f));
 	        GUI.skin.box.normal.background = texture; 
 	        GUI.Box(this.getMainRect(), GUIContent.none);
 
 
-			texture = new Texture2D(1, 1); 
-		    texture.SetPixel(0, 0, new Color(0.4f, 0.7f, 0.4f, 0.2f));
-		    texture.Apply();
+			texture = getTexture(ref lowerTexture, new Color(0.4f, 0.7f, 0.4f, 0.2f));
 	        GUI.skin.box.normal.background = texture; 
 	        GUI.Box(this.getLowerRect(), GUIContent.none);
 		}
