@@ -15,17 +15,26 @@ public class PlayerAreaComponent : MonoBehaviour {
 	/// The size.
 	/// </summary>
 	public float size = 0.45f;
+	private Texture2D texture;
 /// <summary>
 /// Raises the GU event.
 /// </summary>
 	void OnGUI () {
 		if (Debug.isDebugBuild) {
 			
-			Texture2D texture = new Texture2D (1, 1);
-			texture.SetPixel (0, 0, new Color (0.1f, 0.5f, 0.1f, 0.2f));
-			texture.Apply ();
+			if (texture == null) {
+				texture = new Texture2D (1, 1);
+				texture.SetPixel (0, 0, new Color (0.1f, 0.5f, 0.1f, 0.2f));
+				texture.Apply ();
+			}
 			GUI.skin.box.normal.background = texture;
 			GUI.Box (this.getMainRect (), GUIContent.none);
+		}
+	}
+
+	void OnDestroy () {
+		if (texture != null) {
+			Destroy (texture);
 		}
 	}
 /// <summary>
