@@ -119,6 +119,16 @@ public class TimeController
 			residue = auxComponent.hours/24;
 			auxComponent.hours -= residue*24;
 			auxComponent.days += residue;
+			while(auxComponent.days > DateTime.DaysInMonth(auxComponent.years, auxComponent.months))
+			{
+				auxComponent.days -= DateTime.DaysInMonth(auxComponent.years, auxComponent.months);
+				auxComponent.months += 1;
+				if(auxComponent.months > 12)
+				{
+					auxComponent.months = 1;
+					auxComponent.years += 1;
+				}
+			}
 		}
 		
 		
