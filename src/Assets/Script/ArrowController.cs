@@ -176,8 +176,8 @@ public class ArrowController : MonoBehaviour {
 				}
 
 				if (inRange && timeUp) {
-					if ((!showingArrow) && currentCheckpoint.ShowArrow && blinkState != BlinkState.OFF
-					    && (!(currentCheckpoint.TimeBlinking > 0.0f) || (!currentCheckpoint.KeepShowingAfterBlink))) {
+					if ((!showingArrow) && currentCheckpoint.ShowArrow
+					    && (blinkState != BlinkState.OFF || !(currentCheckpoint.TimeBlinking > 0.0f) || currentCheckpoint.KeepShowingAfterBlink)) {
 						ShowArrow(true);
 					}
 
