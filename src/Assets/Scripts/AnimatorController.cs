@@ -10,6 +10,9 @@ public class AnimatorController : MonoBehaviour {
 
     private Animator animator;
 
+    private int speedOneShotsRunning;    //How many speed-changing one-shots are still waiting to restore the speed
+    private float speedBeforeOneShots;   //The animator speed before the first of the running speed-changing one-shots
+
     void Awake ()
 	{
         //Take the animator component of this object for futher use
@@ -41,7 +44,9 @@ public class AnimatorController : MonoBehaviour {
     {
         animator.SetBool(animHash, true);
 
-        StartCoroutine(StopAnimatorParam(animHash, duration, animator.speed));
+        if (speedOneShotsRunning++ == 0)
+            speedBeforeOneShots = animator.speed;
+        StartCoroutine(StopAnimatorParam(animHash, duration, speedBeforeOneShots));
         animator.speed = newSpeed;
 
         return 1f;
@@ -86,7 +91,8 @@ public class AnimatorController : MonoBehaviour {
     {
         yield return new WaitForSeconds(timeToTurnOff);
         animator.SetBool(animHash, false);
-        animator.speed = previousSpeed;
+        if (--speedOneShotsRunning == 0)
+            animator.speed = previousSpeed;
     }
 
     /// <summary>
