@@ -26,7 +26,7 @@ namespace Game.Tests
             {
                 game.Run("wait 5");
                 // AnalyticsManager wakes and starts once, in the splash, and records the menu's load when it comes.
-                Assert.Equal(new[] { "1000", "1001", "1", "500", "2", "4", "2", "1005", "7", "8", "9" }, CodeFlow());
+                Assert.Equal(new[] { "1000", "1001", "1", "2", "3", "4", "2", "1005", "7", "8", "9" }, CodeFlow());
                 Assert.Equal(true, GameRun.Params("applicationFocus").Single()["focusOn"]);
                 Assert.DoesNotContain("gameStarted", Events());
 

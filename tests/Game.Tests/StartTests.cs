@@ -15,7 +15,7 @@ namespace Game.Tests
         private const string POPUP = WINDOW + "subpanelPopupMessage/";
 
         [Fact]
-        public void SplashTimesOutIntoTheMainMenuWithItsVersion()
+        public void TheSplashEndsIntoTheMainMenuWithItsVersion()
         {
             using (GameRun game = new GameRun())
             {
@@ -52,7 +52,7 @@ namespace Game.Tests
         {
             using (GameRun game = StartWithExpansionFiles())
             {
-                game.Run("wait 4.5");
+                game.Run("wait 1.5");
                 Assert.Equal("SplashScreen", SceneManager.GetActiveScene().name);
                 Assert.Equal(1f, GameRun.Find<UIPreObbDownloaderWindow>("UIPreObbDownloaderWindow").Panel.alpha);
                 Assert.Equal("Checking internet connection...", GameRun.Find<UILabel>(POPUP + "labelPopupMessage").text);

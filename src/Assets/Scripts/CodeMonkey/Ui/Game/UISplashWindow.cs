@@ -61,6 +61,8 @@ namespace Ui
 			if (sceneFullyLoaded){
 				if (this.fadeActive || this.splashActive) {
 					if (this.fadeActive) {
+						this.textureLogo.alpha = this.alphaTarget;
+						this.fadeActive = false;
 					} else if (this.splashActive) {
 						this.timer += Time.deltaTime;
 						if (this.timer > this.timeOnLogo) {
