@@ -183,6 +183,7 @@ public class TriggerEventComponent : MonoBehaviour
             if (data.tags.Contains(obj.tag))
             {
                 StartCoroutine(checkTriggerStayState(obj.tag, obj.gameObject));
+                break;
             }
         }
     }
