@@ -261,6 +261,8 @@ public class TutorialPointComponent : CoreBehaviour
                 }
                 else
                 {
+                    behaviorMethodsQueue.RemoveAt(0);
+                    currentMethodBehaviourData = null;
                     onBehaviourPoint = false;
                 }
 
