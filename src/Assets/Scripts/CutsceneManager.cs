@@ -61,6 +61,7 @@ public class CutsceneManager : MonoBehaviour
 		if( LoadingSceneManager.Instance != null && loadAtStart)
 		{
 			isLoadCutscene = true;
+			loadAtStart = false;
 		}
 		else
 		{
