@@ -168,7 +168,10 @@ public class EnemyComponent : CharacterComponent
 		timeOfLastDamageWhenUnaware = float.NegativeInfinity;
 		timeOnDefensiveMode = 0;
 		isAlwaysAwareOfPlayer = false;
-		lockTargetComponent = onTargetIndicator.GetComponentInChildren<LockTargetComponent>();
+		if (onTargetIndicator != null)
+		{
+			lockTargetComponent = onTargetIndicator.GetComponentInChildren<LockTargetComponent>();
+		}
 	}
 
 	protected override void InitializeOnStart()
