@@ -57,9 +57,10 @@ public class CalculateTransformGameAction : MonoBehaviour
         {
             case CalculationModeEnum.LocalAddVectorToTransform:
                 if(useNavMesh){
-                    UnityEngine.AI.NavMesh.SamplePosition(transformA.position + transformA.TransformVector(vectorA),out navMeshHit, NAVMESH_MAXDISTANCE, ~0 );
+                    bool foundNavMeshPoint = UnityEngine.AI.NavMesh.SamplePosition(transformA.position + transformA.TransformVector(vectorA),out navMeshHit, NAVMESH_MAXDISTANCE, ~0 );
                     print(transformA.position + transformA.TransformVector(vectorA) + " to " + navMeshHit.position);
-                    targetTransform.position = navMeshHit.position;
+                    if (foundNavMeshPoint)
+                        targetTransform.position = navMeshHit.position;
                 }
                 else
                 {
