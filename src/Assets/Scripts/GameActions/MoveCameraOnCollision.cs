@@ -61,6 +61,12 @@ public class MoveCameraOnCollision : MonoBehaviour
     {
     }
 
+    private void OnTriggerEnter(Collider col)
+    {
+        if (col.tag == "Player")
+            ObjectOnActivated(sequenceObject);
+    }
+
     private void OnTriggerStay(Collider col)
     {
         if (col.tag == "Player")
