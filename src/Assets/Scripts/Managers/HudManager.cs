@@ -238,6 +238,13 @@ public class HudManager : MonoBehaviour {
 
 		PlayerController.Instance.getPlayerComponent().OnPlayerMonChange -= OnPlayerMoneyChange;
 		playerComponent.Backpack.OnItemPacked -= OnPlayerPackItem;
+		PlayerComponent.Instance.OnHealthAdded -= OnPlayerKiAdded;
+		PlayerController.Instance.OnSheatheWeapon -= OnPlayerSheatheWeapon;
+		PlayerComponent.Instance.OnCombatModeChange -= OnPlayerCombatModeChange;
+		if (kiUpdateCoroutine != null) {
+			StopCoroutine (kiUpdateCoroutine);
+			kiUpdateCoroutine = null;
+		}
 	}
 
 	public void ShowCinematicBars()
