@@ -144,7 +144,7 @@ public class SaveManager {
     {
         if (existsSave(index))
         {
-            overwrite(s => { createSaveGame(index); });
+            overwrite(s => { allSaveGames.RemoveAll(g => g.slotIndex == index); createSaveGame(index); });
 
             return null;
         }
