@@ -91,7 +91,7 @@ public class CombatService : MonoBehaviour
             // Calculate critical
             if (difference >= criticalRange - attacker.AttackerCriticalRangeSubtract)
             {
-                return AttackResult.CRITICAL;
+                return defender.DefensiveModeOn ? AttackResult.BLOCK : AttackResult.CRITICAL;
             }
             else
             {
