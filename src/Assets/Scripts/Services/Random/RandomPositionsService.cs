@@ -46,7 +46,7 @@ public class RandomPositionsService
                 Vector3 closestPosition = Vector3.zero;
                 float minDistanceSum = 0.0f;
                 float distanceSum = 0.0f;
-                for (; iterated < ITERATED_MAX; iterated++)
+                for (iterated = 0; iterated < ITERATED_MAX; iterated++)
                 {
                     Vector2 circlePoint = UnityEngine.Random.insideUnitCircle;
                     positionToBeAdded.x = circlePoint.x;
