@@ -683,7 +683,7 @@ public partial class TouchMoveListener : MonoBehaviour
         {
             itemsCollector.SetDumbItemToCollect(dumbCollectableItemToPickUp);
         }
-        else
+        else if (itemsCollector != null)
         {
             itemsCollector.SetDumbItemToCollect(null);
         }
@@ -787,7 +787,7 @@ public partial class TouchMoveListener : MonoBehaviour
     
     public Vector3 getPlayerScreenPosition()
     {
-        return Camera.main.ScreenToWorldPoint(playerController.transform.position);
+        return Camera.main.WorldToScreenPoint(playerController.transform.position);
     }
 
     public static Vector3 GetWorldPositionHitOnGround(Gesture gesture)
