@@ -675,6 +675,12 @@ namespace Ui
                             helmAndArmorDeflectionLabel.text = helmAndArmorDeflectionValue.ToString();
                             helmAndArmorDurabilityLabel.text = item.AttritionData.Durability.ToString();
                         }
+                        else
+                        {
+                            weaponContainer.SetActive(false);
+                            helmAndArmorContainer.SetActive(false);
+                            generalContainer.SetActive(false);
+                        }
                         break;
                     
                     default:
@@ -685,6 +691,12 @@ namespace Ui
                             helmAndArmorContainer.SetActive(false);
 
                             generalEffectDescriptionLabel.text = item.EffectData.EffectDescription;
+                        }
+                        else
+                        {
+                            weaponContainer.SetActive(false);
+                            helmAndArmorContainer.SetActive(false);
+                            generalContainer.SetActive(false);
                         }
                         break;
                 }
