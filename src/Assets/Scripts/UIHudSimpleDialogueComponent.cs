@@ -105,6 +105,7 @@ public class UIHudSimpleDialogueComponent : MonoBehaviour
         currentDialogueIndex = 0;
         currentDialogueTimer = 0.0f;
         currentDialogueDuration = dialogues[currentDialogueIndex].time;
+        dialoguesCompleted = false;
 
         simpleDialogueBackground.enabled = true;
         UpdateDialogueVisuals(currentDialogueIndex);
