@@ -111,7 +111,7 @@ public class ElementDataOnlyPublic
 
             for (int i = 0; i < methodElement.Count; i++)
             {
-                if (methodElement[i].targetObject.name == c.name)
+                if (methodElement[i].targetObject == c)
                 {
                     if (!listMethodsInEvent.Contains(methodElement[i].methodName))
                     {
@@ -309,7 +309,7 @@ public class ElementDataOnlyPublic
 
 
 
-        MethodData metodhData = getMethodByName(methodName);
+        MethodData metodhData = methodElement.Find(m => m.methodName == methodName && m.targetObject != null && m.targetObject.GetType().Name == className);
 
         MonoBehaviour targetObject = metodhData.targetObject;
         Type monoType = targetObject.GetType();
