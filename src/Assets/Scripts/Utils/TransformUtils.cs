@@ -51,7 +51,11 @@ public class TransformUtils : ScriptableObject
 	{
 		if (parent.transform.childCount > 0)
 		{
-			Transform[] infos = parent.GetComponents<Transform>();
+			Transform[] infos = new Transform[parent.transform.childCount];
+			for (int i = 0; i < infos.Length; i++)
+			{
+				infos[i] = parent.transform.GetChild(i);
+			}
 
 			foreach (Transform info in infos)
 			{
