@@ -57,6 +57,7 @@ public class GoToLocation : Action
 
     public override void OnEnd()
     {
+        isPaused = false;
         characterController.StopMovement();
         base.OnEnd();
     }
