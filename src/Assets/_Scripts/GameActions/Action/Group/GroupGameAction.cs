@@ -49,6 +49,17 @@ public class GroupGameAction : MonoBehaviour {
 
     }
 
+    void OnEnable() {
+        if (objects != null) {
+            for (int i = 0; i < objects.Count; i++) {
+                if (objects[i] != null) {
+                    objects[i].OnDone -= ChildObjectOnDone;
+                    objects[i].OnDone += ChildObjectOnDone;
+                }
+            }
+        }
+    }
+
     void OnDisable() {
         if (objects != null) {
             for (int i = 0; i < objects.Count; i++) {
