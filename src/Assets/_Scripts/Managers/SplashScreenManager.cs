@@ -15,6 +15,7 @@ public class SplashScreenManager : MonoBehaviour
 
 	private float totalTimerOnSplashWindow;
 	private bool safetyTimerOnSplashDone;
+	private bool splashAnimationHandled;
 
 	//----------------------------------------------------
 	// Unity methods
@@ -46,6 +47,10 @@ public class SplashScreenManager : MonoBehaviour
 	// Private methods
 	private void SplashAnimationDone()
 	{
+		if (splashAnimationHandled)
+			return;
+		splashAnimationHandled = true;
+		safetyTimerOnSplashDone = true;
 		Debug.Log("[SplashScreenManager] Splash Animation done at time " + Time.time, this);
 		AnalyticsManager.Instance.TrackInitialCodeFlow(2, "2) Splash Animation Done, let's load Menu scene.");
         if (!bushidoObbDownloader.NeedToDownloadObb())
