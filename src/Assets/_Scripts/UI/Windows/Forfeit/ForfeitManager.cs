@@ -86,7 +86,7 @@ public class ForfeitManager : MonoBehaviour
                         forfeitData.itemsDictionary[itemId] += DictionaryUtils.SafeCastSelectValue<int, string>(item, "Quantity");
                         Item itemtemp;
                         PlayerController.Instance.getPlayerComponent().Equipment.TryGetItemById(DictionaryUtils.SafeCastSelectValue<string, string>(item, "Id"), out itemtemp);
-                        if (itemtemp != null)
+                        if (itemtemp != null && !itemtemp.ItemData.Stackable && !itemtemp.ItemData.UseQuantity)
                         {
                             forfeitData.items.Add(itemtemp);
                         }
