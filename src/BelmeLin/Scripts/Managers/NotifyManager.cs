@@ -234,6 +234,8 @@ public class NotifyManager : MonoBehaviour
     private void CloseRateNotification()
     {
         uiNotifyWindow.CloseRateNotification();
+        uiNotifyWindow.OnOutsideRateYesButtonClick -= OnRateYesButtonClick;
+        uiNotifyWindow.OnOutsideRateNoButtonClick -= OnRateNoButtonClick;
 
         if(OnRateNotificationClose != null)
         {
