@@ -103,6 +103,7 @@ public class PauseManager : MonoBehaviour
             PersistenceManager.Instance.LoadStateData();
             LoadingWindowManager.StartLoadingWindow();
 			ForfeitManager.Instance.CloseForfeitWindow();
+			ForfeitManager.Instance.OnForfeitPopUpResponse -= OnForfeitRestartResponseRecive;
 			if(AnalyticsManager.Instance != null) {
 				AnalyticsManager.Instance.PlayerAbandonedLevel(AnalyticsManager.AbandonedLevelReasonEnum.Restart);
 			}
