@@ -173,11 +173,13 @@ public class PersistenceManager : MonoBehaviour
 			{
 				SaveDefaultStateData();
 				
-				AnalyticsManager.Instance.TrackInitialCodeFlow(1005, "1005) PersistenceStateData, On Creation of NEW Persistence Data.");
+				if (AnalyticsManager.Instance != null)
+					AnalyticsManager.Instance.TrackInitialCodeFlow(1005, "1005) PersistenceStateData, On Creation of NEW Persistence Data.");
 			}
 			else
 			{            
-				AnalyticsManager.Instance.TrackInitialCodeFlow(2005, "2005) PersistenceStateData, On Load of existing Persistence Data.");
+				if (AnalyticsManager.Instance != null)
+					AnalyticsManager.Instance.TrackInitialCodeFlow(2005, "2005) PersistenceStateData, On Load of existing Persistence Data.");
 			}
 		}
 		else
