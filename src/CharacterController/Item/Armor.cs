@@ -63,8 +63,9 @@ public class Armor : MonoBehaviour {
                         item.OnWeakened(item);
                     }
 
+                bool wasBroken = item.AttritionData.IsBroken;
                 item.AttritionData.CurrentDurability -= damage;
-                if(item.AttritionData.CurrentDurability <= 0) {
+                if(!wasBroken && item.AttritionData.CurrentDurability <= 0) {
                     item.AttritionData.IsBroken = true;
                     if(item.OnBroken != null) {
                         item.OnBroken(item);
@@ -72,8 +73,8 @@ public class Armor : MonoBehaviour {
                 }
 
                 float dRate = (float)item.AttritionData.CurrentDurability/item.AttritionData.Durability;
-                if(dRate <= item.AttritionData.BreakPoint) {
-                    float breakChance = 1-(item.AttritionData.CurrentDurability/item.AttritionData.BreakPoint)*item.AttritionData.Durability;
+                if(!item.AttritionData.IsBroken && dRate <= item.AttritionData.BreakPoint) {
+                    float breakChance = 1-(dRate/item.AttritionData.BreakPoint);
 
                     float random = Random.value;
 
