@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Linq;
 using KiPowers;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -143,6 +145,9 @@ namespace Game.Tests
                 game.Run("frames 2");
                 Assert.True(weapon.IsBroken());
                 Assert.Equal("Weapon Broken!", Label("UINotifyWindow/uiSimplePushNotification/notificationLabel"));
+                // It breaks once: a blow to the broken weapon tells nothing more.
+                weapon.DealDurabilityDamage(1);
+                Assert.Single((IList)SceneBuilder.Get(NotifyManager.Instance, "simplePushNotificationQueue"));
 
                 game.Run("click UIHudWindow/buttonPlayerSheetCollider", "frames 2", "click " + EQUIPPED + "0", "frames 2");
                 Assert.True(GameRun.Active(EQUIPPED + "0/brokenSprite"));

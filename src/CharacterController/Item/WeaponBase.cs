@@ -130,8 +130,9 @@ public abstract class WeaponBase : MonoBehaviour {
                     Item.OnWeakened(Item);
                 }
 
+            bool wasBroken = Item.AttritionData.IsBroken;
             Item.AttritionData.CurrentDurability -= damage;
-            if (Item.AttritionData.CurrentDurability <= 0) {
+            if (Item.AttritionData.CurrentDurability <= 0 && !wasBroken) {
                 Item.AttritionData.IsBroken = true;
                 if (Item.OnBroken != null) {
                     Item.OnBroken(Item);
@@ -139,8 +140,8 @@ public abstract class WeaponBase : MonoBehaviour {
             }
 
             float dRate = (float)Item.AttritionData.CurrentDurability / Item.AttritionData.Durability;
-            if (dRate <= Item.AttritionData.BreakPoint) {
-                float breakChance = 1 - (Item.AttritionData.CurrentDurability / Item.AttritionData.BreakPoint) * Item.AttritionData.Durability;
+            if (dRate <= Item.AttritionData.BreakPoint && !Item.AttritionData.IsBroken) {
+                float breakChance = 1 - (Item.AttritionData.CurrentDurability / Item.AttritionData.BreakPoint) / Item.AttritionData.Durability;
 
                 float random = Random.value;
 
