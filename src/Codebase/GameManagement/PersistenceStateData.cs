@@ -649,6 +649,16 @@ public class PersistenceStateData : IDisposable
 
         XmlNode rootGameManagerNode = node.SelectSingleNode(ROOT_GAME_MANAGER);
 
+        playerLastPosition = new Vector3(
+            SafeGetDataFromNode(rootGameManagerNode, PLAYER_LAST_POSITION_X, 0f),
+            SafeGetDataFromNode(rootGameManagerNode, PLAYER_LAST_POSITION_Y, 0f),
+            SafeGetDataFromNode(rootGameManagerNode, PLAYER_LAST_POSITION_Z, 0f));
+
+        playerLastOrientation = new Vector3(
+            SafeGetDataFromNode(rootGameManagerNode, PLAYER_LAST_ORIENTATION_X, 0f),
+            SafeGetDataFromNode(rootGameManagerNode, PLAYER_LAST_ORIENTATION_Y, 0f),
+            SafeGetDataFromNode(rootGameManagerNode, PLAYER_LAST_ORIENTATION_Z, 0f));
+
         totalExperience = SafeGetDataFromNode(rootGameManagerNode, TOTAL_EXPERIENCE, 0f);
 
         level = SafeGetDataFromNode(rootGameManagerNode, LEVEL, 0);
