@@ -74,4 +74,11 @@ public class Map_Pinch : MonoBehaviour
     private void onPinchEnd(Gesture gesture)
     {
     }
+
+    private void OnDestroy()
+    {
+        EasyTouch.On_PinchIn -= onPinchIn;
+        EasyTouch.On_PinchOut -= onPinchOut;
+        EasyTouch.On_PinchEnd -= onPinchEnd;
+    }
 }
