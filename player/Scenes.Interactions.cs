@@ -184,7 +184,7 @@ namespace Player
             return chest;
         }
 
-        /// <summary>A neutral townsperson as its prefab: body on the Character layer, agent, animator, and the smart object to talk to.</summary>
+        /// <summary>A neutral townsperson as its prefab: body on the Character layer, agent, animator, health, and the smart object to talk to.</summary>
         private static GameObject Npc(SceneBuilder scene, string name, Vector3 position)
         {
             GameObject npc = SmartObjectAt(scene, name, position, "Icon_Talk");
@@ -200,6 +200,7 @@ namespace Player
             npc.AddComponent<AudioSource>();
             npc.AddComponent<CharacterAudioController>();
             CharacterComponent character = npc.AddComponent<CharacterComponent>();
+            character.TotalHealth = 100f;
             ((Transform)SceneBuilder.Get(character, "headPivot")).localPosition = new Vector3(0f, 1.7f, 0f);
             ((Transform)SceneBuilder.Get(character, "chestFrontPivot")).localPosition = new Vector3(0f, 1.3f, 0.3f);
             npc.AddComponent<NeutralCharacterController>();

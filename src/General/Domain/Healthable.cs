@@ -228,7 +228,7 @@ public class Healthable : MonoBehaviour
                 this.OnDamageTaken(attacker);
             }
 
-            if (health < 0)
+            if (health <= 0)
             {
                 this.OnDeath();
             }
@@ -241,7 +241,7 @@ public class Healthable : MonoBehaviour
 
     public bool IsDead()
     {
-        return health < 0;
+        return health <= 0;
     }
 
     public float GetKi()
