@@ -50,6 +50,10 @@ public class VictoryManager : MonoBehaviour
             {
                 PlayerController.Instance.getPlayerComponent().OnPlayerXpChange -= CalculateExtraXpGained;
             }
+            if (NotifyManager.Instance != null)
+            {
+                NotifyManager.Instance.OnRateNotificationClose -= OnRateNotificationClose;
+            }
             instance = null;
         }
     }
@@ -211,6 +215,7 @@ public class VictoryManager : MonoBehaviour
 
     void OnRateNotificationClose()
     {
+        NotifyManager.Instance.OnRateNotificationClose -= OnRateNotificationClose;
         CloseVictoryWindow();
         if (OnContinueButtonClick != null)
         {
