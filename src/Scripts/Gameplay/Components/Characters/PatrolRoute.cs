@@ -92,7 +92,7 @@ public class PatrolRoute : MonoBehaviour
 						newIndex = patrolPoints.Length - 1;
 						break;
 					case IterationTypeEnum.One_Shot:
-						newIndex = 1;
+						newIndex = -1;
 						break;
 				}
 			}
