@@ -556,7 +556,8 @@ public class PlayerComponent : CharacterComponent
 		float realXpGained = xpGainMultiplier * amount;
 		xp += realXpGained;
         
-		OnPlayerXpChange(amount, realXpGained);
+		if( OnPlayerXpChange != null )
+			OnPlayerXpChange(amount, realXpGained);
         
 		if( ProgressionManager.Instance.PlayerCanUpgrade(this) )
 		{
