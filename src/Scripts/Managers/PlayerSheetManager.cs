@@ -904,7 +904,7 @@ public class PlayerSheetManager : MonoBehaviour
                     }
                     else
                     {
-                        result = true;
+                        continue;
                     }
                 }
             }
