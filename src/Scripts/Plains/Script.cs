@@ -126,8 +126,8 @@ public class DayController : MonoBehaviour {
             setLightRotation(hour, minutes, 4, 270);
         } else {
             myLight.transform.rotation = Quaternion.Euler(new Vector3(getCurrentShadowRotation(),
-                myLight.transform.rotation.y,
-                myLight.transform.rotation.z));
+                myLight.transform.rotation.eulerAngles.y,
+                myLight.transform.rotation.eulerAngles.z));
         }
 
         if (hour >= 5 && hour < 7) {
@@ -142,7 +142,7 @@ public class DayController : MonoBehaviour {
     }
 
     private void setLightRotation(int currentHour, int currentMinutes, int hourBegin, int rotationBegin) {
-        int current = currentHour * 60 + currentMinutes;
+        int current = (currentHour - hourBegin) * 60 + currentMinutes;
 
         float position = rotationBegin + 180 * current / 240;
         rotationAmount = current;
@@ -150,8 +150,8 @@ public class DayController : MonoBehaviour {
             position -= 360;
         }
         myLight.transform.rotation = Quaternion.Euler(new Vector3(position,
-                myLight.transform.rotation.y,
-                myLight.transform.rotation.z));
+                myLight.transform.rotation.eulerAngles.y,
+                myLight.transform.rotation.eulerAngles.z));
     }
 
     private void setColorLight(int currentHour, int currentMinutes, int hourBegin) {
