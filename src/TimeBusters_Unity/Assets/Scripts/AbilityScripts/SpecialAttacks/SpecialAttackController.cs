@@ -109,8 +109,8 @@ namespace SpecialAttack {
 									// health proportion of caster is between min and max? YES
 									float healthProportion = character.GetHealthProportion();
 									if (healthProportion >= specialAttackData.minHealth && healthProportion <= specialAttackData.maxHealth) {
-										// character is stunned? YES OR DOESNT MATTER
-										if (!specialAttackData.targetNeedToBeStunned || characterController.IsStunned()) {
+										// target is stunned? YES OR DOESNT MATTER
+										if (!specialAttackData.targetNeedToBeStunned || IsTargetStunned(target)) {
 											// distance within the range? YES
 											Vector3 direction = target.position - characterController.transform.position;
 											direction.y = 0;
@@ -131,6 +131,11 @@ namespace SpecialAttack {
 			}
 
 			return false;
+		}
+
+		private bool IsTargetStunned (Transform target) {
+			AbstractCharacterController targetController = target.GetComponent<AbstractCharacterController>();
+			return targetController != null && targetController.IsStunned();
 		}
 
 		public SpecialAttackCharacterData GetSpecialAttackDataOf (SpecialAttackType specialAttackType) {
