@@ -23,6 +23,9 @@ public class UIPinchZoomComponent : MonoBehaviour {
 
 	private void OnPinchIn(Gesture gesture) {
 
+		currentScale.x = Mathf.Lerp (currentScale.x, currentScale.x - gesture.twoFingerDistance * Time.deltaTime, lerpValue*Time.deltaTime);
+		currentScale.y = Mathf.Lerp (currentScale.y, currentScale.y - gesture.twoFingerDistance * Time.deltaTime, lerpValue*Time.deltaTime);
+
 		// min scale
 		if (currentScale.x < minScale.x) {
 			currentScale.x = minScale.x;
