@@ -89,6 +89,10 @@ public class BushidoObbDownloader : MonoBehaviour
         }
 
         this.uiPreObbDownloader.CloseSubpanelPopupMessage();
+        if (www.error != null)
+        {
+            this.uiPreObbDownloader.ShowSubpanelWantToDownload();
+        }
         this.isDownloading = false;
     }
 
