@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public static class ItemEffects
@@ -728,7 +729,7 @@ public static class ItemEffects
 		CharacterComponent characterComponent = target.GetComponent<CharacterComponent>();
 		if (characterComponent != null)
 		{
-			float multiplier = float.Parse(arg0);
+			float multiplier = float.Parse(arg0, CultureInfo.InvariantCulture);
 			characterComponent.Toughness *= multiplier;
 		}
 		yield return null;
@@ -739,7 +740,7 @@ public static class ItemEffects
 		CharacterComponent characterComponent = target.GetComponent<CharacterComponent>();
 		if (characterComponent != null)
 		{
-			float multiplier = float.Parse(arg0);
+			float multiplier = float.Parse(arg0, CultureInfo.InvariantCulture);
 			characterComponent.Toughness /= multiplier;
 		}
 		yield return null;
