@@ -9,7 +9,7 @@ public class SpawnComponent : DrawableComponent
 
     public LayerMask mask;
     public float distanceToCameraThreshold;
-    private bool reSpawn;
+    private bool reSpawn = true;
     private bool quit;
 
     private bool fistLoopAfterDeath = true;
