@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Ui
@@ -308,9 +309,9 @@ namespace Ui
 				if (item.EffectData.EffectId == "Armor")
 				{
 					helmAndArmorContainer.SetActive(true);
-					float num7 = Mathf.CeilToInt((float.Parse(item.EffectData.Arg0) - 1f) * 10f);
-					float num8 = (float.Parse(item.EffectData.Arg1) - 1f) / -0.05f;
-					float num9 = Mathf.FloorToInt(float.Parse(item.EffectData.Arg2) / 2f);
+					float num7 = Mathf.CeilToInt((float.Parse(item.EffectData.Arg0, CultureInfo.InvariantCulture) - 1f) * 10f);
+					float num8 = (float.Parse(item.EffectData.Arg1, CultureInfo.InvariantCulture) - 1f) / -0.05f;
+					float num9 = Mathf.FloorToInt(float.Parse(item.EffectData.Arg2, CultureInfo.InvariantCulture) / 2f);
 					float num10 = Mathf.Ceil(item.AttritionData.Durability);
 					helmAndArmorProtectionLabel.text = num7.ToString();
 					helmAndArmorProtectionIntensityBars.SetIntensityBarValue(num7);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SmartObjects;
 using static SmartObjects.Shopkeeper;
 using UnityEngine;
@@ -666,9 +667,9 @@ namespace Ui
                             weaponContainer.SetActive(false);
                             generalContainer.SetActive(false);
 
-                            float helmAndArmorProtectionValue = Mathf.CeilToInt((float.Parse(item.EffectData.Arg0) - PROTECTION_SUBSTRACTION) * PROTECTION_MULTIPLIER);
-                            float helmAndArmorEncumbranceValue = (float.Parse(item.EffectData.Arg1) - ENCUMBRANCE_SUBSTRACTION) / -ENCUMBRANCE_DIVIDER;
-                            float helmAndArmorDeflectionValue = Mathf.FloorToInt(float.Parse(item.EffectData.Arg2) / DEFLECTION_DIVISOR);
+                            float helmAndArmorProtectionValue = Mathf.CeilToInt((float.Parse(item.EffectData.Arg0, CultureInfo.InvariantCulture) - PROTECTION_SUBSTRACTION) * PROTECTION_MULTIPLIER);
+                            float helmAndArmorEncumbranceValue = (float.Parse(item.EffectData.Arg1, CultureInfo.InvariantCulture) - ENCUMBRANCE_SUBSTRACTION) / -ENCUMBRANCE_DIVIDER;
+                            float helmAndArmorDeflectionValue = Mathf.FloorToInt(float.Parse(item.EffectData.Arg2, CultureInfo.InvariantCulture) / DEFLECTION_DIVISOR);
 
                             helmAndArmorProtectionLabel.text = helmAndArmorProtectionValue.ToString();
                             helmAndArmorEncumbranceLabel.text = helmAndArmorEncumbranceValue.ToString();
@@ -1159,9 +1160,9 @@ namespace Ui
                             weaponContainer.SetActive(false);
                             generalContainer.SetActive(false);
 
-                            float helmAndArmorProtectionValue = Mathf.CeilToInt((float.Parse(item.EffectData.Arg0) - PROTECTION_SUBSTRACTION) * PROTECTION_MULTIPLIER);
-                            float helmAndArmorEncumbranceValue = (float.Parse(item.EffectData.Arg1) - ENCUMBRANCE_SUBSTRACTION) / -ENCUMBRANCE_DIVIDER;
-                            float helmAndArmorDeflectionValue = Mathf.FloorToInt(float.Parse(item.EffectData.Arg2) / DEFLECTION_DIVISOR);
+                            float helmAndArmorProtectionValue = Mathf.CeilToInt((float.Parse(item.EffectData.Arg0, CultureInfo.InvariantCulture) - PROTECTION_SUBSTRACTION) * PROTECTION_MULTIPLIER);
+                            float helmAndArmorEncumbranceValue = (float.Parse(item.EffectData.Arg1, CultureInfo.InvariantCulture) - ENCUMBRANCE_SUBSTRACTION) / -ENCUMBRANCE_DIVIDER;
+                            float helmAndArmorDeflectionValue = Mathf.FloorToInt(float.Parse(item.EffectData.Arg2, CultureInfo.InvariantCulture) / DEFLECTION_DIVISOR);
 
                             helmAndArmorProtectionLabel.text = helmAndArmorProtectionValue.ToString();
                             helmAndArmorEncumbranceLabel.text = helmAndArmorEncumbranceValue.ToString();
