@@ -25,6 +25,10 @@ public class IntroDialogueController : MonoBehaviour {
 		canInteract = true;
 	}
 	
+	private void OnDestroy () {
+		EasyTouch.On_SimpleTap -= OnSimpleTap;
+	}
+	
 	private void OnSimpleTap(Gesture gesture) {
 		if (canInteract) {
 			interact();
