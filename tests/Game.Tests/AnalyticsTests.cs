@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 17: the events the game records with the DeltaDNA stand-in.</summary>
+    /// <summary>The events the game records with the DeltaDNA stand-in.</summary>
     public class AnalyticsTests
     {
         private static List<string> Events()

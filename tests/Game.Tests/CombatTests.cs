@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 20, 21, 26 and 12 in Level_001, two foes north of the spawn, reached by fast travel from a god new game; Level_006's patrolling guard.</summary>
+    /// <summary>Lock, attack, defence, the foes' AI and defeat in Level_001, two foes north of the spawn, reached by fast travel from a god new game; Level_006's patrolling guard.</summary>
     public class CombatTests
     {
         private static EnemyComponent Foe(string name)

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 7: the opening's storyboard and dialogue after New Game, and the cutscene window's text and skip rules.</summary>
+    /// <summary>The opening's storyboard and dialogue after New Game, and the cutscene window's text and skip rules.</summary>
     public class CutsceneTests
     {
         private const string BOARDS = "UI Root/IntroStoryBoard/";

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 9, 34 and 39: Level_002's shrine, its collider events saved and replayed, its cinematic and slow motion; job 9's
+    /// <summary>Level_002's shrine, its collider events saved and replayed, its cinematic and slow motion; the event
     /// chains of the other trigger and handler kinds (Akō Castle's errand, Level_001's west wall, the dojo's arena); the cinematics
     /// of Level_001's duel and passage and of Akō Castle's monk.</summary>
     public class EventTests

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 5: Facebook sign-in from the main menu and its options.</summary>
+    /// <summary>Facebook sign-in from the main menu and its options.</summary>
     public class FacebookTests
     {
         private const string MENU = "UIMainMenuWindow/";

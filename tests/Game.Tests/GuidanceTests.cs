@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 35, 36, 38, 40 and 39: tutorials, gesture hints, tutorial point, dialog and board in Level_001, notifications, music and
+    /// <summary>Tutorials, gesture hints, tutorial point, dialog and board in Level_001, notifications, music and
     /// sounds, the debug window's FPS counters and enemy button, and the time test's on-screen buttons beside it.</summary>
     public class GuidanceTests
     {

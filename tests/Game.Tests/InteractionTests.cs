@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 28 and 25 in Akō Castle: smart objects tapped (NPC, chests, storage, a bundle) and pickups walked over.</summary>
+    /// <summary>Akō Castle's smart objects tapped (NPC, chests, storage, a bundle) and pickups walked over.</summary>
     public class InteractionTests
     {
         private const string BUBBLE = "UIHudWindow/simpleDialoguePanel/simpleDialoguePrefab(Clone)/simpleDialogueText";

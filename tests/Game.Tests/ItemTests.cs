@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 29 and 30: items used, equipped, dropped and broken, and points spent, on the player sheet opened from the HUD.</summary>
+    /// <summary>Items used, equipped, dropped and broken, and points spent, on the player sheet opened from the HUD.</summary>
     public class ItemTests
     {
         private const string SHEET = "UIPlayerSheetWindow/";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 6, 18, 19, 13 and 33 in Level_A_AkoCastle, the level Continue loads.</summary>
+    /// <summary>Loading, movement, camera, pause and the HUD in Level_A_AkoCastle, the level Continue loads.</summary>
     public class LevelTests
     {
         private const string HUD = "UIHudWindow/";

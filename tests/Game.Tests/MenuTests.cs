@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 3, 4, 6 and 16: the main menu, its options window, the loading screen it opens, and the engagements (new version, daily rewards).</summary>
+    /// <summary>The main menu, its options window, the loading screen it opens, and the engagements (new version, daily rewards).</summary>
     public class MenuTests
     {
         private const string MENU = "UIMainMenuWindow/";

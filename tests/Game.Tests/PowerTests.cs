@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 22, 23 and 24: the bow and the archer, special attacks, Ki powers from the HUD; over the god save.</summary>
+    /// <summary>The bow and the archer, special attacks, Ki powers from the HUD; over the god save.</summary>
     public class PowerTests
     {
         private const string HUD = "UIHudWindow/";

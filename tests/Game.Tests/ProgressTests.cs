@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 11, 14 and 15 in Level_001, reached by fast travel from a god new game: the level end, checkpoints, statistics and XP;
+    /// <summary>Level_001's end, checkpoints, statistics and XP, reached by fast travel from a god new game;
     /// the level ends of Level_004 and Level_005.</summary>
     public class ProgressTests
     {

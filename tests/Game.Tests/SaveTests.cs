@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 8: StateData.xml in the data folder, written in base64 and read back at each scene's start.</summary>
+    /// <summary>StateData.xml in the data folder, written in base64 and read back at each scene's start.</summary>
     public class SaveTests
     {
         private const string MENU = "UIMainMenuWindow/";

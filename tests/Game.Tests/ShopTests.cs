@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 31 and 32: Akō Castle's smith (buy, sell, repair, quantity and upgrade pop-ups) and the shop's in-app tab.</summary>
+    /// <summary>Akō Castle's smith (buy, sell, repair, quantity and upgrade pop-ups) and the shop's in-app tab.</summary>
     public class ShopTests
     {
         private const string SHOP = "UIShopWindow/";

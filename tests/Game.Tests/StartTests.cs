@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 1 and 2: the splash, and the expansion-file downloader it runs when the build uses expansion files.</summary>
+    /// <summary>The splash, and the expansion-file downloader it runs when the build uses expansion files.</summary>
     public class StartTests
     {
         private const string WINDOW = "UIPreObbDownloaderWindow/";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 10: the world map over Level_A_AkoCastle: its points by the save, level detail, fast travel, keys.</summary>
+    /// <summary>The world map over Level_A_AkoCastle: its points by the save, level detail, fast travel, keys.</summary>
     public class WorldMapTests
     {
         private const string MAP = "UIWorldMapWindow/Map/";

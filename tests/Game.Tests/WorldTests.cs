@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 37 and 27: the hazards of Level_001 met on foot, and the dojo's arena waves.</summary>
+    /// <summary>The hazards of Level_001 met on foot, and the dojo's arena waves.</summary>
     public class WorldTests
     {
         private static Vector3 PlayerPosition
