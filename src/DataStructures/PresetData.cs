@@ -1,15 +1,9 @@
-using UnityEngine;
-
 [System.Serializable]
-public struct PresetDataElement
+public struct PresetData
 {
-    [Range(1,100)]
-    public int percent;
-    public string bundleName;
-
-    public PresetDataElement(int percent, string bundleName)
-    {
-        this.percent = percent;
-        this.bundleName = bundleName;
-    }
+    public CharacterPresetIdEnum characterPresetId;
+    public LootPresetIdEnum lootPresetId;
+    public DailyRewardPresetIdEnum dailyRewardPresetId;
+    public string[] fixedItems;
+    public PresetDataElement[] elements;
 }

@@ -1,9 +1,0 @@
-[System.Serializable]
-public struct PresetData
-{
-    public CharacterPresetIdEnum characterPresetId;
-    public LootPresetIdEnum lootPresetId;
-    public DailyRewardPresetIdEnum dailyRewardPresetId;
-    public string[] fixedItems;
-    public PresetDataElement[] elements;
-}
