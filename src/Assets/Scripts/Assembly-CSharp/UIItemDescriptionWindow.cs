@@ -277,23 +277,23 @@ namespace Ui
 					weaponEffectDescription.text = "Effect: " + item.EffectData.EffectDescription;
 				}
 				weaponContainer.SetActive(true);
-				float num = Mathf.Floor(Mathf.Sqrt(item.WeaponData.Range) * 4f);
-				float num2 = Mathf.Floor(item.WeaponData.Damage * 5f);
-				float num3 = Mathf.Ceil(item.WeaponData.Speed * 5f);
-				float num4 = Mathf.Floor(item.WeaponData.Defense * 5f);
-				float num5 = Mathf.Ceil(item.WeaponData.Critical * 3f);
-				float num6 = Mathf.Ceil(item.AttritionData.Durability);
-				weaponRangeLabel.text = num.ToString();
-				weaponRangeIntensityBars.SetIntensityBarValue(num);
-				weaponDamageLabel.text = num2.ToString();
-				weaponDamageIntensityBars.SetIntensityBarValue(num2);
-				weaponSpeedLabel.text = num3.ToString();
-				weaponSpeedIntensityBars.SetIntensityBarValue(num3);
-				weaponDefenseLabel.text = num4.ToString();
-				weaponDefenseIntensityBars.SetIntensityBarValue(num4);
-				weaponCriticalLabel.text = num5.ToString();
-				weaponCriticalIntensityBars.SetIntensityBarValue(num5);
-				weaponDurabilityLabel.text = num6.ToString();
+				float weaponRangeValue = Mathf.Floor(Mathf.Sqrt(item.WeaponData.Range) * 4f);
+				float weaponDamageValue = Mathf.Floor(item.WeaponData.Damage * 5f);
+				float weaponSpeedValue = Mathf.Ceil(item.WeaponData.Speed * 5f);
+				float weaponDefenseValue = Mathf.Floor(item.WeaponData.Defense * 5f);
+				float weaponCriticalValue = Mathf.Ceil(item.WeaponData.Critical * 3f);
+				float weaponDurabilityValue = Mathf.Ceil(item.AttritionData.Durability);
+				weaponRangeLabel.text = weaponRangeValue.ToString();
+				weaponRangeIntensityBars.SetIntensityBarValue(weaponRangeValue);
+				weaponDamageLabel.text = weaponDamageValue.ToString();
+				weaponDamageIntensityBars.SetIntensityBarValue(weaponDamageValue);
+				weaponSpeedLabel.text = weaponSpeedValue.ToString();
+				weaponSpeedIntensityBars.SetIntensityBarValue(weaponSpeedValue);
+				weaponDefenseLabel.text = weaponDefenseValue.ToString();
+				weaponDefenseIntensityBars.SetIntensityBarValue(weaponDefenseValue);
+				weaponCriticalLabel.text = weaponCriticalValue.ToString();
+				weaponCriticalIntensityBars.SetIntensityBarValue(weaponCriticalValue);
+				weaponDurabilityLabel.text = weaponDurabilityValue.ToString();
 				break;
 			}
 			case ItemData.TypeEnum.Armor:
@@ -309,17 +309,17 @@ namespace Ui
 				if (item.EffectData.EffectId == "Armor")
 				{
 					helmAndArmorContainer.SetActive(true);
-					float num7 = Mathf.CeilToInt((float.Parse(item.EffectData.Arg0, CultureInfo.InvariantCulture) - 1f) * 10f);
-					float num8 = (float.Parse(item.EffectData.Arg1, CultureInfo.InvariantCulture) - 1f) / -0.05f;
-					float num9 = Mathf.FloorToInt(float.Parse(item.EffectData.Arg2, CultureInfo.InvariantCulture) / 2f);
-					float num10 = Mathf.Ceil(item.AttritionData.Durability);
-					helmAndArmorProtectionLabel.text = num7.ToString();
-					helmAndArmorProtectionIntensityBars.SetIntensityBarValue(num7);
-					helmAndArmorEncumbranceLabel.text = num8.ToString();
-					helmAndArmorEncumbranceIntensityBars.SetIntensityBarValue(num8);
-					helmAndArmorDeflectionLabel.text = num9.ToString();
-					helmAndArmorDeflectionIntensityBars.SetIntensityBarValue(num9);
-					helmAndArmorDurabilityLabel.text = num10.ToString();
+					float helmAndArmorProtectionValue = Mathf.CeilToInt((float.Parse(item.EffectData.Arg0, CultureInfo.InvariantCulture) - 1f) * 10f);
+					float helmAndArmorEncumbranceValue = (float.Parse(item.EffectData.Arg1, CultureInfo.InvariantCulture) - 1f) / -0.05f;
+					float helmAndArmorDeflectionValue = Mathf.FloorToInt(float.Parse(item.EffectData.Arg2, CultureInfo.InvariantCulture) / 2f);
+					float helmAndArmorDurabilityValue = Mathf.Ceil(item.AttritionData.Durability);
+					helmAndArmorProtectionLabel.text = helmAndArmorProtectionValue.ToString();
+					helmAndArmorProtectionIntensityBars.SetIntensityBarValue(helmAndArmorProtectionValue);
+					helmAndArmorEncumbranceLabel.text = helmAndArmorEncumbranceValue.ToString();
+					helmAndArmorEncumbranceIntensityBars.SetIntensityBarValue(helmAndArmorEncumbranceValue);
+					helmAndArmorDeflectionLabel.text = helmAndArmorDeflectionValue.ToString();
+					helmAndArmorDeflectionIntensityBars.SetIntensityBarValue(helmAndArmorDeflectionValue);
+					helmAndArmorDurabilityLabel.text = helmAndArmorDurabilityValue.ToString();
 				}
 				break;
 			default:
