@@ -41,9 +41,9 @@ public class PlatformFallComponent : AbstractHazard
 		{
 			return;
 		}
-		float num = characterComponent.AttackPower * component.Item.WeaponData.Damage;
-		HudManager.Instance.CreateFloatingText(base.gameObject, "Damage " + num, HudManager.FloatingTextType.DamegeText, 0f, false);
-		this.currentHealth -= num;
+		float damage = characterComponent.AttackPower * component.Item.WeaponData.Damage;
+		HudManager.Instance.CreateFloatingText(base.gameObject, "Damage " + damage, HudManager.FloatingTextType.DamegeText, 0f, false);
+		this.currentHealth -= damage;
 		if (this.currentHealth < 0f)
 		{
 			if (this.inVibration)
@@ -51,8 +51,7 @@ public class PlatformFallComponent : AbstractHazard
 				base.StopCoroutine("damageVibrate");
 				this.inVibration = false;
 			}
-			Rigidbody[] array2 = this.childrenRigidbody;
-			foreach (Rigidbody rigidbody in array2)
+			foreach (Rigidbody rigidbody in this.childrenRigidbody)
 			{
 				PlatformVibrationComponent[] components = rigidbody.GetComponents<PlatformVibrationComponent>();
 				foreach (PlatformVibrationComponent obj in components)
@@ -72,10 +71,9 @@ public class PlatformFallComponent : AbstractHazard
 			if (this.inVibration)
 			{
 				base.StopCoroutine("damageVibrate");
-				Rigidbody[] array4 = this.childrenRigidbody;
-				foreach (Rigidbody rigidbody2 in array4)
+				foreach (Rigidbody rigidbody in this.childrenRigidbody)
 				{
-					UnityEngine.Object.Destroy(rigidbody2.GetComponent<PlatformVibrationComponent>());
+					UnityEngine.Object.Destroy(rigidbody.GetComponent<PlatformVibrationComponent>());
 				}
 				this.inVibration = false;
 			}
@@ -96,8 +94,7 @@ public class PlatformFallComponent : AbstractHazard
 
 	private IEnumerator yieldForFall()
 	{
-		Rigidbody[] array = this.childrenRigidbody;
-		foreach (Rigidbody rigidbody in array)
+		foreach (Rigidbody rigidbody in this.childrenRigidbody)
 		{
 			if (!rigidbody.GetComponent<PlatformVibrationComponent>())
 			{
@@ -105,21 +102,20 @@ public class PlatformFallComponent : AbstractHazard
 			}
 		}
 		yield return new WaitForSeconds(this.resistance);
-		Rigidbody[] array2 = this.childrenRigidbody;
-		foreach (Rigidbody rigidbody2 in array2)
+		foreach (Rigidbody rigidbody in this.childrenRigidbody)
 		{
-			if (!rigidbody2.GetComponent<BoxCollider>())
+			if (!rigidbody.GetComponent<BoxCollider>())
 			{
-				UnityEngine.Object.Destroy(rigidbody2.gameObject);
+				UnityEngine.Object.Destroy(rigidbody.gameObject);
 				continue;
 			}
-			rigidbody2.isKinematic = false;
-			PlatformVibrationComponent[] components = rigidbody2.GetComponents<PlatformVibrationComponent>();
+			rigidbody.isKinematic = false;
+			PlatformVibrationComponent[] components = rigidbody.GetComponents<PlatformVibrationComponent>();
 			foreach (PlatformVibrationComponent obj in components)
 			{
 				UnityEngine.Object.Destroy(obj);
 			}
-			rigidbody2.gameObject.AddComponent<PlatformFallDisableComponent>();
+			rigidbody.gameObject.AddComponent<PlatformFallDisableComponent>();
 		}
 		for (int i = 0; i < this.childrenRigidbody.Length; i++)
 		{
@@ -134,16 +130,14 @@ public class PlatformFallComponent : AbstractHazard
 	private IEnumerator damageVibrate()
 	{
 		this.inVibration = true;
-		Rigidbody[] array = this.childrenRigidbody;
-		foreach (Rigidbody rigidbody in array)
+		foreach (Rigidbody rigidbody in this.childrenRigidbody)
 		{
 			rigidbody.gameObject.AddComponent<PlatformVibrationComponent>();
 		}
 		yield return new WaitForSeconds(0.5f);
-		Rigidbody[] array2 = this.childrenRigidbody;
-		foreach (Rigidbody rigidbody2 in array2)
+		foreach (Rigidbody rigidbody in this.childrenRigidbody)
 		{
-			UnityEngine.Object.Destroy(rigidbody2.GetComponent<PlatformVibrationComponent>());
+			UnityEngine.Object.Destroy(rigidbody.GetComponent<PlatformVibrationComponent>());
 		}
 		this.inVibration = false;
 	}

@@ -42,27 +42,26 @@ public class RocksComponent : AbstractHazard
 
 	private void onEnter(GameObject go)
 	{
-		float num = go.GetComponent<Rigidbody>().mass * 0.2f;
-		float num2 = go.GetComponent<Rigidbody>().velocity.y * -1f;
-		Debug.Log("Impact = " + num2);
-		if (num2 < 0f)
+		float damage = go.GetComponent<Rigidbody>().mass * 0.2f;
+		float impact = go.GetComponent<Rigidbody>().velocity.y * -1f;
+		Debug.Log("Impact = " + impact);
+		if (impact < 0f)
 		{
 			return;
 		}
-		if (num2 < 2f)
+		if (impact < 2f)
 		{
 			return;
 		}
-		num2 -= 2f;
-		num *= num2;
-		Debug.Log("Damage = " + num);
+		impact -= 2f;
+		damage *= impact;
+		Debug.Log("Damage = " + damage);
 	}
 
 	public float kinectEnergy(Rigidbody target)
 	{
 		Vector3 lhs = base.transform.InverseTransformDirection(target.velocity);
-		float result = target.mass * Mathf.Pow(lhs.magnitude, 2f) * 0.5f;
-		return result;
+		return target.mass * Mathf.Pow(lhs.magnitude, 2f) * 0.5f;
 	}
 
 	private IEnumerator forceConstant()
