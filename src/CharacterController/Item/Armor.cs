@@ -72,7 +72,7 @@ public class Armor : MonoBehaviour {
                     }
                 }
 
-                float dRate = (float)item.AttritionData.CurrentDurability/item.AttritionData.Durability;
+                float dRate = item.AttritionData.CurrentDurability/item.AttritionData.Durability;
                 if(!item.AttritionData.IsBroken && dRate <= item.AttritionData.BreakPoint) {
                     float breakChance = 1-(dRate/item.AttritionData.BreakPoint);
 

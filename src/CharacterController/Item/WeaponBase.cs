@@ -139,7 +139,7 @@ public abstract class WeaponBase : MonoBehaviour {
                 }
             }
 
-            float dRate = (float)Item.AttritionData.CurrentDurability / Item.AttritionData.Durability;
+            float dRate = Item.AttritionData.CurrentDurability / Item.AttritionData.Durability;
             if (dRate <= Item.AttritionData.BreakPoint && !Item.AttritionData.IsBroken) {
                 float breakChance = 1 - (Item.AttritionData.CurrentDurability / Item.AttritionData.BreakPoint) / Item.AttritionData.Durability;
 
