@@ -141,7 +141,7 @@ public abstract class WeaponBase : MonoBehaviour {
 
             float dRate = Item.AttritionData.CurrentDurability / Item.AttritionData.Durability;
             if (dRate <= Item.AttritionData.BreakPoint && !Item.AttritionData.IsBroken) {
-                float breakChance = 1 - (Item.AttritionData.CurrentDurability / Item.AttritionData.BreakPoint) / Item.AttritionData.Durability;
+                float breakChance = 1 - (dRate / Item.AttritionData.BreakPoint);
 
                 float random = Random.value;
 
