@@ -51,13 +51,7 @@ public class TransformUtils : ScriptableObject
 	{
 		if (parent.transform.childCount > 0)
 		{
-			Transform[] infos = new Transform[parent.transform.childCount];
-			for (int i = 0; i < infos.Length; i++)
-			{
-				infos[i] = parent.transform.GetChild(i);
-			}
-
-			foreach (Transform info in infos)
+			foreach (Transform info in parent.transform)
 			{
 				if (info != null && info.gameObject != null && info.gameObject.tag == tag)
 				{
