@@ -393,7 +393,7 @@ namespace Ui{
 			if (isLoadCutscene && updateGameStatusDuringLoad) {
 				float loadingProgress = LoadingSceneManager.Instance.GetLoadingProgress ();
 
-				if (LoadingSceneManager.Instance.IsLoading () && lastProgress == loadingProgress) {
+				if (LoadingSceneManager.Instance.IsLoading () && lastProgress == loadingProgress && loadingProgress > 0.89f) {
 					SetGameStatus (GameStatusLabels.GAME_READY);
 					updateGameStatusDuringLoad = false;
 				} else if (LoadingSceneManager.Instance.IsLoading ()) {
