@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -42,6 +44,33 @@ namespace Game.Tests
                 game.Run("wait 5");
                 Assert.True(GameRun.Active(MENU + "goButtonContinue"));
                 Assert.False(GameRun.Active(MENU + "newGameButton"));
+            }
+        }
+
+        [Fact]
+        public void ASaveWrittenInACommaDecimalCultureIsReadBackTheSame()
+        {
+            using (GameRun game = GameRun.Continue(GameRun.GodSave.Replace("<PercentOfDurability>1<", "<PercentOfDurability>0.5<")))
+            {
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    game.Run("click UIHudWindow/buttonHackCollider", "click UIDebugWindow/OnSaveClick");
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
+                string save = game.SaveXml();
+                Assert.Contains("<currentMasterVolume>0.5</currentMasterVolume>", save);
+                Assert.Contains("<PercentOfDurability>0.5</PercentOfDurability>", save);
+                Assert.Contains("<DailyRewardPreviousDateTime>" + DateTime.MinValue.ToString(CultureInfo.InvariantCulture) + "<", save);
+
+                game.Restart();
+                game.Run("wait 5", "click " + MENU + "goButtonContinue", "wait 3");
+                Assert.Equal(0.5f, AudioListener.volume);
+                Assert.Equal(50f, PlayerComponent.Instance.PrimaryWeapon.GetComponent<AttritionData>().CurrentDurability);
             }
         }
 

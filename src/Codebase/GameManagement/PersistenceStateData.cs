@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -472,19 +473,19 @@ public class PersistenceStateData : IDisposable
 
         XElement root_gameManager = new XElement(ROOT_GAME_MANAGER);
 
-        root_gameManager.Add(new XElement(PLAYER_LAST_POSITION_X, Convert.ToString(playerLastPosition.x)));
+        root_gameManager.Add(new XElement(PLAYER_LAST_POSITION_X, Convert.ToString(playerLastPosition.x, CultureInfo.InvariantCulture)));
 
-        root_gameManager.Add(new XElement(PLAYER_LAST_POSITION_Y, Convert.ToString(playerLastPosition.y)));
+        root_gameManager.Add(new XElement(PLAYER_LAST_POSITION_Y, Convert.ToString(playerLastPosition.y, CultureInfo.InvariantCulture)));
 
-        root_gameManager.Add(new XElement(PLAYER_LAST_POSITION_Z, Convert.ToString(playerLastPosition.z)));
+        root_gameManager.Add(new XElement(PLAYER_LAST_POSITION_Z, Convert.ToString(playerLastPosition.z, CultureInfo.InvariantCulture)));
 
-        root_gameManager.Add(new XElement(PLAYER_LAST_ORIENTATION_X, Convert.ToString(playerLastOrientation.x)));
+        root_gameManager.Add(new XElement(PLAYER_LAST_ORIENTATION_X, Convert.ToString(playerLastOrientation.x, CultureInfo.InvariantCulture)));
 
-        root_gameManager.Add(new XElement(PLAYER_LAST_ORIENTATION_Y, Convert.ToString(playerLastOrientation.y)));
+        root_gameManager.Add(new XElement(PLAYER_LAST_ORIENTATION_Y, Convert.ToString(playerLastOrientation.y, CultureInfo.InvariantCulture)));
 
-        root_gameManager.Add(new XElement(PLAYER_LAST_ORIENTATION_Z, Convert.ToString(playerLastOrientation.z)));
+        root_gameManager.Add(new XElement(PLAYER_LAST_ORIENTATION_Z, Convert.ToString(playerLastOrientation.z, CultureInfo.InvariantCulture)));
 
-        root_gameManager.Add(new XElement(TOTAL_EXPERIENCE, Convert.ToString(totalExperience)));
+        root_gameManager.Add(new XElement(TOTAL_EXPERIENCE, Convert.ToString(totalExperience, CultureInfo.InvariantCulture)));
 
         root_gameManager.Add(new XElement(LEVEL, Convert.ToString(level)));
 
@@ -494,11 +495,11 @@ public class PersistenceStateData : IDisposable
 
         root_gameManager.Add(new XElement(SKILLPOINTS, Convert.ToString(skillPoints)));
 
-        root_gameManager.Add(new XElement(CURRENT_KI, Convert.ToString(currentHealth)));
+        root_gameManager.Add(new XElement(CURRENT_KI, Convert.ToString(currentHealth, CultureInfo.InvariantCulture)));
 
         XElement root_optionsManager = new XElement(ROOT_OPTIONS_MANAGER);
 
-        root_optionsManager.Add(new XElement(CURRENT_MASTER_VOLUME_VALUE, Convert.ToString(currentMasterVolumeValue)));
+        root_optionsManager.Add(new XElement(CURRENT_MASTER_VOLUME_VALUE, Convert.ToString(currentMasterVolumeValue, CultureInfo.InvariantCulture)));
 
         XElement rootSpawnManager = new XElement(ROOT_SPAWN_MANAGER);
 
@@ -618,7 +619,7 @@ public class PersistenceStateData : IDisposable
 
         var rootEngagement = new XElement(ROOT_ENGAGEMENT);
 
-        rootEngagement.Add(new XElement(DAILY_REWARD_PREVIOUS_DATE_TIME, dailyRewardPreviousDateTime.ToString()));
+        rootEngagement.Add(new XElement(DAILY_REWARD_PREVIOUS_DATE_TIME, dailyRewardPreviousDateTime.ToString(CultureInfo.InvariantCulture)));
 
         rootEngagement.Add(new XElement(DAILY_REWARD_PREVIOUS_DAY, dailyRewardPreviousDay));
 
@@ -884,7 +885,7 @@ public class PersistenceStateData : IDisposable
         }
         else
         {
-            dailyRewardPreviousDateTime = DateTime.Parse(tempDateTime);
+            dailyRewardPreviousDateTime = DateTime.Parse(tempDateTime, CultureInfo.InvariantCulture);
         }
 
         dailyRewardPreviousDay = SafeGetDataFromNode(rootEngagement,

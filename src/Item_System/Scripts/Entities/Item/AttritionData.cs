@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 [AddComponentMenu("ItemsSystem/Data/AttritionData")]
 public class AttritionData : AbstractItemData
@@ -62,6 +63,6 @@ public class AttritionData : AbstractItemData
 
     public override void GeneratePersistenceData(Dictionary<string, string> data)
     {
-        data.Add("PercentOfDurability", (CurrentDurability / Durability).ToString());
+        data.Add("PercentOfDurability", (CurrentDurability / Durability).ToString(CultureInfo.InvariantCulture));
     }
 }
